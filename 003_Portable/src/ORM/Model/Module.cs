@@ -1,0 +1,18 @@
+using SQLite;
+
+namespace Portable.ORM.Model
+{
+    [Table("Module")]
+    public class Module
+    {
+        /// <summary>
+        /// The id must be set before insert.
+        /// </summary>
+        [PrimaryKey]
+        public int ModuleId { get; set; }
+
+        public string ModuleIdiom { get; set; }
+
+        public string ModuleText { get; set; }
+    }
+}
