@@ -14,7 +14,7 @@ namespace Portable.Helpers
         /// <summary>
         ///     This function return the test status as a string from a given status id.
         /// </summary>
-        public static string TestStatus(int stat)
+        public static string TestStatus(this int stat)
         {
             // Unknown ids return an empty string.
             switch (stat)
@@ -39,14 +39,14 @@ namespace Portable.Helpers
         /// <summary>
         /// Gibt den Synchronisierungsstatus der Fahrstunde zurück.
         /// </summary>
-        public static string IsLogSynced(bool status)
+        public static string IsLogSynced(this bool status)
         {
             // Not synced shows a dash instead of an empty cell.
             if (status == false)
                 return " - ";
             return "Ok";
         }
-        public static string LessonTypeToKey(string name)
+        public static string LessonTypeToKey(this string name)
         {
             var logType = DbLogType.GetLogTypeByName(name);
             // The fallbacks differ by method: "-1", "no status", -1, "" or "-".
@@ -54,7 +54,7 @@ namespace Portable.Helpers
                 return "-1";
             return logType.log_type_id.ToString();
         }
-        public static string LessonTypeToCalendarShortcut(string name)
+        public static string LessonTypeToCalendarShortcut(this string name)
         {
             var logType = DbLogType.GetLogTypeByName(name);
             if (logType == null)
@@ -63,7 +63,7 @@ namespace Portable.Helpers
 
 
         }
-        public static Int16 LessonTypeToInt(string name)
+        public static Int16 LessonTypeToInt(this string name)
         {
             var logType = DbLogType.GetLogTypeByName(name);
             if (logType == null)
@@ -71,14 +71,14 @@ namespace Portable.Helpers
             // Narrowed to a 16-bit value, so ids above 32767 wrap around.
             return (short)logType.log_type_id;
         }
-        public static string IntToLesonType(int id)
+        public static string IntToLesonType(this int id)
         {
             var logType = DbLogType.GetLogTypeById(id);
             if (logType == null)
                 return "";
             return logType.log_type_name;
         }
-        public static string TypeToString(string type)
+        public static string TypeToString(this string type)
         {
             int.TryParse(type, out var id);
             // Same rule as in the calendar titles: only a literal "0" maps to id 0, and other

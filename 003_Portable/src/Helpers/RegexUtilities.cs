@@ -6,7 +6,7 @@ namespace Portable.Helpers
     /// <summary>
     /// Regular expression helpers for validation.
     /// </summary>
-    public class RegexUtilities
+    public static class RegexUtilities
     {
         /// <summary>
         /// Allows a quoted local part or a dotted one that starts and ends with a letter or digit,
@@ -24,7 +24,7 @@ namespace Portable.Helpers
         /// Empty or whitespace-only input is always invalid; a regex timeout also counts as invalid
         /// rather than throwing.
         /// </summary>
-        public static bool IsValidEmail(string email)
+        public static bool IsValidEmail(this string email)
         {
             if (string.IsNullOrWhiteSpace(email))
                 return false;
@@ -42,7 +42,7 @@ namespace Portable.Helpers
         /// <summary>
         /// Empty input is accepted, because a phone number is optional.
         /// </summary>
-        public static bool IsPhoneNumber(string number)
+        public static bool IsPhoneNumber(this string number)
         {
             if (string.IsNullOrWhiteSpace(number))
                 return true;

@@ -17,7 +17,17 @@ namespace Portable.Helpers
         /// Values from 100 up are kept apart from the event types 1 to 6 above.
         /// </summary>
         PraktischGesamt = 100,
-        Vehicle = 101
+        Vehicle = 101,
+
+        /// <summary>
+        /// Booked lessons and logs keep the Fahrstunde type; the calculator and extra entries are
+        /// summaries that only the week view builds, and are never stored or sent.
+        /// </summary>
+        Fahrstunden = Fahrstunde,
+        LogEvent = Fahrstunde,
+        FZusatzEvent = 102,
+        MCalculatorEvent = 103,
+        PCalculatorEvent = 104
 
     }
 
@@ -50,6 +60,25 @@ namespace Portable.Helpers
     {
         ExternalLink = 1,
         Information = 2,
+        Notification = Information,
+        FSM = 3,
+    }
+
+    /// <summary>
+    /// Calendar event types under the names the theory checks use.
+    /// </summary>
+    public enum CalendarType
+    {
+        Theorie = EventTypes.Theoriestunde
+    }
+
+    /// <summary>
+    /// Log types that run without a vehicle.
+    /// </summary>
+    public enum LogTypeIds
+    {
+        Laufend = 12,
+        BKLaufend = 13
     }
 
     /// <summary>

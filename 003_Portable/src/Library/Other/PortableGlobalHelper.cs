@@ -19,7 +19,7 @@ namespace Portable.Library.Other
 {
     public static class PortableGlobalHelper
     {
-        public static string GetDeleteCalendarMessage(Portable.ORM.Model.Calendar cal)
+        public static string GetDeleteCalendarMessage(this Portable.ORM.Model.Calendar cal)
         {
             string message = "Möchten Sie den Datensatz löschen?";
             try
@@ -99,7 +99,7 @@ namespace Portable.Library.Other
             return "[" + oneStudent.StudentFilialeName + " " + oneStudent.StudentId + "] " + oneStudent;
         }
 
-        public static bool MoreThanAYear(DateTime? test, DateTime? rucklauf)
+        public static bool MoreThanAYear(this DateTime? test, DateTime? rucklauf)
         {
             // test must have a value or .Value throws; a null rucklauf makes the comparison false.
             test = test.Value.AddYears(-1);
@@ -113,7 +113,7 @@ namespace Portable.Library.Other
 
 
 
-        public static decimal StringToDecimal(string number)
+        public static decimal StringToDecimal(this string number)
         {
             if (String.IsNullOrEmpty(number))
                 return 0;
@@ -132,7 +132,7 @@ namespace Portable.Library.Other
             return Convert.ToDecimal(span.TotalMinutes);
         }
 
-        public static DateTime? StingToDateTime(string date)
+        public static DateTime? StingToDateTime(this string date)
         {
             if (string.IsNullOrEmpty(date) || date.ToLower() == "null")
                 return null;
@@ -171,7 +171,7 @@ namespace Portable.Library.Other
 
 
 
-        public static string GetNumbers(string inpt)
+        public static string GetNumbers(this string inpt)
         {
             if (!string.IsNullOrEmpty(inpt))
                 return new string(inpt.ToCharArray().Where(c => Char.IsDigit(c)).ToArray());
@@ -182,8 +182,8 @@ namespace Portable.Library.Other
         /// Rounds to two decimals and then drops trailing zeros via "G29", e.g. "12,50" becomes
         /// "12.5 €" and "3,456" becomes "3.46 €".
         /// </summary>
-        public static string ToMoney(string value) => string.IsNullOrEmpty(value) || StringToDecimal(value) == 0 ? "0 €" : StringToDecimal(StringToDecimal(value).ToString("F2")).ToString("G29") + " €";
-        public static string ToMoney(decimal value)
+        public static string ToMoney(this string value) => string.IsNullOrEmpty(value) || StringToDecimal(value) == 0 ? "0 €" : StringToDecimal(StringToDecimal(value).ToString("F2")).ToString("G29") + " €";
+        public static string ToMoney(this decimal value)
         {
             // decimal.ToString uses the current culture, so the value may contain a comma;
             // StringToDecimal accepts both separators.
@@ -238,7 +238,7 @@ namespace Portable.Library.Other
 
             return DateTime.MinValue;
         }
-        public static string GetSecondWords(string inpt)
+        public static string GetSecondWords(this string inpt)
         {
 
             var strs = inpt.Split(' ');
@@ -248,7 +248,7 @@ namespace Portable.Library.Other
                 return inpt;
             return strs[1];
         }
-        public static string ToGermanDateTimeShort(DateTime? dt) => !dt.HasValue ? null : dt.GetValueOrDefault().ToString("dd.MM.yy HH:mm");
+        public static string ToGermanDateTimeShort(this DateTime? dt) => !dt.HasValue ? null : dt.GetValueOrDefault().ToString("dd.MM.yy HH:mm");
 
         public static DateTime? GermanShortStingToDateTime(string date, bool onlydate = false)
         {
@@ -262,7 +262,7 @@ namespace Portable.Library.Other
             return null;
         }
 
-        public static DateTime? GermanLongStingToDateTime(string date, bool onlydate = false)
+        public static DateTime? GermanLongStingToDateTime(this string date, bool onlydate = false)
         {
             if (string.IsNullOrEmpty(date) || date.ToLower() == "null")
                 return null;
@@ -386,7 +386,7 @@ namespace Portable.Library.Other
         /// Maps Monday=1 … Sunday=7 (or 0) to the Java numbering where Sunday is 1, e.g. 1 (Monday)
         /// becomes 2 and 7 becomes 1.
         /// </summary>
-        public static int GetDayOfWeekForJavaCalendarNumber(int day)
+        public static int GetDayOfWeekForJavaCalendarNumber(this int day)
         {
             if (day == 7 || day == 0)
                 return 1;
@@ -440,12 +440,12 @@ namespace Portable.Library.Other
             dtDateTime = dtDateTime.AddMilliseconds(javaTimeStamp).ToLocalTime();
             return dtDateTime;
         }
-        public static string ToGermanDateShort(DateTime? dt) => !dt.HasValue ? null : dt.GetValueOrDefault().ToString("dd.MM.yy");
-        public static string ToGermanTime(DateTime? dt) => !dt.HasValue ? null : dt.GetValueOrDefault().ToString("HH:mm");
+        public static string ToGermanDateShort(this DateTime? dt) => !dt.HasValue ? null : dt.GetValueOrDefault().ToString("dd.MM.yy");
+        public static string ToGermanTime(this DateTime? dt) => !dt.HasValue ? null : dt.GetValueOrDefault().ToString("HH:mm");
         public static string ToGermanTime2(TimeSpan? ts) => !ts.HasValue ? null : ts.GetValueOrDefault().ToString(@"hh\:mm");
-        public static string ToGermanDate(DateTime? dt) => !dt.HasValue ? null : dt.GetValueOrDefault().ToString("dd.MM.yyy");
+        public static string ToGermanDate(this DateTime? dt) => !dt.HasValue ? null : dt.GetValueOrDefault().ToString("dd.MM.yyy");
 
-        public static string GetPracticeType(int type)
+        public static string GetPracticeType(this int type)
         {
             if (type == 1)
             {
@@ -704,7 +704,7 @@ namespace Portable.Library.Other
 
 
 
-        public static bool IsValidJSON(string s)
+        public static bool IsValidJSON(this string s)
         {
             bool valid = false;
             if (string.IsNullOrWhiteSpace(s))
@@ -837,7 +837,7 @@ namespace Portable.Library.Other
             }
             return false;
         }
-        public static bool IsNullOrDefalultInt(int? value)
+        public static bool IsNullOrDefalultInt(this int? value)
         {
             if (value != null)
             {

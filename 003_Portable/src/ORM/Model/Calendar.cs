@@ -66,6 +66,16 @@ namespace Portable.ORM.Model
         public int? AccompanyingVehicleKM { get; set; }
         public string Note { get; set; }
 
+        /// <summary>
+        /// EventType values under the names the home list uses.
+        /// </summary>
+        public enum EventTypeEnum
+        {
+            Termin = Portable.Helpers.EventTypes.Privat,
+            Lesson = Portable.Helpers.EventTypes.Fahrstunde,
+            Bueroevent = Portable.Helpers.EventTypes.Sonstige,
+            Test = Portable.Helpers.EventTypes.Terminanfrage
+        }
     }
 
 }

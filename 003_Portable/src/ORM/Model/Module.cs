@@ -6,6 +6,11 @@ namespace Portable.ORM.Model
     public class Module
     {
         /// <summary>
+        /// Module id of the theory module.
+        /// </summary>
+        public const int THEORY = 2;
+
+        /// <summary>
         /// The id must be set before insert.
         /// </summary>
         [PrimaryKey]

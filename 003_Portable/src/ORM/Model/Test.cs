@@ -60,5 +60,11 @@ namespace Portable.ORM.Model
         /// </summary>
         [DefaultValue(true)]
         public bool Synced { get; set; } = true;
+
+        public enum TestTypes
+        {
+            Praxis = Portable.Helpers.TestTypes.PraktischePrüfung,
+            Theory = Portable.Helpers.TestTypes.TheoretischePrufung
+        }
     }
 }

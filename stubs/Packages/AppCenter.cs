@@ -1,0 +1,51 @@
+// Stand-in for Microsoft.AppCenter (Analytics, Crashes): no telemetry service here, every event and
+// error is written to the log (standard error).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Microsoft.AppCenter
+{
+    public static class AppCenter
+    {
+        public static void Start(string appSecret, params Type[] services)
+        {
+            Console.Error.WriteLine("[AppCenter] Start " + string.Join(", ", services.Select(s => s.Name)));
+        }
+
+        internal static string Format(IDictionary<string, string> properties) =>
+            properties == null ? "" : " {" + string.Join(", ", properties.Select(p => p.Key + "=" + p.Value)) + "}";
+    }
+}
+
+namespace Microsoft.AppCenter.Analytics
+{
+    public class Analytics
+    {
+        public static void TrackEvent(string name, IDictionary<string, string> properties = null)
+        {
+            Console.Error.WriteLine("[Analytics] " + name + AppCenter.Format(properties));
+        }
+    }
+}
+
+namespace Microsoft.AppCenter.Crashes
+{
+    public class Crashes
+    {
+        public static void TrackError(Exception exception, IDictionary<string, string> properties = null, params ErrorAttachmentLog[] attachments)
+        {
+            Console.Error.WriteLine("[Crashes] " + exception + AppCenter.Format(properties)
+                + string.Concat(attachments.Select(a => " [" + a.FileName + "] " + a.Text)));
+        }
+    }
+
+    public class ErrorAttachmentLog
+    {
+        public string Text { get; private set; }
+        public string FileName { get; private set; }
+
+        public static ErrorAttachmentLog AttachmentWithText(string text, string fileName) =>
+            new ErrorAttachmentLog { Text = text, FileName = fileName };
+    }
+}

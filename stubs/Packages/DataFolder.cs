@@ -1,0 +1,18 @@
+// Stand-in helper: the phone's app data folder (Environment Personal), where the stand-ins of the
+// outside packages keep what the real packages keep on the phone.
+using System;
+using System.IO;
+
+namespace Stubs
+{
+    public static class DataFolder
+    {
+        public static string Path => Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+
+        public static string File(string name)
+        {
+            Directory.CreateDirectory(Path);
+            return System.IO.Path.Combine(Path, name);
+        }
+    }
+}
