@@ -43,6 +43,7 @@ namespace Portable.Helpers
         private const string WhatsAppNumberKey = "whats_app_key";
         private const string ResumePointKey = "resume_point_key";
         private const string TeacherIdKey = "teacher_id_key";
+        private const string ServerHostKey = "server_host_key";
 
         /// <summary>
         /// Defaults are used only when a key has never been written. Writing the default value
@@ -235,6 +236,16 @@ namespace Portable.Helpers
         {
             get => CurrentSettings.GetValueOrDefault(TeacherIdKey, 0);
             set => CurrentSettings.AddOrUpdateValue(TeacherIdKey, value);
+        }
+
+        /// <summary>
+        /// Scheme, host and port (e.g. http://127.0.0.1:5080) that replace the host part of the web
+        /// service's base addresses in PostserviceHttpClient. Empty (the default): the built-in hosts.
+        /// </summary>
+        public static string ServerHost
+        {
+            get => CurrentSettings.GetValueOrDefault(ServerHostKey, string.Empty);
+            set => CurrentSettings.AddOrUpdateValue(ServerHostKey, value);
         }
     }
 }

@@ -89,7 +89,7 @@ namespace Portable.WeClient
         {
            // This constructor targets the "services/" path, e.g. base + "services/" + controler +
            // "/" + function.
-           string server = IsBeta() ? "https://beta.lessonplanner.example/services/" : "https://app.lessonplanner.example/services/";
+           string server = WithServerHost(IsBeta() ? "https://beta.lessonplanner.example/services/" : "https://app.lessonplanner.example/services/");
            _parameters.Clear();
             _uri = new Uri(server + controler + "/" + function);
         }
@@ -100,7 +100,7 @@ namespace Portable.WeClient
             {
                 // Unlike the two-argument constructor, this base has no "services/" segment. An
                 // empty or null parameter leaves off the trailing "/parameter".
-                string server = IsBeta() ? "https://beta.lessonplanner.example/" : "https://app.lessonplanner.example/";
+                string server = WithServerHost(IsBeta() ? "https://beta.lessonplanner.example/" : "https://app.lessonplanner.example/");
                 _parameters.Clear();
                 _uri = string.IsNullOrEmpty(parameter) ? new Uri(server + controler + "/" + function) : new Uri(server + controler + "/" + function + "/" + parameter);
             }
@@ -275,6 +275,15 @@ namespace Portable.WeClient
                 SyncAdapter.CancelTasks();
                 return null;
             }
+        }
+
+        /// <summary>
+        /// With AppSettings.ServerHost set, its scheme, host and port replace those of the base
+        /// address (the path, e.g. "/services/", stays). Unset, the base address is unchanged.
+        /// </summary>
+        private static string WithServerHost(string server)
+        {
+            return string.IsNullOrEmpty(AppSettings.ServerHost) ? server : AppSettings.ServerHost.TrimEnd('/') + new Uri(server).AbsolutePath;
         }
 
         /// <summary>

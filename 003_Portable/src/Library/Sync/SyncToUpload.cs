@@ -57,6 +57,10 @@ namespace Portable.Library.Sync
             // instead of failing.
             DbRepository.CreateTable("ToUpload");
             var uploads = DbToUpload.GetAllUploads();
+            // Outside a running sync (the logout flush) the shared token is missing or expired, which
+            // would skip every item before DeSyncWholeApp empties the queue: give this run a fresh one.
+            if (SyncAdapter.CheckTaskIsCanceled(true))
+                SyncAdapter.InstalizeToken();
             try
             {
                 // A null or empty queue returns null, which callers receive as "no failure".
