@@ -7,11 +7,10 @@ namespace Stubs
 {
     public static class DataFolder
     {
-        public static string Path => Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+        public static string Path => Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create);
 
         public static string File(string name)
         {
-            Directory.CreateDirectory(Path);
             return System.IO.Path.Combine(Path, name);
         }
     }
