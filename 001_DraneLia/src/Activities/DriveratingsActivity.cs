@@ -25,11 +25,9 @@ using DraneLia.Fragments.EventFragments;
 using DraneLia.Services;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
-using Portable.Adapters.ViewPager;
 using Portable.Helpers;
 using Portable.ORM.Db;
 using Portable.ORM.Model;
-using Portable.ViewModel.V1;
 using DraneLia.Fragments.BottomSheetFragmants;
 
 namespace DraneLia.Activities

@@ -126,7 +126,7 @@ namespace DraneLia.Activities
 
                         //2. Check if login is successful
                         string errorMessage = null;
-                        if (!PortableGlobalHelper.CheckIsLoginSuccessful(result, true, ref errorMessage))
+                        if (!PortableGlobalHelper.CheckIsLoginSuccessful(result, true, out errorMessage))
                         {
                             this.RunOnUiThread(() =>
                             {
@@ -164,7 +164,7 @@ namespace DraneLia.Activities
                             AppSettings.UserPassword = _password.Text;
 
                             //Check if students is empty
-                            var allStudents = DbStudent.GetAllStudents();
+                            var allStudents = DbStudent.GetStudentsFromAllModules();
                             if (allStudents == null || !allStudents.Any())
                             {
                                 RunOnUiThread(() =>

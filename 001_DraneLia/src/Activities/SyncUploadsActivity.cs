@@ -22,7 +22,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
 using Microsoft.AppCenter.Analytics;
-using Portable.Library.Adapters;
 using Microsoft.AppCenter.Crashes;
 using Diacritics.Extensions;
 using DraneLia.Library.Other;
@@ -30,7 +29,6 @@ using SQLite;
 using Debug = System.Diagnostics.Debug;
 using File = System.IO.File;
 using Console = System.Console;
-using DraneLia.Constants;
 
 namespace DraneLia.Activities
 {

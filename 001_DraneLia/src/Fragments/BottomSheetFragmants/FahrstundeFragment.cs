@@ -1224,7 +1224,7 @@ namespace DraneLia.Fragments.BottomSheetFragmants
                 if (!_isBooked)
                 {
                     DbRepository.Insert(currLog);
-                    DbSchclass.UpdateMinutes(currLog.StudentId, currLog.ClassId, currLog.LogMin, currLog.LogType);
+                    DbSchclass.UpdateMinutes(currLog.StudentId, currLog.ClassId, currLog.LogMin, currLog.LogType, true);
 
                 }
                 // In signature mode, no captured signature closes the form without queueing an

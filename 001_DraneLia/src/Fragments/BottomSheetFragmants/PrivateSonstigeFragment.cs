@@ -13,12 +13,9 @@ using Microsoft.AppCenter.Crashes;
 using Google.Android.Material.BottomSheet;
 using Plugin.CurrentActivity;
 using Portable.Library.Other;
-using Portable.Library.Other.AppCenter;
-using Portable.Library.Other.Interface;
 using Portable.ORM.Db;
 using Portable.Helpers;
 using Portable.ORM.Model;
-using Portable.ORM.Request;
 using Fragment = AndroidX.Fragment.App.Fragment;
 
 namespace DraneLia.Fragments.BottomSheetFragmants

@@ -18,7 +18,6 @@ using Diacritics.Extensions;
 using DraneLia.Activities;
 using DraneLia.Fragments.OtherFragmants;
 using DraneLia.Library.Other;
-using DraneLia.Webservice;
 using Google.Android.Material.BottomSheet;
 using Java.Lang;
 using Microsoft.AppCenter.Analytics;

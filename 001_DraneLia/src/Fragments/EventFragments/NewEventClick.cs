@@ -16,7 +16,6 @@ using Microsoft.AppCenter.Crashes;
 using Plugin.CurrentActivity;
 using Portable.Helpers;
 using Portable.Library.Other;
-using Portable.Logic;
 using Portable.ORM.Db;
 using Portable.ORM.Model;
 using DialogFragment = AndroidX.Fragment.App.DialogFragment;

@@ -17,7 +17,6 @@ using Android.Content;
 using static Android.Views.View;
 using Portable.Helpers;
 using Android.App;
-using Portable.Library.Other.FENVERAExtra;
 using Xamarin.Essentials;
 using Android.Graphics.Drawables;
 using Android.Graphics;

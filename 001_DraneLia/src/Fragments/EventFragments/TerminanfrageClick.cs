@@ -17,7 +17,6 @@ using Android.Content;
 using static Android.Views.View;
 using Portable.Helpers;
 using Android.App;
-using Portable.Library.Other.FENVERAExtra;
 using Xamarin.Essentials;
 using Android.Text.Util;
 using Android.Text.Method;
@@ -312,7 +311,7 @@ namespace DraneLia.Fragments.EventFragments
             // from.
             List<TerminanfrageStudents> lstStudents = new List<TerminanfrageStudents>();
 
-            DialogFragment DialogFragment = new TerminanfrageStudentsFragment(context, cal, lstStudents, RefreshContextEvents);
+            AndroidX.Fragment.App.DialogFragment DialogFragment = new TerminanfrageStudentsFragment(context, cal, lstStudents, RefreshContextEvents);
             DialogFragment.SetStyle((int)DialogFragmentStyle.Normal, Resource.Style.AppBottomSheetDialogTheme);
             DialogFragment.Show((((MainTabPage)context) as AndroidX.Fragment.App.FragmentActivity).SupportFragmentManager, "modalMenu");
 

@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using Plugin.CurrentActivity;
 using Portable.Helpers;
 using Java.Util;
-using Portable.Library.BLL;
 using DraneLia.Library.Adapters;
 using Microsoft.AppCenter.Crashes;
 using Portable.ORM.Model;

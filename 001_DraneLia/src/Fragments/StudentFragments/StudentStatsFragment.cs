@@ -303,7 +303,7 @@ namespace DraneLia.Fragments.StudentFragments
                 testfahrtRow.Visibility = testFahrtRowVisibility;
                 manCarTimeRow.Visibility = testFahrtRowVisibility;
 
-                DbStudent.GetPlanedHours(currClass.StudentId, currClass.ClassId, ref plannedBase, ref manMag, ref manAuto, ref manNight, ref manOther, ref free);
+                DbStudent.GetPlanedHours(currClass.StudentId, currClass.ClassId, out plannedBase, out manMag, out manAuto, out manNight, out manOther, out free);
 
                 //base section
                 TextView element = view.FindViewById<TextView>(Resource.Id.defaultLayoutElem2);
@@ -391,7 +391,7 @@ namespace DraneLia.Fragments.StudentFragments
 
                 // A class id of 0 further down selects base theory. Passing false gives the
                 // planned count, which is shown in brackets.
-                element.Text = (DbLesson.CalculateLesson(currClass.StudentId, currClass.ClassId) ?? "0");
+                element.Text = (DbLesson.CalculateLesson(currClass.StudentId, currClass.ClassId, true) ?? "0");
                 element.Text += minimumLessonReguired == "" ? minimumLessonReguired : "/" + minimumLessonReguired;
 
                 element = view.FindViewById<TextView>(Resource.Id.defaultLayoutElem18);
@@ -402,7 +402,7 @@ namespace DraneLia.Fragments.StudentFragments
 
                 element = view.FindViewById<TextView>(Resource.Id.defaultLayoutElem1);
                 element.Text = "Theorie  ";
-                element.Text += (DbLesson.CalculateLesson(currClass.StudentId, 0) ?? "0");
+                element.Text += (DbLesson.CalculateLesson(currClass.StudentId, 0, true) ?? "0");
                 // The planned base count is shown only when a base minimum exists.
                 element.Text += minimumBaseLessonReguired == ""
                     ? ""

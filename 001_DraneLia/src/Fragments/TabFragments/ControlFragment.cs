@@ -22,11 +22,8 @@ using Portable.Library.Other;
 using Portable.ORM.Db;
 using Portable.ORM.Model;
 using Exception = System.Exception;
-using ServicesExceptionHandler;
 using Application = Android.App.Application;
 using Android.Content.PM;
-using CalculatorCoreAndroid;
-using DraneLia.Fragments.SettingsFragments;
 
 namespace DraneLia.Fragments.TabFragments
 {

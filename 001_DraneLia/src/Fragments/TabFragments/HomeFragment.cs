@@ -25,8 +25,6 @@ using Portable.Helpers;
 using Portable.Library.Other;
 using Portable.ORM.Db;
 using Portable.ORM.Model;
-using OneSignalNotification;
-using Portable.ORM.Model.DummyModel;
 using _Microsoft.Android.Resource.Designer;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
@@ -1008,7 +1006,7 @@ namespace DraneLia.Fragments.TabFragments
                         {
                             // Date and time come as separate German-format strings. When either is
                             // missing, nothing is applied, but OnResume still runs.
-                            refreshDate = PortableGlobalHelper.GermanLongStingToDateTime(strDate + " " + strTime, showMsg: false);
+                            refreshDate = PortableGlobalHelper.GermanLongStingToDateTime(strDate + " " + strTime);
                         }
 
                         if (refreshDate != null)

@@ -18,7 +18,6 @@ using AndroidX.SwipeRefreshLayout.Widget;
 using Diacritics;
 using DraneLia.Library.Adapters;
 using DraneLia.Library.Other;
-using DraneLia.Library.SwipeController;
 using DraneLia.SCalendar;
 using Com.Github.Sundeepk.Compactcalendarview;
 using Com.Github.Sundeepk.Compactcalendarview.Domain;

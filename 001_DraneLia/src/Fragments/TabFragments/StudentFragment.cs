@@ -11,7 +11,6 @@ using System.Linq;
 
 using Android.Content.PM;
 using Android.Widget;
-using DraneLia.Other.Repository;
 using Diacritics.Extensions;
 using System.Threading.Tasks;
 using Acr.UserDialogs;

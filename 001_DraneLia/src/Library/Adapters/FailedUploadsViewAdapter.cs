@@ -4,7 +4,6 @@ using Android.Content;
 using Android.Graphics;
 using Android.Views;
 using Android.Widget;
-using DraneLia.Library.Activity.Logs;
 using Portable.Helpers;
 using Portable.Library.Other;
 using Portable.ORM.Model;

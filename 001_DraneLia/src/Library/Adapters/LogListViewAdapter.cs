@@ -4,7 +4,6 @@ using Android.App;
 using Android.Content;
 using Android.Views;
 using Android.Widget;
-using DraneLia.Library.Activity.Logs;
 using Microsoft.AppCenter.Crashes;
 using Portable.Helpers;
 using Portable.Library.Other;

@@ -6,7 +6,6 @@ using Android.Views;
 using Android.Widget;
 
 using AndroidX.RecyclerView.Widget;
-using DraneLia.Fragments.DialogFragments;
 using DraneLia.Fragments.TabFragments;
 using DraneLia.Library.Other;
 using Microsoft.AppCenter.Crashes;

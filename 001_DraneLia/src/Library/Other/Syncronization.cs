@@ -180,7 +180,7 @@ namespace DraneLia.Library.Other
                                     return;
                                 }
 
-                                if (!PortableGlobalHelper.CheckIsLoginSuccessful(resultbytes, false, ref mess))
+                                if (!PortableGlobalHelper.CheckIsLoginSuccessful(resultbytes, false, out mess))
                                 {
                                     //change password for this user, and try again!
                                     dialog.Hide();
@@ -512,7 +512,7 @@ namespace DraneLia.Library.Other
                 //FailedUploadsActivity -> _context.reloadList();
                 if (_contextString == "FailedUploadsActivity")
                 {
-                    if (!(_context is FailedUploadsActivity act)) return;
+                    if (!(_context is SyncUploadsActivity act)) return;
 
                     //Parent Aktuallisieren
                     act.RunOnUiThread(act.reloadList);

@@ -1,0 +1,49 @@
+// Stands in for Android.Content.PM.ShortcutManager / ShortcutInfo: the launcher's dynamic shortcuts,
+// kept by the phone; opening one starts its intent as the launcher would.
+using System.Collections.Generic;
+using System.Linq;
+using Android.Content;
+using Android.StandIn;
+
+namespace Android.Content.PM
+{
+    public class ShortcutInfo : Java.Lang.Object
+    {
+        public string Id { get; private set; } public string ShortLabel { get; private set; } public string LongLabel { get; private set; }
+        public Intent Intent { get; private set; } public int Rank { get; private set; }
+        public override string ToString() => Id + " \"" + ShortLabel + "\" → " + Intent;
+        public class Builder : Java.Lang.Object
+        {
+            readonly ShortcutInfo s = new ShortcutInfo();
+            public Builder(Context context, string id) { s.Id = id; }
+            public Builder SetShortLabel(string l) { s.ShortLabel = l; return this; }
+            public Builder SetLongLabel(string l) { s.LongLabel = l; return this; }
+            public Builder SetIntent(Intent i) { s.Intent = i; return this; }
+            public Builder SetRank(int r) { s.Rank = r; return this; }
+            public Builder SetIcon(Android.Graphics.Drawables.Icon icon) => this;
+            public ShortcutInfo Build() => s;
+        }
+    }
+    /// <summary>The launcher's dynamic shortcuts of the app.</summary>
+    public class ShortcutManager : Java.Lang.Object
+    {
+        public static ShortcutManager Instance { get; } = new ShortcutManager();
+        readonly List<ShortcutInfo> shortcuts = new List<ShortcutInfo>();
+        public IList<ShortcutInfo> DynamicShortcuts { get { lock (shortcuts) return shortcuts.ToList(); } }
+        public int MaxShortcutCountPerActivity => 4;
+        public bool SetDynamicShortcuts(IList<ShortcutInfo> list) { lock (shortcuts) { shortcuts.Clear(); shortcuts.AddRange(list); } return true; }
+        public bool AddDynamicShortcuts(IList<ShortcutInfo> list) { lock (shortcuts) { shortcuts.RemoveAll(x => list.Any(n => n.Id == x.Id)); shortcuts.AddRange(list); } return true; }
+        public void RemoveDynamicShortcuts(IList<string> ids) { lock (shortcuts) shortcuts.RemoveAll(x => ids.Contains(x.Id)); }
+        public void RemoveAllDynamicShortcuts() { lock (shortcuts) shortcuts.Clear(); }
+        /// <summary>The user opens a shortcut from the launcher.</summary>
+        public bool Open(string id)
+        {
+            var s = DynamicShortcuts.FirstOrDefault(x => x.Id == id);
+            if (s == null) return false;
+            Phone.Ui.Run(() => Phone.Application.StartActivity(new Intent(s.Intent).AddFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask)));
+            Phone.WaitIdle();
+            return true;
+        }
+    }
+}
+namespace Android.Graphics.Drawables { public class Icon : Java.Lang.Object { public static Icon CreateWithResource(Android.Content.Context c, int res) => new Icon(); } }
