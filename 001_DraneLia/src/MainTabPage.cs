@@ -331,6 +331,34 @@ namespace DraneLia {
         }
 
         BottomNavigationView tabbar = null;
+
+        protected override void OnCreate(Bundle savedInstanceState) {
+            base.OnCreate(savedInstanceState);
+            CrossCurrentActivity.Current.Init(this, savedInstanceState);
+            UserDialogs.Init(this);
+            AndroidShortcuts.LoadDbForShortcutsIfNotLoaded(Intent);
+            SetContentView(Resource.Layout.activity_main_tab);
+
+            SetSupportActionBar(FindViewById<AndroidX.AppCompat.Widget.Toolbar>(Resource.Id.toolbar));
+            actionBarTitle = FindViewById<TextView>(Resource.Id.toolbar_title);
+            dropDownIcon = FindViewById<ImageView>(Resource.Id.toolbar_dropdown);
+            actionBarTitle.Click += ActionBarTitle_Click;
+
+            tabbar = FindViewById<BottomNavigationView>(Resource.Id.tabbar);
+            tabbar.InflateMenu(Resource.Menu.bottom_navigation);
+            BottomNavigationViewHelper.RemoveShiftMode(tabbar);
+            tabbar.SetOnNavigationItemSelectedListener(this);
+
+            OneSignal.Current.StartInit(AppStrings.OneSignalId)
+                .HandleNotificationReceived(HandleNotificationReceived)
+                .HandleNotificationOpened(HandleNotificationOpened)
+                .EndInit();
+            lw();
+
+            // A launcher shortcut names the tab to open; otherwise the app starts on Home.
+            tabbar.SelectedItemId = Intent.GetStringExtra("shortcut") == "calendar" ? Resource.Id.tab_calendar : Resource.Id.tab_home;
+        }
+
         private void lw() {
             // Runs on a background thread; CheckNewVersion starts its own Task and returns at
             // once.

@@ -61,7 +61,10 @@ namespace DraneLia.Library.Other
                 return;
             }
 
-            DbRepository.GetInstance();
+            if (DbRepository.GetInstance() == null)
+            {
+                new DbRepository(System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), StaticStrings.DbName));
+            }
             DbRepository.CreateAllTables();
         }
     }
