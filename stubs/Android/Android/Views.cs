@@ -345,6 +345,7 @@ namespace Android.Views
             }
             var child = Create(c);
             parent.AddView(child);
+            child.LayoutParameters ??= new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent); // Android gives views inflated into a parent layout params
             if (child is ViewGroup g) foreach (var cc in c.Elements()) AddChild(g, cc);
         }
 
