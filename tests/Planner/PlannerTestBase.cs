@@ -1,0 +1,44 @@
+using Android.StandIn;
+using Newtonsoft.Json.Linq;
+using Tests.App;
+using Xunit;
+
+namespace Tests.Planner
+{
+    /// <summary>
+    /// Job tests of the planner, the theory list and the service control: the server's stored
+    /// school can be changed before the app downloads it and read after a sync.
+    /// </summary>
+    public abstract class PlannerTestBase : AppTestBase
+    {
+        string DataFile => Path.Combine(Dir, "server", "school.json");
+
+        /// <summary>The rows the web service holds in a table now.</summary>
+        protected JArray ServerRows(string table) => (JArray)JObject.Parse(File.ReadAllText(DataFile))["tables"][table];
+
+        /// <summary>The server row of a table with the given id (first property).</summary>
+        protected JObject ServerRow(string table, int id) =>
+            ServerRows(table).OfType<JObject>().FirstOrDefault(r => (int)r.Properties().First().Value == id);
+
+        /// <summary>Changes the stored school (before the app downloads it).</summary>
+        protected void EditSchool(string table, int id, Action<JObject> change)
+        {
+            var data = JObject.Parse(File.ReadAllText(DataFile));
+            change(((JArray)data["tables"][table]).OfType<JObject>().First(r => (int)r.Properties().First().Value == id));
+            File.WriteAllText(DataFile, data.ToString());
+        }
+
+        /// <summary>Menü → Synchronisieren, as the user syncs the upload queue.</summary>
+        protected static void SyncFromMenu()
+        {
+            while (Phone.TopActivity is not DraneLia.MainTabPage) Phone.Back();
+            Phone.Menu("tab_menu");
+            Phone.Tap("SyncBtn");
+            See("Synchronisation erfolgreich.", 60000);
+            Phone.Tap("OK");
+        }
+
+        /// <summary>The text of a view of the top window.</summary>
+        protected static string Text(string id) => ((Android.Widget.TextView)Phone.Find(id)).Text;
+    }
+}
