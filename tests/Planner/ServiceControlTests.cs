@@ -48,7 +48,7 @@ namespace Tests.Planner
             Assert.Equal("Lena, Schmidt", Text("announceStudent"));
             Assert.Equal("Praktisch: 45 min.", Text("minpra_textview"));
 
-            Phone.Pick("controlSpinner", 2); // Zahlungen
+            Phone.Pick("controlSpinner", 2); // Theoriestunden
             Assert.Equal(0, Rows());
             Phone.Pick("controlSpinner", 1); // Fahrstunden
             Assert.Equal("45", Text("announceStd"));
