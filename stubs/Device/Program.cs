@@ -12,7 +12,7 @@ namespace DraneLia.Device
     public static class Program
     {
         const string Help = "Befehle: screen | tap <id|text> | longtap <id|text> | type <id> <text> | pick <list-id> <row> | "
-            + "menu <item-id> | back | wait <text> | push <title> <message> [<url>] | shortcut <id> | "
+            + "menu <item-id> | slot <weekView-id> <dd.MM.yyyy [HH:mm]> | back | wait <text> | push <title> <message> [<url>] | shortcut <id> | "
             + "phone <calendar|contacts|intents|shortcuts> | quit";
 
         public static int Main(string[] args)
@@ -91,6 +91,11 @@ namespace DraneLia.Device
                     return null;
                 case "menu":
                     Phone.Menu(rest);
+                    return null;
+                case "slot":
+                    var slot = rest.Split(' ', 2);
+                    var at = DateTime.Parse(slot[1], new System.Globalization.CultureInfo("de-DE"));
+                    Phone.Slot(slot[0], at, !slot[1].Contains(':'));
                     return null;
                 case "back":
                     Phone.Back();

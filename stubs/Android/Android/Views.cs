@@ -54,7 +54,9 @@ namespace Android.Views
         public View(Context context) { Context = context; }
         public View(Context context, IAttributeSet attrs) : this(context) { ApplyAttributes(attrs); }
         public View(Context context, IAttributeSet attrs, int defStyle) : this(context, attrs) { }
-        protected View(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+        protected View(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { bound = true; }
+        /// <summary>A library's view bound from Java: its Java side may draw it (IJavaSideView).</summary>
+        readonly bool bound;
 
         public Context Context { get; internal set; }
         public int Id { get; set; }
@@ -188,6 +190,7 @@ namespace Android.Views
         /// <summary>One line for the screen dump, or null for plain layout containers.</summary>
         public virtual string Describe()
         {
+            if (bound && Java.Interop.JavaSide.TargetOf(Handle) is IJavaSideView js) return js.Describe(this);
             var state = State();
             if (IdName == null && state == "" && !HasClickHandler) return null;
             return (IdName ?? "-") + " " + GetType().Name + state + (HasClickHandler ? " (tap)" : "");

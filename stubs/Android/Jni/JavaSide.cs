@@ -107,6 +107,9 @@ namespace Java.Interop
             {
                 var r = m.GetCustomAttribute<RegisterAttribute>();
                 if (r.Name != name || (r.Signature != null && r.Signature != signature)) continue;
+                // As on a phone, Java reaches the managed member through the n_* callback its connector names.
+                var cb = Callback(m, r.Connector);
+                if (cb != null && peer is Java.Lang.Object jo) return FromNative(cb.DynamicInvoke(ToNative(cb, jo.Handle, args)), cb);
                 var target = m.DeclaringType.IsInterface ? InterfaceImpl(peer.GetType(), m) : m;
                 var ps = target.GetParameters();
                 var conv = new object[ps.Length];
@@ -115,6 +118,30 @@ namespace Java.Interop
             }
             throw new MissingMethodException(peer.GetType().FullName, name + signature);
         }
+
+        /// <summary>The delegate of a connector "GetXHandler[:Type, Assembly]" (static handler of the invoker or declaring type).</summary>
+        static Delegate Callback(MethodInfo m, string connector)
+        {
+            if (string.IsNullOrEmpty(connector)) return null;
+            var k = connector.IndexOf(':');
+            var type = k < 0 ? m.DeclaringType : Type.GetType(connector.Substring(k + 1).Replace('/', '+'), false);
+            var get = type?.GetMethod(k < 0 ? connector : connector.Substring(0, k), BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+            return get?.Invoke(null, null) as Delegate;
+        }
+        /// <summary>JNI arguments of a callback: env, this, then handles for objects and plain values.</summary>
+        static object[] ToNative(Delegate cb, IntPtr self, object[] args)
+        {
+            var ps = cb.Method.GetParameters();
+            var r = new object[ps.Length];
+            r[0] = IntPtr.Zero; r[1] = self;
+            for (int i = 2; i < ps.Length; i++)
+            {
+                var a = i - 2 < args.Length ? args[i - 2] : null;
+                r[i] = ps[i].ParameterType == typeof(IntPtr) ? ToHandle(a) : a == null ? Activator.CreateInstance(ps[i].ParameterType) : System.Convert.ChangeType(a, ps[i].ParameterType);
+            }
+            return r;
+        }
+        static object FromNative(object ret, Delegate cb) => cb.Method.ReturnType == typeof(IntPtr) ? Resolve((IntPtr)ret) : ret;
 
         static IEnumerable<MethodInfo> Registered(Type t)
         {

@@ -61,6 +61,9 @@ namespace Android.StandIn
     /// <summary>A view the user can type into (text fields, search views, date and time pickers).</summary>
     public interface ITypeable { void TypeText(string text); }
 
+    /// <summary>A view drawn by a library's Java side (the week view): it says what it shows and takes a tap at a date and time.</summary>
+    public interface IJavaSideView { string Describe(View peer); void TapAt(View peer, DateTime at, bool allDay); }
+
     /// <summary>Something shown over the activity: a dialog, a bottom sheet, a toast-like window.</summary>
     public interface IPhoneWindow
     {
@@ -264,6 +267,12 @@ namespace Android.StandIn
         public static bool OpenShortcut(string id) => Android.Content.PM.ShortcutManager.Instance.Open(id);
         /// <summary>Pulls a swipe-refresh view down.</summary>
         public static void Pull(string id) { Ui.Run(() => ((AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout)Need(id)).Pull()); WaitIdle(); }
+        /// <summary>Taps a week view at a day and time: the event there, else the empty slot; allDay taps the day's all-day row.</summary>
+        public static void Slot(string viewId, DateTime at, bool allDay = false)
+        {
+            Ui.Run(() => { var v = Need(viewId); (Java.Interop.JavaSide.TargetOf(v.Handle) as IJavaSideView ?? throw new InvalidOperationException(viewId + " has no time slots")).TapAt(v, at, allDay); });
+            WaitIdle();
+        }
         public static IList<Exception> Crashes { get { lock (Ui.Errors) return Ui.Errors.ToList(); } }
 
         // ---- describing ----
