@@ -21,12 +21,14 @@ namespace Portable.Helpers
 
         /// <summary>
         /// Booked lessons and logs keep the Fahrstunde type; the calculator and extra entries are
-        /// summaries that only the week view builds, and are never stored or sent.
+        /// summaries that only the week view builds, and are never stored or sent. The minute
+        /// totals are the practical totals (100) and the extra entries the vehicle events (101),
+        /// whose raw titles the calendar shows.
         /// </summary>
         Fahrstunden = Fahrstunde,
         LogEvent = Fahrstunde,
-        FZusatzEvent = 102,
-        MCalculatorEvent = 103,
+        FZusatzEvent = Vehicle,
+        MCalculatorEvent = PraktischGesamt,
         PCalculatorEvent = 104
 
     }

@@ -267,7 +267,7 @@ namespace Android.StandIn
         public static bool OpenShortcut(string id) => Android.Content.PM.ShortcutManager.Instance.Open(id);
         /// <summary>Pulls a swipe-refresh view down.</summary>
         public static void Pull(string id) { Ui.Run(() => ((AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout)Need(id)).Pull()); WaitIdle(); }
-        /// <summary>Taps a week view at a day and time: the event there, else the empty slot; allDay taps the day's all-day row.</summary>
+        /// <summary>Taps a week view at a day and time (swiped to first when not shown): the event there, else the empty slot; allDay taps the day's all-day row.</summary>
         public static void Slot(string viewId, DateTime at, bool allDay = false)
         {
             Ui.Run(() => { var v = Need(viewId); (Java.Interop.JavaSide.TargetOf(v.Handle) as IJavaSideView ?? throw new InvalidOperationException(viewId + " has no time slots")).TapAt(v, at, allDay); });

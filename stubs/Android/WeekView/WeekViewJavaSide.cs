@@ -301,7 +301,8 @@ namespace Com.Taltetix.Weekview.JavaSide
         /// empty slot the empty-view-click listener with that time. allDay taps the day's all-day row.</summary>
         public void TapAt(View peer, DateTime at, bool allDay)
         {
-            if (at.Date < firstDay || at.Date > LastDay) throw new InvalidOperationException(at.ToString("dd.MM.yyyy") + " is not shown (" + firstDay.ToString("dd.MM.") + "-" + LastDay.ToString("dd.MM.yyyy") + ")");
+            // A day not shown is swiped to first, as the user scrolls the view there.
+            if (at.Date < firstDay || at.Date > LastDay) { GoTo(at.Date); Load(); }
             var hit = shown.LastOrDefault(e => e.Start.Value.Date == at.Date && (allDay ? e.AllDay : !e.AllDay && e.Start <= at && at < e.End));
             if (hit != null)
             {
