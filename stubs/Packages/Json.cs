@@ -15,7 +15,8 @@ namespace System.Json
 
         static JsonValue Wrap(JToken token) => token == null || token.Type == JTokenType.Null ? null : new JsonValue(token);
 
-        public static JsonValue Parse(string json) => Wrap(JToken.Parse(json));
+        // System.Json keeps date-like strings as strings (no date conversion, as Newtonsoft would do).
+        public static JsonValue Parse(string json) => Wrap(JToken.ReadFrom(new Newtonsoft.Json.JsonTextReader(new System.IO.StringReader(json)) { DateParseHandling = Newtonsoft.Json.DateParseHandling.None }));
 
         public int Count => token is JContainer c ? c.Count : 0;
 
