@@ -112,6 +112,28 @@ namespace Tests.CalendarTab
         }
 
         [Fact]
+        public void AKeptCalendarIsShownOnlyWhileCanSeeAllowsIt()
+        {
+            StartLoggedIn();
+            // Left over in this process from an earlier view: an instructor Anna may not see.
+            WeekViewFragment._currenTeacher = new global::Portable.ORM.Model.Teacher { TeacherId = 99, TeacherName = "Fremd", TeacherSurname = "Lehrer" };
+            Phone.Menu("tab_calendar");
+            See("weekView");
+            See("Anna, Berger");
+            SeeInWeekView("Lena, Schmidt");
+
+            // Jonas, whom Anna may see, stays shown when the tab is opened again.
+            Phone.Tap("toolbar_title");
+            Phone.Tap("Jonas, Krämer");
+            See("weekView");
+            Phone.Menu("tab_home");
+            Phone.Menu("tab_calendar");
+            See("weekView");
+            See("Jonas, Krämer");
+            SeeInWeekView("Theoriestunde Grundstoff");
+        }
+
+        [Fact]
         public void TappingGeneratedEntriesOpensNoSheetAndAVanishedAppointmentLeavesTheView()
         {
             OpenCalendar();
