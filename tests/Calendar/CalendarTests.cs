@@ -33,6 +33,10 @@ namespace Tests.CalendarTab
         static void SeeInWeekView(string text) =>
             Assert.True(Phone.WaitUntil(() => WeekView().Contains(text), 30000), "week view lacks: " + text + "\n" + Phone.Screen());
 
+        /// <summary>Waits until the loaded week view no longer shows the text.</summary>
+        static void NotInWeekView(string text) =>
+            Assert.True(Phone.WaitUntil(() => WeekView() is var w && w != "" && !w.Contains(text), 30000), "week view still shows: " + text + "\n" + Phone.Screen());
+
         [Fact]
         public void J12_WeekViewShowsOwnAppointmentsChangesDaysAndOpensSheets()
         {
@@ -81,7 +85,7 @@ namespace Tests.CalendarTab
             Phone.Tap("toolbar_title");
             Phone.Tap("Yamaha MT-07 (F-SO 27)");
             See("weekView");
-            Assert.True(Phone.WaitUntil(() => !WeekView().Contains("Lena, Schmidt")), WeekView());
+            NotInWeekView("Lena, Schmidt");
 
             Phone.Tap("btnUserPick");
             See("weekView");
@@ -94,9 +98,8 @@ namespace Tests.CalendarTab
             OpenCalendar();
             Phone.Menu("action_weekviewtoweeview");
             See("compactcalendar_view");
-            var month = Phone.Ui.Run(() => Phone.Find("compactcalendar_view").Describe());
             if (Tomorrow.Month == DateTime.Today.Month)
-                Assert.Contains(" " + Tomorrow.Day + "(2)", month);
+                Assert.True(Phone.WaitUntil(() => Phone.Find("compactcalendar_view").Describe().Contains(" " + Tomorrow.Day + "(2)")), Phone.Screen());
 
             Phone.Type("compactcalendar_view", Tomorrow.ToString("dd.MM.yyyy"));
             See("Paul, Weber");
@@ -154,7 +157,7 @@ namespace Tests.CalendarTab
             // An appointment gone from the phone's data disappears from its day when tapped.
             Phone.Ui.Run(() => DbRepository.Delete(DbCalendar.GetById(700)));
             Phone.Slot("weekView", Tomorrow.AddHours(8.5));
-            Assert.True(Phone.WaitUntil(() => !WeekView().Contains("Lena, Schmidt")), WeekView());
+            NotInWeekView("Lena, Schmidt");
             Assert.Contains("Paul, Weber", WeekView());
         }
     }
