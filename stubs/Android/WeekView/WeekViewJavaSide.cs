@@ -265,7 +265,6 @@ namespace Com.Taltetix.Weekview.JavaSide
             }
             shown = events.Where(e => e.Start.Value.Date >= firstDay && e.Start.Value.Date <= LastDay)
                 .GroupBy(e => e).Select(g => g.Key).OrderBy(e => e.Start).ToList();
-            Fields["Shown"] = shown.Count;
         }
 
         string DayLabel(DateTime day)
