@@ -222,7 +222,16 @@ namespace Android.Views
             child.ParentGroup?.RemoveView(child);
             lock (children) { if (index < 0 || index > children.Count) children.Add(child); else children.Insert(index, child); }
             child.ParentGroup = this;
+            child.LayoutParameters ??= GenerateLayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent);
             Phone.Changed();
+        }
+        /// <summary>Android's generateLayoutParams: the nearest LayoutParams class of this container.</summary>
+        internal LayoutParams GenerateLayoutParams(int width, int height)
+        {
+            for (var t = GetType(); t != null; t = t.BaseType)
+                if (t.GetNestedType("LayoutParams")?.GetConstructor(new[] { typeof(int), typeof(int) }) is System.Reflection.ConstructorInfo c)
+                    return (LayoutParams)c.Invoke(new object[] { width, height });
+            return new LayoutParams(width, height);
         }
         public void AddView(View child, LayoutParams lp) { child.LayoutParameters = lp; AddView(child); }
         public void AddView(View child, int index, LayoutParams lp) { child.LayoutParameters = lp; AddView(child, index); }
@@ -324,6 +333,7 @@ namespace Android.Views
                 return root;
             }
             var view = Create(xml);
+            if (root != null) view.LayoutParameters = Params(root, xml);
             if (attach && root != null) root.AddView(view);
             if (view is ViewGroup g) foreach (var c in xml.Elements()) AddChild(g, c);
             return view;
@@ -344,8 +354,28 @@ namespace Android.Views
                 case "requestFocus": case "tag": return;
             }
             var child = Create(c);
+            child.LayoutParameters = Params(parent, c);
             parent.AddView(child);
             if (child is ViewGroup g) foreach (var cc in c.Elements()) AddChild(g, cc);
+        }
+
+        /// <summary>A view inflated into a parent gets the parent's LayoutParams from layout_width/layout_height.</summary>
+        static ViewGroup.LayoutParams Params(ViewGroup parent, XElement xml)
+        {
+            var a = new AttributeSet(xml);
+            return parent.GenerateLayoutParams(Dimension(a.Get("layout_width")), Dimension(a.Get("layout_height")));
+        }
+        static int Dimension(string value)
+        {
+            switch (value)
+            {
+                case "match_parent": case "fill_parent": return ViewGroup.LayoutParams.MatchParent;
+                case null: case "wrap_content": return ViewGroup.LayoutParams.WrapContent;
+            }
+            var m = System.Text.RegularExpressions.Regex.Match(value, @"^([\d.]+)(dp|dip|sp|px)$");
+            if (!m.Success) return ViewGroup.LayoutParams.WrapContent;
+            var n = float.Parse(m.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
+            return (int)(m.Groups[2].Value == "px" ? n : n * Android.Util.DisplayMetrics.Screen.Density);
         }
 
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
