@@ -108,9 +108,11 @@ namespace Android.StandIn
             AppAssembly = app;
             var launcher = app.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true && typeof(Activity).IsAssignableFrom(t))
                 ?? throw new InvalidOperationException("no launcher activity");
+            lock (gate) { launcherType = launcher; launched = null; }
             Ui.Run(() => Application.StartActivity(new Intent(Application, launcher).AddFlags(ActivityFlags.NewTask)));
             WaitIdle();
-            return TopActivity;
+            // The launcher activity itself, even when it has already routed on (and, NoHistory, is gone).
+            lock (gate) return launched ?? TopActivity;
         }
 
         /// <summary>Starts an activity of the app with string extras (as another screen or the launcher would).</summary>
@@ -151,7 +153,9 @@ namespace Android.StandIn
         }
         public static View TopView => TopWindow switch { IPhoneWindow w => w.ContentView, Activity a => a.Window.DecorView, _ => null };
 
-        internal static void Push(Activity a) { lock (gate) Activities.Add(a); }
+        static Type launcherType;
+        static Activity launched;
+        internal static void Push(Activity a) { lock (gate) { Activities.Add(a); if (a.GetType() == launcherType) launched = a; } }
         internal static void Remove(Activity a) { lock (gate) { Activities.Remove(a); Windows.RemoveAll(w => w is Dialog d && d.Owner == a); } }
         internal static void Show(IPhoneWindow w) { lock (gate) { Windows.Remove(w); Windows.Add(w); } Changed(); }
         internal static void Hide(IPhoneWindow w) { lock (gate) Windows.Remove(w); Changed(); }
