@@ -8,13 +8,7 @@ namespace Tests.App
 {
     public class StartTests : AppTestBase
     {
-        /// <summary>Changes the web service's stored data as the school's office would.</summary>
-        void EditServer(Action<JObject> edit)
-        {
-            var data = JObject.Parse(File.ReadAllText(Server.School.DataFile));
-            edit(data);
-            File.WriteAllText(Server.School.DataFile, data.ToString());
-        }
+        void EditServer(Action<JObject> edit) => SchoolData.Edit(Server, edit);
 
         /// <summary>Starts the launcher once more, as after the app was closed.</summary>
         static void Relaunch()
