@@ -114,8 +114,9 @@ namespace AndroidX.AppCompat.App
         public bool IsShowing { get; private set; } = true;
         public string Title { get; set; }
         public string Subtitle { get; set; }
-        public void Hide() { IsShowing = false; }
-        public void Show() { IsShowing = true; }
+        // A toolbar set as the action bar hides and shows with it.
+        public void Hide() { IsShowing = false; if (this is ToolbarActionBar t) t.Toolbar.Visibility = Android.Views.ViewStates.Gone; }
+        public void Show() { IsShowing = true; if (this is ToolbarActionBar t) t.Toolbar.Visibility = Android.Views.ViewStates.Visible; }
         public void SetDisplayHomeAsUpEnabled(bool v) { }
         public void SetDisplayShowTitleEnabled(bool v) { }
         public void SetDisplayShowHomeEnabled(bool v) { }
