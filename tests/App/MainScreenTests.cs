@@ -105,8 +105,10 @@ namespace Tests.App
         {
             StartLoggedIn();
             Assert.True(DbRepository.DeleteRecordAsync(DbCalendar.GetById(703)));
+            Phone.Ui.Run(() => Com.OneSignal.OneSignal.Deliver("Neue Nachricht", "Bitte im Büro melden", null));
             Phone.Menu("tab_menu");
-            Assert.True(Phone.WaitUntil(() => TextOf("notification_badge") == "1" && TextOf("syncBadgeTv") == "1"), Phone.Screen());
+            Assert.True(Phone.WaitUntil(() => TextOf("notification_badge") == "2" && TextOf("syncBadgeTv") == "1" && TextOf("notificationBadgeTv") == "1"), Phone.Screen());
+            Assert.False(Shown("toolbar_title")); // the menu runs without the action bar
 
             Phone.Tap("LogoutBtn");
             See("Abmelden?");
