@@ -105,5 +105,22 @@ namespace Tests.App
             Phone.Tap("OK");
             Assert.True(Phone.WaitUntil(() => Phone.OutgoingIntents.Any(i => i.Data?.ToString() == "market://details?id=" + Phone.TopActivity.PackageName)), Phone.Screen());
         }
+
+        [Fact]
+        public void AStudentWithoutPriceListIsLeftOutAndNamedAfterLogin()
+        {
+            EditServer(d =>
+            {
+                d["store_version"] = "1.0.0";
+                d["tables"]["students"][2]["StudentPriceListId"] = 0;
+            });
+            Launch();
+            LogIn();
+            See("1 Kunde hat keine Preisliste und wurde nicht übernommen. Bitte weisen Sie ihm in der Verwaltung eine Preisliste zu.");
+            Phone.Tap("OK");
+            Phone.Menu("tab_kunden");
+            See("Paul, Weber");
+            Assert.Null(Phone.Find("Mia, Fischer"));
+        }
     }
 }
