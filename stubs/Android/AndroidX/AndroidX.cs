@@ -114,8 +114,9 @@ namespace AndroidX.AppCompat.App
         public bool IsShowing { get; private set; } = true;
         public string Title { get; set; }
         public string Subtitle { get; set; }
-        public void Hide() { IsShowing = false; }
-        public void Show() { IsShowing = true; }
+        // A toolbar set as the action bar hides and shows with it.
+        public void Hide() { IsShowing = false; if (this is ToolbarActionBar t) t.Toolbar.Visibility = Android.Views.ViewStates.Gone; }
+        public void Show() { IsShowing = true; if (this is ToolbarActionBar t) t.Toolbar.Visibility = Android.Views.ViewStates.Visible; }
         public void SetDisplayHomeAsUpEnabled(bool v) { }
         public void SetDisplayShowTitleEnabled(bool v) { }
         public void SetDisplayShowHomeEnabled(bool v) { }
@@ -175,6 +176,7 @@ namespace AndroidX.Fragment.App
         AndroidX.Fragment.App.FragmentManager support;
         public AndroidX.Fragment.App.FragmentManager SupportFragmentManager => support ??= AndroidX.Fragment.App.FragmentManager.Create(this);
         internal override void ResumeFragments() => support?.ResumeAll();
+        internal override void PauseFragments() => support?.PauseAll();
         /// <summary>Back first undoes the last fragment transaction put on the back stack.</summary>
         public override void OnBackPressed()
         {
@@ -304,6 +306,7 @@ namespace AndroidX.Fragment.App
         public void PopBackStack() { if (backStack.Count > 0) { var undo = backStack.Pop(); Phone.Ui.Post(() => { foreach (var u in undo) u(); }); } }
         internal void PushBack(List<Action> undo) => backStack.Push(undo);
         internal void ResumeAll() { foreach (var f in Fragments) f.PerformResume(); }
+        internal void PauseAll() { foreach (var f in Fragments) f.PerformPause(); }
 
         internal void Add(Fragment f, int container, string tag)
         {
