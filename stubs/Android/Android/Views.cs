@@ -359,7 +359,6 @@ namespace Android.Views
             var child = Create(c);
             child.LayoutParameters = Params(parent, c);
             parent.AddView(child);
-            child.LayoutParameters ??= new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent); // Android gives views inflated into a parent layout params
             if (child is ViewGroup g) foreach (var cc in c.Elements()) AddChild(g, cc);
         }
 
