@@ -344,6 +344,8 @@ namespace Android.Views
                 case "requestFocus": case "tag": return;
             }
             var child = Create(c);
+            // Android gives a view inflated into a parent layout params (from layout_width/height).
+            child.LayoutParameters ??= new ViewGroup.MarginLayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
             parent.AddView(child);
             if (child is ViewGroup g) foreach (var cc in c.Elements()) AddChild(g, cc);
         }
