@@ -72,7 +72,7 @@ namespace Portable.ORM.Model
         public enum EventTypeEnum
         {
             Termin = Portable.Helpers.EventTypes.Privat,
-            Lesson = Portable.Helpers.EventTypes.Fahrstunde,
+            Lesson = Portable.Helpers.EventTypes.Theoriestunde,
             Bueroevent = Portable.Helpers.EventTypes.Sonstige,
             Test = Portable.Helpers.EventTypes.Terminanfrage
         }
