@@ -225,6 +225,8 @@ namespace Portable.Helpers
 
                 conn.Query<LessonDetail>("DELETE FROM LessonDetail WHERE LessonId=? AND StudentClassId=?",
                     LessonId, StdClassId);
+                // The pending lesson record must no longer list the removed student.
+                UpdateStudentListOnToUploadItem(lesson);
 
                 //take the student name from studentclassid
                 var studentName = "Kunden";

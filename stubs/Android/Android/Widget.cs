@@ -396,8 +396,12 @@ namespace Android.Widget
             var changed = selected != position;
             selected = position;
             OnSelectionChanged();
-            if (changed || this is AbsSpinner) ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, SelectedView, position, GetItemIdAtPosition(position)));
+            var handler = ItemSelected;
+            if (handler != null) Delivered = position;
+            if (changed || this is AbsSpinner) handler?.Invoke(this, new ItemSelectedEventArgs(this, SelectedView, position, GetItemIdAtPosition(position)));
         }
+        /// <summary>The last position reported to a listener: Android reports a selection made before layout once a listener is set.</summary>
+        internal int Delivered = -1;
         internal void SetSelectionQuiet(int position) => selected = position;
         protected virtual void OnSelectionChanged() { }
         public event EventHandler<ItemClickEventArgs> ItemClick;
@@ -509,7 +513,7 @@ namespace Android.Widget
             var first = SelectedItemPosition < 0 || SelectedItemPosition >= count;
             if (first) SetSelectionQuiet(0);
             OnSelectionChanged();
-            if (first) { var p = SelectedItemPosition; Phone.Ui.Post(() => { if (SelectedItemPosition == p && Count > p) SetSelection(p); }); }
+            if (first) { Delivered = -1; Phone.Ui.Post(() => { var p = SelectedItemPosition; if (p >= 0 && Count > p && Delivered != p) SetSelection(p); }); }
         }
         protected override void OnSelectionChanged()
         {
