@@ -24,7 +24,9 @@ namespace DraneLia.Library.Other
 
             if (calendar != null)
             {
-                OpenEvent(calendar);
+                // The sheets get their own copy: a copy form marks its source unsynced, which must
+                // not change the caller's list entry (a later delete would then skip the server).
+                OpenEvent(Newtonsoft.Json.JsonConvert.DeserializeObject<Calendar>(Newtonsoft.Json.JsonConvert.SerializeObject(calendar)));
             }
         }
 
