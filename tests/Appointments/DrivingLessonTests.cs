@@ -45,6 +45,7 @@ namespace Tests.Appointments
             Assert.Equal("Lena, Schmidt", Text("studentSelectButton"));
             PickDate("dateSelectButton", FreeDay);
             PickTime("timeButton", "10:00");
+            Phone.Pick("lesontypeSpinner", 1);     // Überlandfahrt
             Phone.Type("notizInput", "Kreisverkehr");
             Phone.Tap("saveButton");
             // The form stays open for the next lesson, right after this one.
@@ -61,6 +62,7 @@ namespace Tests.Appointments
             Phone.Tap("iv_event_copy");
             PickDate("dateSelectButton", FreeDay);
             PickTime("timeButton", "12:00");
+            Phone.Pick("fahrlehrerSpinner", 1);    // Jonas drives this one
             Phone.Tap("saveButton");
             Phone.Tap("closeButton");
             Sync();
@@ -68,10 +70,12 @@ namespace Tests.Appointments
             var planned = ServerTable("calendars").Single(c => (string)c["StartDateTime"] == Iso(FreeDay.AddHours(10)));
             Assert.Equal("10", (string)planned["StudentId"]);
             Assert.Equal("Kreisverkehr", (string)planned["CalendarDescript"]);
+            Assert.Equal("2", (string)planned["LogType"]);
             Assert.Equal(1, (int)planned["VehicleId"]);     // the class's only vehicle is chosen
             Assert.Equal("Autobahn A5", (string)ServerRow("calendars", "CalendarId", 701)["CalendarDescript"]);
             var copy = ServerTable("calendars").Single(c => (string)c["StartDateTime"] == Iso(FreeDay.AddHours(12)));
             Assert.Equal("12", (string)copy["StudentId"]);
+            Assert.Equal(2, (int)copy["TeacherId"]);
             Assert.NotNull(ServerRow("calendars", "CalendarId", 702));
         }
 
