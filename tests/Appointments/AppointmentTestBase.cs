@@ -81,6 +81,14 @@ namespace Tests.Appointments
             Phone.Tap(textOrId);
         }
 
+        /// <summary>Home's menu: a new appointment (the chooser).</summary>
+        protected static void NewAppointment()
+        {
+            See("tab_home");
+            Phone.Menu("action_newevent");
+            See("FahrstundeRow");
+        }
+
         /// <summary>The text of a view on the top window.</summary>
         protected static string Text(string id) => (Phone.Find(id) as Android.Widget.TextView)?.Text;
 

@@ -38,7 +38,7 @@ namespace Tests.Appointments
         public void J17_PlanEditAndCopyDrivingLessons()
         {
             StartLoggedIn();
-            Open("btn_add");
+            NewAppointment();
             Phone.Tap("FahrstundeRow");
             Phone.Tap("studentSelectButton");
             Phone.Pick("studentListView1", 0);
@@ -83,7 +83,7 @@ namespace Tests.Appointments
         public void PlanningAClash_TheVehicleOnThePhone_TheInstructorAtTheService()
         {
             StartLoggedIn();
-            Open("btn_add");
+            NewAppointment();
             Phone.Tap("FahrstundeRow");
             Phone.Tap("studentSelectButton");
             Phone.Pick("studentListView1", 1);     // Mia

@@ -54,7 +54,7 @@ namespace Tests.Appointments
         public void J16_TheChooserHandsTypeDateAndDurationToTheForm()
         {
             StartLoggedIn();
-            Open("btn_add");
+            NewAppointment();
             Assert.Equal("90", Text("selectedDurationTxt"));   // Anna's default minutes
 
             Phone.Tap("selectDateTimeText");

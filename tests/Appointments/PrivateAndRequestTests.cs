@@ -9,7 +9,7 @@ namespace Tests.Appointments
         public void J23_OtherAndPrivateAppointments_CreateBookCopyEditDelete()
         {
             StartLoggedIn();
-            Open("btn_add");
+            NewAppointment();
             Phone.Tap("SonstigesRow");
             PickDate("btnSelectDate", FreeDay);
             PickTime("btnSelectTime", "10:00");

@@ -10,7 +10,7 @@ namespace Tests.Appointments
         /// <summary>Chooser → Theoriestunde on the free day at the time, class group by position.</summary>
         static void NewTheoryLesson(string time, int classGroup = 0)
         {
-            Open("btn_add");
+            NewAppointment();
             Phone.Tap("TheoriestundeRow");
             Phone.Pick("ClasseSpinner", classGroup);
             PickDate("DateEditText", FreeDay);
