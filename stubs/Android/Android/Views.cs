@@ -222,6 +222,7 @@ namespace Android.Views
             child.ParentGroup?.RemoveView(child);
             lock (children) { if (index < 0 || index > children.Count) children.Add(child); else children.Insert(index, child); }
             child.ParentGroup = this;
+            child.LayoutParameters ??= new LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent); // Android: generateDefaultLayoutParams
             Phone.Changed();
         }
         public void AddView(View child, LayoutParams lp) { child.LayoutParameters = lp; AddView(child); }
