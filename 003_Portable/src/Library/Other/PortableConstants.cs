@@ -23,9 +23,10 @@ namespace Portable.Library.Other
         public static List<string> TestTypes => new List<string> { "Praktische Prüfung", "Theoretische Prüfung" };
 
         /// <summary>
-        /// The student log filters; the fragments switch on their lower-case text.
+        /// The student log filters; the fragments switch on their lower-case text. "Termine" is position 7, the
+        /// one StudentLogFragment offers "Bearbeiten"/"Buchen" for (they act on its calendar rows).
         /// </summary>
-        public static List<string> FilterDropdown => new List<string> { "Gesamtübersicht", "Fahrstunden", "Termine", "Zahlungen", "Theoriestunden", "Prüfungen", "Gebühren", "Notizen" };
+        public static List<string> FilterDropdown => new List<string> { "Gesamtübersicht", "Fahrstunden", "Zahlungen", "Theoriestunden", "Prüfungen", "Gebühren", "Notizen", "Termine" };
         public static List<string> FilterWBDropdown => new List<string> { "Gesamtübersicht", "Modul", "Termine", "Zahlungen", "Gebühren", "Notizen" };
 
         /// <summary>

@@ -134,8 +134,11 @@ namespace Acr.UserDialogs
         int pc;
         public int PercentComplete { get => pc; set { pc = value; Phone.Ui.Post(() => percent.Text = value + " %"); } }
         public bool IsShowing => w.IsShowing;
-        public void Show() => w.Show();
-        public void Hide() => Phone.Ui.Post(w.Close);
+        // Android shows every progress/loading dialog in one shared HUD (AndHUD.Shared): showing one replaces
+        // the one shown (so Loading().Hide() dismisses an earlier Loading().Show()).
+        static ProgressWindow shown;
+        public void Show() { var old = shown; shown = this; if (old != null && old != this) Phone.Ui.Post(old.w.Close); w.Show(); }
+        public void Hide() { if (shown == this) shown = null; Phone.Ui.Post(w.Close); }
         public void Dispose() => Hide();
     }
 
