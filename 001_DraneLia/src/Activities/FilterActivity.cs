@@ -88,10 +88,13 @@ namespace DraneLia.Activities
                     classId = DbRepository.GetInstance().ExecuteScalar<int>("SELECT ClassId FROM Schclass WHERE ClassName = ? AND ClassFWModule = ?", name, module);
                 }
 
+                // The course labels are "Name (dd.MM.yy)" (DbStudent.GetKursDist); the course with that label is filtered on.
                 int? courseId = null;
-                if (_courseSpinner.SelectedItemPosition > 0 && int.TryParse(_courses[_courseSpinner.SelectedItemPosition - 1], out var course))
+                if (_courseSpinner.SelectedItemPosition > 0)
                 {
-                    courseId = course;
+                    var label = _courses[_courseSpinner.SelectedItemPosition - 1];
+                    courseId = DbRepository.GetInstance().Table<Courses>().ToList()
+                        .FirstOrDefault(c => c.CourseStart.HasValue && c.CourseName + " (" + c.CourseStart.Value.ToString("dd.MM.yy") + ")" == label)?.CourseID;
                 }
 
                 int? payment = _paymentSpinner.SelectedItemPosition > 0 ? _payments[_paymentSpinner.SelectedItemPosition - 1] : (int?)null;

@@ -136,9 +136,10 @@ namespace Android.App
             BuildOptionsMenu();
         }
         internal virtual void ResumeFragments() { }
+        internal virtual void PauseFragments() { }
         internal void Leave()
         {
-            if (state == State.Resumed) { state = State.Paused; OnPause(); }
+            if (state == State.Resumed) { state = State.Paused; OnPause(); PauseFragments(); }
             if (state == State.Paused) { state = State.Stopped; OnStop(); }
         }
         internal void Destroy()

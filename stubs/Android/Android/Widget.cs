@@ -145,8 +145,8 @@ namespace Android.Widget
         public Bitmap Bitmap { get; private set; }
         public int ImageResource { get; private set; }
         public Android.Graphics.Drawables.Drawable Drawable { get; private set; }
-        public void SetImageBitmap(Bitmap bm) { Bitmap = bm; }
-        public void SetImageResource(int resId) { ImageResource = resId; }
+        public void SetImageBitmap(Bitmap bm) { Bitmap = bm; ImageResource = 0; } // one image at a time, as on Android
+        public void SetImageResource(int resId) { ImageResource = resId; Bitmap = null; }
         public void SetImageDrawable(Android.Graphics.Drawables.Drawable d) { Drawable = d; }
         public void SetColorFilter(Color c) { }
         public void SetScaleType(ImageViewScaleType t) { }

@@ -175,6 +175,7 @@ namespace AndroidX.Fragment.App
         AndroidX.Fragment.App.FragmentManager support;
         public AndroidX.Fragment.App.FragmentManager SupportFragmentManager => support ??= AndroidX.Fragment.App.FragmentManager.Create(this);
         internal override void ResumeFragments() => support?.ResumeAll();
+        internal override void PauseFragments() => support?.PauseAll(); // Android pauses them with their activity
         /// <summary>Back first undoes the last fragment transaction put on the back stack.</summary>
         public override void OnBackPressed()
         {
@@ -304,6 +305,7 @@ namespace AndroidX.Fragment.App
         public void PopBackStack() { if (backStack.Count > 0) { var undo = backStack.Pop(); Phone.Ui.Post(() => { foreach (var u in undo) u(); }); } }
         internal void PushBack(List<Action> undo) => backStack.Push(undo);
         internal void ResumeAll() { foreach (var f in Fragments) f.PerformResume(); }
+        internal void PauseAll() { foreach (var f in Fragments) f.PerformPause(); }
 
         internal void Add(Fragment f, int container, string tag)
         {

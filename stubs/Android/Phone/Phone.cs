@@ -219,7 +219,7 @@ namespace Android.StandIn
             });
             WaitIdle();
         }
-        /// <summary>Picks row N of a list, spinner or recycler view.</summary>
+        /// <summary>Picks row N of a list, spinner or recycler view (or taps cell N of a grid).</summary>
         public static void Pick(string listId, int row)
         {
             Ui.Run(() =>
@@ -229,6 +229,7 @@ namespace Android.StandIn
                     case AbsSpinner s: s.SetSelection(row); break;
                     case AdapterView a: a.PerformItemClick(row); break;
                     case AndroidX.RecyclerView.Widget.RecyclerView r: r.RowViews[row].Tap(); break;
+                    case GridLayout g: AllViews(g.GetChildAt(row)).First(v => v.HasClickHandler).Tap(); break; // cell N of a grid
                     default: throw new InvalidOperationException(listId + " is no list");
                 }
             });
