@@ -179,7 +179,7 @@ namespace DraneLia.Server
                     }
                 case "studentservice/writedocument":
                     if (Get("students", Arg(0)) == null) return Status(-1, "Fahrschüler nicht gefunden.");
-                    AddLog(Arg(0), F("teacher"), "", Date(F("date")), F("text"), "", "0", "", "", TypeOf("remark"), null);
+                    AddLog(Arg(0), F("teacher"), "", Date(F("date")), F("text"), "", "0", "", "", TypeOf("note"), null);
                     return Status(1);
                 case "studentservice/writepayment":
                     if (Get("students", Arg(0)) == null) return Status(-1, "Fahrschüler nicht gefunden.");

@@ -1,5 +1,6 @@
 using Android.StandIn;
 using Newtonsoft.Json.Linq;
+using Portable.Helpers;
 using Portable.ORM.Db;
 using Portable.ORM.Model;
 using Tests.App;
@@ -33,8 +34,10 @@ namespace Tests.Students
         {
             while (Phone.TopActivity is not DraneLia.MainTabPage) Phone.Back();
             Phone.Menu("tab_menu");
+            AppSettings.LastSyncIsSuccessful = false;
             Phone.Tap("SyncBtn");
-            Assert.True(Phone.WaitUntil(() => Phone.TopActivity is DraneLia.MainTabPage && Queue().Count == 0, 60000), Phone.Screen());
+            Assert.True(Phone.WaitUntil(() => AppSettings.LastSyncIsSuccessful && Queue().Count == 0, 60000), Phone.Screen());
+            if (Phone.WaitFor("Synchronisation erfolgreich.", 5000)) Phone.Tap("OK");
         }
 
         /// <summary>The upload queue on the phone.</summary>
