@@ -32,7 +32,7 @@ namespace Tests.Students
             Assert.Null(Phone.Find("Autobahnfahrt"));
             // Its minutes are taken off the class: highway 4 → 1 unit of 45 min.
             Phone.Tap("ausbildungHeaderLayout");
-            Assert.True(Phone.WaitUntil(() => Phone.Find("1/180") != null, 20000), Phone.Screen());
+            Assert.True(Phone.WaitUntil(() => ((TextView)Phone.Find("defaultLayoutElem4"))?.Text == "1/4", 20000), Phone.Screen());
 
             // "Termine" offers editing and booking; booking opens the lesson sheet.
             Phone.Tap("leistungenHeaderLayout");

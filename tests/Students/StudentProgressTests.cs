@@ -23,15 +23,15 @@ namespace Tests.Students
         {
             StartLoggedIn();
             OpenProgress(2, "Paul, Weber");
-            // Class B: 540 min base = 12 lessons of 45 min, 225 overland = 5, 180 highway = 4.
+            // Class B: 540 min base = 12 lessons of 45 min; overland 225 min = 5 of at least 5, highway 180 min = 4 of 4.
             Assert.Equal("12", Text("defaultLayoutElem7"));
-            Assert.Equal("5/225", Text("defaultLayoutElem9"));
-            Assert.Equal("4/180", Text("defaultLayoutElem4"));
+            Assert.Equal("5/5", Text("defaultLayoutElem9"));
+            Assert.Equal("4/4", Text("defaultLayoutElem4"));
             Assert.Equal("22.12.26 (1)", Text("stat_practiceText"));
 
             Phone.Pick("stat_classDropDown", 1);   // class A: 90 min base, nothing else yet
             Assert.True(Phone.WaitUntil(() => Text("defaultLayoutElem7") == "2", 20000), Phone.Screen());
-            Assert.Equal("0/225", Text("defaultLayoutElem9"));
+            Assert.Equal("0/5", Text("defaultLayoutElem9"));
         }
 
         [Fact]
