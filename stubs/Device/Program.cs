@@ -12,7 +12,7 @@ namespace DraneLia.Device
     public static class Program
     {
         const string Help = "Befehle: screen | tap <id|text> | longtap <id|text> | type <id> <text> | pick <list-id> <row> | "
-            + "menu <item-id> | back | wait <text> | push <title> <message> [<url>] | shortcut <id> | "
+            + "menu <item-id> | pull <id> | back | wait <text> | push <title> <message> [<url>] | shortcut <id> | "
             + "phone <calendar|contacts|intents|shortcuts> | quit";
 
         public static int Main(string[] args)
@@ -91,6 +91,9 @@ namespace DraneLia.Device
                     return null;
                 case "menu":
                     Phone.Menu(rest);
+                    return null;
+                case "pull":
+                    Phone.Pull(rest);
                     return null;
                 case "back":
                     Phone.Back();
