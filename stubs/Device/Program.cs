@@ -12,7 +12,7 @@ namespace DraneLia.Device
     public static class Program
     {
         const string Help = "Befehle: screen | tap <id|text> | longtap <id|text> | type <id> <text> | pick <list-id> <row> | "
-            + "menu <item-id> | slot <weekView-id> <dd.MM.yyyy [HH:mm]> | back | wait <text> | push <title> <message> [<url>] | shortcut <id> | "
+            + "menu <item-id> | slot <weekView-id> <dd.MM.yyyy [HH:mm]> | pull <id> | back | wait <text> | push <title> <message> [<url>] | shortcut <id> | "
             + "phone <calendar|contacts|intents|shortcuts> | quit";
 
         public static int Main(string[] args)
@@ -96,6 +96,9 @@ namespace DraneLia.Device
                     var slot = rest.Split(' ', 2);
                     var at = DateTime.Parse(slot[1], new System.Globalization.CultureInfo("de-DE"));
                     Phone.Slot(slot[0], at, !slot[1].Contains(':'));
+                    return null;
+                case "pull":
+                    Phone.Pull(rest);
                     return null;
                 case "back":
                     Phone.Back();
