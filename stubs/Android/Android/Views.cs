@@ -324,6 +324,7 @@ namespace Android.Views
                 return root;
             }
             var view = Create(xml);
+            if (root != null) view.LayoutParameters ??= LayoutParamsOf(xml);
             if (attach && root != null) root.AddView(view);
             if (view is ViewGroup g) foreach (var c in xml.Elements()) AddChild(g, c);
             return view;
@@ -344,8 +345,22 @@ namespace Android.Views
                 case "requestFocus": case "tag": return;
             }
             var child = Create(c);
+            child.LayoutParameters ??= LayoutParamsOf(c);
             parent.AddView(child);
             if (child is ViewGroup g) foreach (var cc in c.Elements()) AddChild(g, cc);
+        }
+
+        /// <summary>Android gives a view inflated into a parent the layout params of its layout_width/layout_height.</summary>
+        static ViewGroup.MarginLayoutParams LayoutParamsOf(XElement xml)
+        {
+            static int Size(string v) => v switch
+            {
+                null or "wrap_content" => ViewGroup.LayoutParams.WrapContent,
+                "match_parent" or "fill_parent" => ViewGroup.LayoutParams.MatchParent,
+                _ => float.TryParse(new string(v.TakeWhile(ch => char.IsDigit(ch) || ch == '.').ToArray()), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var n)
+                    ? (int)(v.EndsWith("px") ? n : n * DisplayMetrics.Screen.Density) : ViewGroup.LayoutParams.WrapContent,
+            };
+            return new ViewGroup.MarginLayoutParams(Size((string)xml.Attribute(Res.AndroidNs + "layout_width")), Size((string)xml.Attribute(Res.AndroidNs + "layout_height")));
         }
 
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
