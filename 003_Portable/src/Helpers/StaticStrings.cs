@@ -61,7 +61,8 @@ namespace Portable.Helpers
         ExternalLink = 1,
         Information = 2,
         Notification = Information,
-        FSM = 3,
+        // The bell list opens an FSM entry's link: the entries OneSignalWrapper stores with a link.
+        FSM = ExternalLink,
     }
 
     /// <summary>

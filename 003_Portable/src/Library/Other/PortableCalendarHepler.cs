@@ -44,7 +44,8 @@ namespace Portable.Library.Other
             try
             {
                 var calendar = await GetAppCalendarAsync(true);
-                var existing = string.IsNullOrEmpty(cal.ExternaCalendarlID) ? null : await CrossCalendars.Current.GetEventByIdAsync(cal.ExternaCalendarlID);
+                var externalId = ExternalIdOf(cal);
+                var existing = string.IsNullOrEmpty(externalId) ? null : await CrossCalendars.Current.GetEventByIdAsync(externalId);
                 var nativeEvent = new NativeEvent
                 {
                     ExternalID = existing?.ExternalID,
@@ -75,17 +76,25 @@ namespace Portable.Library.Other
             }
         }
 
+        /// <summary>
+        /// The entry's phone event id; a download rewrites the Calendar table without it (a sync
+        /// that skips the calendar sync), so then the mapping of the same entry and start gives it.
+        /// </summary>
+        static string ExternalIdOf(Calendar cal) => !string.IsNullOrEmpty(cal.ExternaCalendarlID) ? cal.ExternaCalendarlID
+            : DbNativeCalendar.GetCalendarFL(0).FirstOrDefault(m => m.CalendarId == cal.CalendarId && m.Start == cal.StartDateTime)?.ExternaCalendarlID;
+
         public static async Task DeleteEventAsync(Calendar cal)
         {
-            if (string.IsNullOrEmpty(cal?.ExternaCalendarlID))
+            var externalId = cal == null ? null : ExternalIdOf(cal);
+            if (string.IsNullOrEmpty(externalId))
                 return;
             try
             {
                 var calendar = await GetAppCalendarAsync(false);
-                var nativeEvent = await CrossCalendars.Current.GetEventByIdAsync(cal.ExternaCalendarlID);
+                var nativeEvent = await CrossCalendars.Current.GetEventByIdAsync(externalId);
                 if (calendar != null && nativeEvent != null)
                     await CrossCalendars.Current.DeleteEventAsync(calendar, nativeEvent);
-                DbNativeCalendar.DeleteByExternalId(cal.ExternaCalendarlID);
+                DbNativeCalendar.DeleteByExternalId(externalId);
             }
             catch (Exception ex)
             {
