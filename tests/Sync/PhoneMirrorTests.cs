@@ -36,6 +36,7 @@ namespace Tests.Sync
             Assert.Contains("Privat", PhoneEvents());
 
             // A sync from the queue screen's menu downloads again without the calendar sync.
+            See("syncronizationFailbtn");
             Phone.Tap("syncronizationFailbtn");
             Phone.Menu("remove_failed_uploads");
             See("Synchronisation erfolgreich.");
@@ -88,6 +89,7 @@ namespace Tests.Sync
             Assert.Contains(Phone.Contacts(), c => c.Contains("Lena Schmidt") && c.Contains("0151 2345678"));
             Assert.Empty(PhoneCalendars.Load().Events);
 
+            See("removeContactsBtn");
             Phone.Tap("removeContactsBtn");
             Assert.True(Phone.WaitUntil(() => Phone.Contacts().Count == 0, 30000), string.Join("\n", Phone.Contacts()));
         }

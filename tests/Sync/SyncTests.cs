@@ -69,6 +69,7 @@ namespace Tests.Sync
             Assert.True(Phone.WaitUntil(() => Phone.TopActivity is DraneLia.MainTabPage), Phone.Screen());
 
             OpenMenu("SettingsBtn");
+            See("syncronizationFailbtn");
             Phone.Tap("syncronizationFailbtn");
             See("Fehlges. (1)");
             Phone.Pick("failed_uploads_list", 0); // the "Sync-Zeit" header: no actions
@@ -106,6 +107,7 @@ namespace Tests.Sync
             // The office moves the clashing appointment away; the teacher sends everything again.
             EditServer(d => ((JArray)d["tables"]["calendars"]).First(c => (string)c["CalendarTitle"] == "Privat").Remove());
             OpenMenu("SettingsBtn");
+            See("syncronizationFailbtn");
             Phone.Tap("syncronizationFailbtn");
             See("Fehlges. (1)");
             Phone.Menu("remove_failed_uploads");
