@@ -120,5 +120,40 @@ namespace Tests.Sync
             Assert.Empty(DbToUpload.GetAll());
             Assert.True(ServerHas(ServerTable("calendars"), "Arzttermin"));
         }
+        [Fact]
+        public void OfflineOrMaintenanceKeepsTheQueue()
+        {
+            StartLoggedIn();
+            QueueAppointment("Arzttermin", At(4, 16));
+            Network.Connected = false;
+            try
+            {
+                OpenMenu("SyncBtn");
+                See("Bitte prüfen Sie Ihre Internetverbindung und versuchen Sie es erneut.");
+                Phone.Tap("OK");
+            }
+            finally { Network.Connected = true; }
+
+            EditServer(d => d["maintenance"] = true);
+            Phone.Menu("reset_failed_uploads");
+            See("Wir führen derzeit einige notwendige Wartungsarbeiten durch. Bitte versuchen Sie es später noch einmal.");
+            Assert.Single(DbToUpload.GetAllUploads());
+            Assert.False(ServerHas((JArray)ServerData["tables"]["calendars"], "Arzttermin"));
+        }
+
+        [Fact]
+        public void ArchivedTeacherIsLoggedOutByTheSync()
+        {
+            StartLoggedIn();
+            EditServer(d => d["tables"]["teachers"][0]["teacher_isarchived"] = 1);
+
+            OpenMenu("SyncBtn");
+            See("Sie können diese App nicht verwenden, da Ihr Benutzer archiviert wurde.");
+            Phone.Tap("OK");
+            Assert.True(Phone.WaitUntil(() => Phone.TopActivity is DraneLia.Activities.LoginActivity, 30000), Phone.Screen());
+            Assert.Null(DbTeacher.GetCurrenTeacher());
+            Assert.Empty(Phone.Shortcuts);
+            Assert.Equal(string.Empty, AppSettings.UserPassword);
+        }
     }
 }

@@ -130,7 +130,7 @@ namespace Acr.UserDialogs
             percent = new TextView(w.ContentView.Context) { IdName = "percent", Text = deterministic ? "0 %" : "…" };
             w.AddView(percent);
         }
-        public string Title { get => w.Title; set { w.Title = value; Phone.Changed(); } }
+        public string Title { get => w.Title; set { w.Title = value; Phone.Ui.Post(() => { if (w.ContentView is ViewGroup g && g.GetChildAt(0) is TextView t && t.IdName == "title") t.Text = value; }); Phone.Changed(); } }
         int pc;
         public int PercentComplete { get => pc; set { pc = value; Phone.Ui.Post(() => percent.Text = value + " %"); } }
         public bool IsShowing => w.IsShowing;
