@@ -54,7 +54,9 @@ namespace Android.Views
         public View(Context context) { Context = context; }
         public View(Context context, IAttributeSet attrs) : this(context) { ApplyAttributes(attrs); }
         public View(Context context, IAttributeSet attrs, int defStyle) : this(context, attrs) { }
-        protected View(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+        protected View(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { bound = true; }
+        /// <summary>A library's view bound from Java: its Java side may draw it (IJavaSideView).</summary>
+        readonly bool bound;
 
         public Context Context { get; internal set; }
         public int Id { get; set; }
@@ -188,6 +190,7 @@ namespace Android.Views
         /// <summary>One line for the screen dump, or null for plain layout containers.</summary>
         public virtual string Describe()
         {
+            if (bound && Java.Interop.JavaSide.TargetOf(Handle) is IJavaSideView js) return js.Describe(this);
             var state = State();
             if (IdName == null && state == "" && !HasClickHandler) return null;
             return (IdName ?? "-") + " " + GetType().Name + state + (HasClickHandler ? " (tap)" : "");
@@ -222,7 +225,16 @@ namespace Android.Views
             child.ParentGroup?.RemoveView(child);
             lock (children) { if (index < 0 || index > children.Count) children.Add(child); else children.Insert(index, child); }
             child.ParentGroup = this;
+            child.LayoutParameters ??= GenerateLayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent);
             Phone.Changed();
+        }
+        /// <summary>Android's generateLayoutParams: the nearest LayoutParams class of this container.</summary>
+        internal LayoutParams GenerateLayoutParams(int width, int height)
+        {
+            for (var t = GetType(); t != null; t = t.BaseType)
+                if (t.GetNestedType("LayoutParams")?.GetConstructor(new[] { typeof(int), typeof(int) }) is System.Reflection.ConstructorInfo c)
+                    return (LayoutParams)c.Invoke(new object[] { width, height });
+            return new LayoutParams(width, height);
         }
         public void AddView(View child, LayoutParams lp) { child.LayoutParameters = lp; AddView(child); }
         public void AddView(View child, int index, LayoutParams lp) { child.LayoutParameters = lp; AddView(child, index); }
@@ -324,7 +336,7 @@ namespace Android.Views
                 return root;
             }
             var view = Create(xml);
-            if (root != null) view.LayoutParameters ??= LayoutParamsOf(xml);
+            if (root != null) view.LayoutParameters = Params(root, xml);
             if (attach && root != null) root.AddView(view);
             if (view is ViewGroup g) foreach (var c in xml.Elements()) AddChild(g, c);
             return view;
@@ -345,22 +357,29 @@ namespace Android.Views
                 case "requestFocus": case "tag": return;
             }
             var child = Create(c);
-            child.LayoutParameters ??= LayoutParamsOf(c);
+            child.LayoutParameters = Params(parent, c);
             parent.AddView(child);
+            child.LayoutParameters ??= new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent); // Android gives views inflated into a parent layout params
             if (child is ViewGroup g) foreach (var cc in c.Elements()) AddChild(g, cc);
         }
 
-        /// <summary>Android gives a view inflated into a parent the layout params of its layout_width/layout_height.</summary>
-        static ViewGroup.MarginLayoutParams LayoutParamsOf(XElement xml)
+        /// <summary>A view inflated into a parent gets the parent's LayoutParams from layout_width/layout_height.</summary>
+        static ViewGroup.LayoutParams Params(ViewGroup parent, XElement xml)
         {
-            static int Size(string v) => v switch
+            var a = new AttributeSet(xml);
+            return parent.GenerateLayoutParams(Dimension(a.Get("layout_width")), Dimension(a.Get("layout_height")));
+        }
+        static int Dimension(string value)
+        {
+            switch (value)
             {
-                null or "wrap_content" => ViewGroup.LayoutParams.WrapContent,
-                "match_parent" or "fill_parent" => ViewGroup.LayoutParams.MatchParent,
-                _ => float.TryParse(new string(v.TakeWhile(ch => char.IsDigit(ch) || ch == '.').ToArray()), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var n)
-                    ? (int)(v.EndsWith("px") ? n : n * DisplayMetrics.Screen.Density) : ViewGroup.LayoutParams.WrapContent,
-            };
-            return new ViewGroup.MarginLayoutParams(Size((string)xml.Attribute(Res.AndroidNs + "layout_width")), Size((string)xml.Attribute(Res.AndroidNs + "layout_height")));
+                case "match_parent": case "fill_parent": return ViewGroup.LayoutParams.MatchParent;
+                case null: case "wrap_content": return ViewGroup.LayoutParams.WrapContent;
+            }
+            var m = System.Text.RegularExpressions.Regex.Match(value, @"^([\d.]+)(dp|dip|sp|px)$");
+            if (!m.Success) return ViewGroup.LayoutParams.WrapContent;
+            var n = float.Parse(m.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
+            return (int)(m.Groups[2].Value == "px" ? n : n * Android.Util.DisplayMetrics.Screen.Density);
         }
 
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);

@@ -61,6 +61,9 @@ namespace Android.StandIn
     /// <summary>A view the user can type into (text fields, search views, date and time pickers).</summary>
     public interface ITypeable { void TypeText(string text); }
 
+    /// <summary>A view drawn by a library's Java side (the week view): it says what it shows and takes a tap at a date and time.</summary>
+    public interface IJavaSideView { string Describe(View peer); void TapAt(View peer, DateTime at, bool allDay); }
+
     /// <summary>Something shown over the activity: a dialog, a bottom sheet, a toast-like window.</summary>
     public interface IPhoneWindow
     {
@@ -108,9 +111,11 @@ namespace Android.StandIn
             AppAssembly = app;
             var launcher = app.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true && typeof(Activity).IsAssignableFrom(t))
                 ?? throw new InvalidOperationException("no launcher activity");
+            lock (gate) { launcherType = launcher; launched = null; }
             Ui.Run(() => Application.StartActivity(new Intent(Application, launcher).AddFlags(ActivityFlags.NewTask)));
             WaitIdle();
-            return TopActivity;
+            // The launcher activity itself, even when it has already routed on (and, NoHistory, is gone).
+            lock (gate) return launched ?? TopActivity;
         }
 
         /// <summary>Starts an activity of the app with string extras (as another screen or the launcher would).</summary>
@@ -151,7 +156,9 @@ namespace Android.StandIn
         }
         public static View TopView => TopWindow switch { IPhoneWindow w => w.ContentView, Activity a => a.Window.DecorView, _ => null };
 
-        internal static void Push(Activity a) { lock (gate) Activities.Add(a); }
+        static Type launcherType;
+        static Activity launched;
+        internal static void Push(Activity a) { lock (gate) { Activities.Add(a); if (a.GetType() == launcherType) launched = a; } }
         internal static void Remove(Activity a) { lock (gate) { Activities.Remove(a); Windows.RemoveAll(w => w is Dialog d && d.Owner == a); } }
         internal static void Show(IPhoneWindow w) { lock (gate) { Windows.Remove(w); Windows.Add(w); } Changed(); }
         internal static void Hide(IPhoneWindow w) { lock (gate) Windows.Remove(w); Changed(); }
@@ -264,6 +271,12 @@ namespace Android.StandIn
         public static bool OpenShortcut(string id) => Android.Content.PM.ShortcutManager.Instance.Open(id);
         /// <summary>Pulls a swipe-refresh view down.</summary>
         public static void Pull(string id) { Ui.Run(() => ((AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout)Need(id)).Pull()); WaitIdle(); }
+        /// <summary>Taps a week view at a day and time (swiped to first when not shown): the event there, else the empty slot; allDay taps the day's all-day row.</summary>
+        public static void Slot(string viewId, DateTime at, bool allDay = false)
+        {
+            Ui.Run(() => { var v = Need(viewId); (Java.Interop.JavaSide.TargetOf(v.Handle) as IJavaSideView ?? throw new InvalidOperationException(viewId + " has no time slots")).TapAt(v, at, allDay); });
+            WaitIdle();
+        }
         public static IList<Exception> Crashes { get { lock (Ui.Errors) return Ui.Errors.ToList(); } }
 
         // ---- describing ----
