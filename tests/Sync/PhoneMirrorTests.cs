@@ -45,8 +45,8 @@ namespace Tests.Sync
 
             // An appointment saved in the app goes onto the phone; a deleted one leaves it.
             Phone.Menu("tab_home");
-            See("btn_add");
-            Phone.Tap("btn_add");
+            See("Privat • Zahnarzt");
+            Phone.Menu("action_newevent");
             Phone.Tap("PrivatRow");
             Phone.Type("ziel", "Arzttermin");
             Phone.Tap("btnSave");
