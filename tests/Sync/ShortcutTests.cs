@@ -30,6 +30,9 @@ namespace Tests.Sync
             var main = Assert.IsType<DraneLia.MainTabPage>(Phone.TopActivity);
             Assert.Equal(DraneLia.Resource.Id.tab_calendar,
                 Phone.Ui.Run(() => main.FindViewById<BottomNavigationView>(DraneLia.Resource.Id.tabbar).SelectedItemId));
+            if (Phone.WaitFor("Ein neues Update ist verfügbar!", 10000))
+                Phone.Tap("Nein");
+            See("weekView");
         }
     }
 }
