@@ -50,6 +50,10 @@ namespace Tests.Sync
             Phone.Tap("PrivatRow");
             Phone.Type("ziel", "Arzttermin");
             Phone.Tap("btnSave");
+            // Outside the teacher's working hours (it depends on the day the test runs) the app asks first.
+            Assert.True(Phone.WaitUntil(() => Phone.Find("Fortfahren") != null || PhoneEvents().Contains("Arzttermin"), 30000), Phone.Screen());
+            if (Phone.Find("Fortfahren") != null)
+                Phone.Tap("Fortfahren");
             Assert.True(Phone.WaitUntil(() => PhoneEvents().Contains("Arzttermin"), 30000), string.Join("\n", PhoneEvents()));
             See("Privat • Zahnarzt");
             Phone.Tap("Privat • Zahnarzt");
