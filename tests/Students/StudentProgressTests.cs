@@ -47,15 +47,18 @@ namespace Tests.Students
             See("Ausbildung bestätigen!");
             Assert.Empty(Queue());
 
+            int firstId = 0;
             for (int i = 0; i < 2; i++)
             {
                 Phone.Tap("stats_signButton");
                 Phone.Type("signaturePad", "sign");
                 Phone.Back();
                 See("bestätigt!");
+                // The second signature replaces the first in the queue.
+                Assert.True(Phone.WaitUntil(() => Queue().Count(q => q.Function == "uploadsignature") == 1
+                    && Queue().Single(q => q.Function == "uploadsignature").Id != firstId), Phone.Screen());
+                firstId = Queue().Single(q => q.Function == "uploadsignature").Id;
             }
-            // The second signature replaces the first in the queue.
-            Assert.True(Phone.WaitUntil(() => Queue().Count(q => q.Function == "uploadsignature") == 1), Phone.Screen());
             var local = DbRepository.GetInstance().Find<StudentClass>(101);
             Assert.NotNull(local.SignatureImage);
             Assert.NotNull(local.SignatureDate);

@@ -36,7 +36,7 @@ namespace Tests.Students
             Phone.Menu("tab_menu");
             AppSettings.LastSyncIsSuccessful = false;
             Phone.Tap("SyncBtn");
-            Assert.True(Phone.WaitUntil(() => AppSettings.LastSyncIsSuccessful && Queue().Count == 0, 60000), Phone.Screen());
+            Assert.True(Phone.WaitUntil(() => AppSettings.LastSyncIsSuccessful && Queue().Count == 0, 60000), AppSettings.LastSyncIsSuccessful + " " + string.Join(", ", Queue().Select(q => q.Controller + "/" + q.Function + " " + q.IsFailed + " " + q.ErrorMessage)) + "\n" + Phone.Screen());
             if (Phone.WaitFor("Synchronisation erfolgreich.", 5000)) Phone.Tap("OK");
         }
 
