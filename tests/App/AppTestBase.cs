@@ -1,5 +1,7 @@
 using Android.StandIn;
 using DraneLia.Server;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Portable.Helpers;
 using Portable.ORM.Db;
 using Xunit;
@@ -39,6 +41,24 @@ namespace Tests.App
             Environment.SetEnvironmentVariable("HOME", oldHome);
             try { Directory.Delete(Dir, true); } catch (IOException) { }
         }
+
+        /// <summary>The school's data as the web service stores it now (dates kept as text).</summary>
+        protected JObject ServerData()
+        {
+            using var reader = new JsonTextReader(new StringReader(File.ReadAllText(Server.School.DataFile))) { DateParseHandling = DateParseHandling.None };
+            return JObject.Load(reader);
+        }
+
+        /// <summary>Changes the stored data, as the school's office would; the service reads it again.</summary>
+        protected void EditServer(Action<JObject> edit)
+        {
+            var data = ServerData();
+            edit(data);
+            File.WriteAllText(Server.School.DataFile, data.ToString());
+        }
+
+        /// <summary>The rows the web service holds in a table now.</summary>
+        protected JArray ServerTable(string table) => (JArray)ServerData()["tables"][table];
 
         /// <summary>Starts the launcher activity and waits until it has routed on.</summary>
         protected static void Launch()

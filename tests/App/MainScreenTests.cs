@@ -76,7 +76,7 @@ namespace Tests.App
         {
             StartLoggedIn();
             Assert.False(Shown("btn_need_sync"));
-            SchoolData.Edit(Server, d => d["maintenance"] = true);
+            EditServer(d => d["maintenance"] = true);
             Phone.Menu("tab_menu");
             Phone.Tap("SyncBtn");
             See("Wartungsmodus", 60000);
@@ -87,7 +87,7 @@ namespace Tests.App
             AppSettings.LastSyncIsSuccessful = false;
             Phone.Menu("tab_home");
             See("btn_need_sync");
-            SchoolData.Edit(Server, d =>
+            EditServer(d =>
             {
                 d["maintenance"] = false;
                 d["tables"]["calendars"][3]["CalendarDescript"] = "Zahnarzt verschoben";
@@ -118,7 +118,7 @@ namespace Tests.App
             Phone.Tap("LogoutBtn");
             Phone.Tap("Ja");
             Assert.True(Phone.WaitUntil(() => Phone.TopActivity is DraneLia.Activities.LoginActivity, 60000), Phone.Screen());
-            Assert.DoesNotContain(SchoolData.Read(Server)["tables"]["calendars"], c => (int)c["CalendarId"] == 703);
+            Assert.DoesNotContain(ServerTable("calendars"), c => (int)c["CalendarId"] == 703);
             Assert.Equal(string.Empty, AppSettings.ApiKeyFl);
             Assert.Equal(string.Empty, AppSettings.UserName);
             Assert.Empty(DbTeacher.GetAllTeachers() ?? new());
@@ -127,7 +127,7 @@ namespace Tests.App
         [Fact]
         public void HelpOpensTheAddressTheServerGivesAndNeedsItOnceOnline()
         {
-            SchoolData.Edit(Server, d => d["settings"]["url_help"] = "https://hilfe.fahrschule-sonnenschein.example/neu");
+            EditServer(d => d["settings"]["url_help"] = "https://hilfe.fahrschule-sonnenschein.example/neu");
             StartLoggedIn();
             Phone.Menu("tab_menu");
             Network.Connected = false;

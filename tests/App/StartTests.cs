@@ -8,7 +8,6 @@ namespace Tests.App
 {
     public class StartTests : AppTestBase
     {
-        void EditServer(Action<JObject> edit) => SchoolData.Edit(Server, edit);
 
         /// <summary>Starts the launcher once more, as after the app was closed.</summary>
         static void Relaunch()

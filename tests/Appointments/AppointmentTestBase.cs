@@ -16,25 +16,6 @@ namespace Tests.Appointments
         protected static readonly DateTime FreeDay = Enumerable.Range(6, 7).Select(d => DateTime.Today.AddDays(d))
             .First(d => d.DayOfWeek != DayOfWeek.Saturday && d.DayOfWeek != DayOfWeek.Sunday);
 
-        protected string ServerFile => Path.Combine(Dir, "server", "school.json");
-
-        /// <summary>The web service's stored data as it is now.</summary>
-        protected JObject ServerData()
-        {
-            using var reader = new JsonTextReader(new StringReader(File.ReadAllText(ServerFile))) { DateParseHandling = DateParseHandling.None };
-            return JObject.Load(reader);
-        }
-
-        /// <summary>Changes the web service's data, as the school office would.</summary>
-        protected void EditServer(Action<JObject> edit)
-        {
-            var data = ServerData();
-            edit(data);
-            File.WriteAllText(ServerFile, data.ToString());
-        }
-
-        protected JArray ServerTable(string table) => (JArray)ServerData()["tables"][table];
-
         protected JObject ServerRow(string table, string idField, int id) =>
             ServerTable(table).OfType<JObject>().FirstOrDefault(r => (int?)r[idField] == id);
 

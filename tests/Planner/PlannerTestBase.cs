@@ -11,10 +11,8 @@ namespace Tests.Planner
     /// </summary>
     public abstract class PlannerTestBase : AppTestBase
     {
-        string DataFile => Path.Combine(Dir, "server", "school.json");
-
         /// <summary>The rows the web service holds in a table now.</summary>
-        protected JArray ServerRows(string table) => (JArray)JObject.Parse(File.ReadAllText(DataFile))["tables"][table];
+        protected JArray ServerRows(string table) => ServerTable(table);
 
         /// <summary>The server row of a table with the given id (first property).</summary>
         protected JObject ServerRow(string table, int id) =>
@@ -23,9 +21,7 @@ namespace Tests.Planner
         /// <summary>Changes the stored school (before the app downloads it).</summary>
         protected void EditSchool(string table, int id, Action<JObject> change)
         {
-            var data = JObject.Parse(File.ReadAllText(DataFile));
-            change(((JArray)data["tables"][table]).OfType<JObject>().First(r => (int)r.Properties().First().Value == id));
-            File.WriteAllText(DataFile, data.ToString());
+            EditServer(data => change(((JArray)data["tables"][table]).OfType<JObject>().First(r => (int)r.Properties().First().Value == id)));
         }
 
         /// <summary>Menü → Synchronisieren, as the user syncs the upload queue.</summary>

@@ -44,15 +44,7 @@ namespace Tests.Students
         protected static List<ToUpload> Queue() => DbRepository.GetInstance().Table<ToUpload>().ToList();
 
         /// <summary>The rows of a table of the web service's stored data.</summary>
-        protected List<JObject> ServerRows(string table) =>
-            JObject.Parse(File.ReadAllText(Server.School.DataFile))["tables"][table].OfType<JObject>().ToList();
+        protected List<JObject> ServerRows(string table) => ServerTable(table).OfType<JObject>().ToList();
 
-        /// <summary>Changes the web service's stored data (it reads the file again on the next call).</summary>
-        protected void EditServer(Action<JObject> change)
-        {
-            var data = JObject.Parse(File.ReadAllText(Server.School.DataFile));
-            change(data);
-            File.WriteAllText(Server.School.DataFile, data.ToString());
-        }
     }
 }

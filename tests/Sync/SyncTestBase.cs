@@ -11,19 +11,6 @@ namespace Tests.Sync
     /// <summary>What the jobs of the Menü tab share: the server's stored data, the upload queue, the menu buttons.</summary>
     public abstract class SyncTestBase : AppTestBase
     {
-        /// <summary>The school's data as the web service stores it.</summary>
-        protected JObject ServerData => JObject.Parse(File.ReadAllText(Server.School.DataFile));
-
-        /// <summary>Changes the stored data (as the school's office would); the service reads it again.</summary>
-        protected void EditServer(Action<JObject> change)
-        {
-            var data = ServerData;
-            change(data);
-            File.WriteAllText(Server.School.DataFile, data.ToString());
-        }
-
-        protected JArray ServerTable(string name) => (JArray)ServerData["tables"][name];
-
         /// <summary>A private appointment the app queued offline (as PrivateSonstigeFragment does).</summary>
         protected static ToUpload QueueAppointment(string text, DateTime start, int minutes = 60)
         {

@@ -138,7 +138,7 @@ namespace Tests.Sync
             Phone.Menu("reset_failed_uploads");
             See("Wir führen derzeit einige notwendige Wartungsarbeiten durch. Bitte versuchen Sie es später noch einmal.");
             Assert.Single(DbToUpload.GetAllUploads());
-            Assert.False(ServerHas((JArray)ServerData["tables"]["calendars"], "Arzttermin"));
+            Assert.False(ServerHas(ServerTable("calendars"), "Arzttermin"));
         }
 
         [Fact]
