@@ -90,8 +90,10 @@ namespace Android.StandIn
         /// <summary>Answer to runtime permission requests (the user's choice).</summary>
         public static bool GrantPermissions { get; set; } = true;
         public static readonly HashSet<string> GrantedPermissions = new HashSet<string>();
-        public static string PackageName { get; set; } = "com.dranelia.app";
-        public static string VersionName { get; set; } = "1.0.0";
+        /// <summary>The installed app's package name and version, from its manifest.</summary>
+        static readonly System.Xml.Linq.XElement Manifest = System.Xml.Linq.XElement.Load(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml"));
+        public static string PackageName { get; set; } = (string)Manifest.Attribute("package");
+        public static string VersionName { get; set; } = (string)Manifest.Attribute(Res.AndroidNs + "versionName");
         public static Assembly AppAssembly { get; set; }
         /// <summary>The phone's data folder (Environment Personal; made when missing, since .NET
         /// returns an empty path for a Personal folder that does not exist).</summary>
