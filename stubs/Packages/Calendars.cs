@@ -16,8 +16,6 @@ namespace Plugin.Calendars.Abstractions
         public string ExternalID { get; set; }
         public string Name { get; set; }
         public string Color { get; set; }
-        public bool CanEditCalendar { get; set; } = true;
-        public bool CanEditEvents { get; set; } = true;
     }
 
     public class CalendarEvent

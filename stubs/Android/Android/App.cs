@@ -23,7 +23,6 @@ namespace Android.App
         public string Label { get; set; } public string Theme { get; set; } public string Icon { get; set; } public string RoundIcon { get; set; }
         public string Name { get; set; } public bool MainLauncher { get; set; } public bool NoHistory { get; set; } public bool Exported { get; set; }
         public ScreenOrientation ScreenOrientation { get; set; } public ConfigChanges ConfigurationChanges { get; set; } public LaunchMode LaunchMode { get; set; }
-        public bool AlwaysRetainTaskState { get; set; } public bool ExcludeFromRecents { get; set; } public string ParentActivity { get; set; }
     }
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ServiceAttribute : Attribute { public string Name { get; set; } public bool Exported { get; set; } public bool Enabled { get; set; } = true; }
@@ -91,7 +90,6 @@ namespace Android.App
 
         public Intent Intent { get; set; }
         public bool IsFinishing { get; private set; }
-        public bool IsDestroyed => state == State.Destroyed;
         public bool IsResumed => state == State.Resumed;
         public string Title { get; set; }
         public ScreenOrientation RequestedOrientation { get; set; }
@@ -101,7 +99,6 @@ namespace Android.App
         public LayoutInflater LayoutInflater => LayoutInflater.From(this);
         public Application Application => Phone.Application;
         public FragmentManager FragmentManager { get; } = new FragmentManager();
-        public View CurrentFocus => Phone.AllViews(window.DecorView).FirstOrDefault(v => v.IsFocused);
         internal bool NoHistory => GetType().GetCustomAttribute<ActivityAttribute>()?.NoHistory == true;
         /// <summary>The options menu as built by OnCreateOptionsMenu.</summary>
         public IEnumerable<string> MenuItems => optionsMenu.All.Where(m => m.IsVisible).Select(m => m.ToString())
@@ -170,7 +167,6 @@ namespace Android.App
         public virtual bool OnPrepareOptionsMenu(IMenu menu) => true;
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults) { }
-        public virtual void OnWindowFocusChanged(bool hasFocus) { }
 
         // ---- content ----
         public virtual void SetContentView(int layoutResID) { SetContentView(LayoutInflater.From(this).Inflate(layoutResID, null)); }
@@ -236,9 +232,7 @@ namespace Android.App
             }
             if (Phone.Ui.IsCurrent) Phone.Ui.Post(Run); else Phone.Ui.Post(Run);
         }
-        public void FinishAffinity() { foreach (var a in Phone.Activities.ToList()) a.Finish(); }
         internal virtual void DeliverResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
-        public void MoveTaskToBack(bool nonRoot) { }
 
         // ---- permissions ----
         /// <summary>Asks the user; the answer is Phone.GrantPermissions and arrives in OnRequestPermissionsResult.</summary>
@@ -255,7 +249,6 @@ namespace Android.App
     {
         static readonly Dictionary<Type, Service> running = new Dictionary<Type, Service>();
         protected Service() : base(null) { }
-        public static IReadOnlyCollection<Type> Running { get { lock (running) return running.Keys.ToList(); } }
         internal static ComponentName Start(Context from, Intent intent)
         {
             Phone.Ui.Post(() =>
@@ -305,7 +298,6 @@ namespace Android.App
         public T FindViewById<T>(int id) where T : View => (T)window.DecorView.FindViewById(id);
         public void SetOnKeyListener(IDialogInterfaceOnKeyListener l) { keyListener = l; }
         public void SetCancelable(bool flag) { Cancelable = flag; }
-        public void SetCanceledOnTouchOutside(bool flag) { }
         public event EventHandler DismissEvent;
         public event EventHandler CancelEvent;
         public event EventHandler ShowEvent;
@@ -351,8 +343,6 @@ namespace Android.App
         internal readonly Dictionary<int, (string Text, EventHandler<DialogClickEventArgs> Handler)> Buttons = new Dictionary<int, (string, EventHandler<DialogClickEventArgs>)>();
         public override string Title => AlertTitle ?? Message;
         public void SetMessage(string message) { Message = message; if (IsBuilt) Build(); }
-        public void SetButton(int which, string text, EventHandler<DialogClickEventArgs> handler) { Buttons[which] = (text, handler); }
-        public Button GetButton(int which) => Phone.AllViews(Window.DecorView).OfType<Button>().FirstOrDefault(b => b.IdName == "button" + (-which));
         public ListView ListView => Phone.AllViews(Window.DecorView).OfType<ListView>().FirstOrDefault();
         bool IsBuilt;
         public override void Show() { if (!IsBuilt && HasSpec) Build(); base.Show(); }
@@ -403,7 +393,6 @@ namespace Android.App
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { d.Buttons[DialogButtons.Positive] = (text, handler); return this; }
             public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { d.Buttons[DialogButtons.Negative] = (text, handler); return this; }
             public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { d.Buttons[DialogButtons.Neutral] = (text, handler); return this; }
-            public Builder SetOnDismissListener(IDialogInterfaceOnDismissListener l) { d.DismissEvent += (s, e) => l.OnDismiss(d); return this; }
             public AlertDialog Create() { d.Build(); return d; }
             public AlertDialog Show() { var x = Create(); x.Show(); return x; }
         }
@@ -435,13 +424,6 @@ namespace Android.App
             Buttons[DialogButtons.Positive] = ("OK", (s, e) => listener?.OnTimeSet(picker, picker.Hour, picker.Minute));
         }
         public interface IOnTimeSetListener : IJavaObject { void OnTimeSet(TimePicker view, int hourOfDay, int minute); }
-    }
-    public class ProgressDialog : AlertDialog
-    {
-        public ProgressDialog(Context context) : base(context) { }
-        public new void SetMessage(string m) => base.SetMessage(m);
-        public int Progress { get; set; }
-        public static ProgressDialog Show(Context c, string title, string message) { var d = new ProgressDialog(c) { AlertTitle = title, Message = message }; d.Show(); return d; }
     }
 
     /// <summary>The framework (non-AndroidX) fragment manager: only dialog fragments are shown through it.</summary>

@@ -24,7 +24,6 @@ namespace Android.Content
     public interface IDialogInterface : IJavaObject { void Cancel(); void Dismiss(); }
     public interface IDialogInterfaceOnKeyListener : IJavaObject { bool OnKey(IDialogInterface dialog, Android.Views.Keycode keyCode, Android.Views.KeyEvent e); }
     public interface IDialogInterfaceOnDismissListener : IJavaObject { void OnDismiss(IDialogInterface dialog); }
-    public interface IDialogInterfaceOnClickListener : IJavaObject { void OnClick(IDialogInterface dialog, int which); }
     public class DialogClickEventArgs : EventArgs { public DialogClickEventArgs(int which) { Which = which; } public int Which { get; } }
     public static class DialogButtons { public const int Positive = -1, Negative = -2, Neutral = -3; }
 
@@ -38,16 +37,12 @@ namespace Android.Content
         public virtual PackageManager PackageManager => PackageManager.Instance;
         public virtual string PackageName => Phone.PackageName;
         public virtual Resources.Theme Theme => Resources.Theme.Default;
-        public virtual Context ApplicationContext => Phone.Application;
-        public virtual System.IO.DirectoryInfo FilesDir => new System.IO.DirectoryInfo(Phone.DataFolder);
         public virtual Looper MainLooper => Looper.MainLooper;
         /// <summary>Starts an activity of the app, or records an intent meant for another app.</summary>
         public virtual void StartActivity(Intent intent) => ActivityManager.Start(intent, this, null, -1);
         public void StartActivity(Type type) => StartActivity(new Intent(this, type));
         public virtual ComponentName StartService(Intent service) => Service.Start(this, service);
-        public virtual bool StopService(Intent service) => Service.Stop(service);
         public virtual Context CreateConfigurationContext(Configuration overrideConfiguration) => this;
-        public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => SharedPreferences.Open(name);
         public string GetString(int resId) => Resources.GetString(resId);
         public virtual Java.Lang.Object GetSystemService(string name) => name == WindowService ? new Android.Views.WindowManagerImpl() : name == ShortcutService ? Android.Content.PM.ShortcutManager.Instance : null;
         public Java.Lang.Object GetSystemService(Java.Lang.Class serviceClass) => serviceClass?.Type == typeof(Android.Content.PM.ShortcutManager) ? Android.Content.PM.ShortcutManager.Instance : null;
@@ -62,7 +57,6 @@ namespace Android.Content
         public ContextWrapper(Context @base) { baseContext = @base; }
         protected ContextWrapper(IntPtr h, JniHandleOwnership t) : base(h, t) { }
         public Context BaseContext => baseContext ?? this;
-        protected void AttachBaseContext(Context @base) { baseContext = @base; }
     }
 
     public sealed class ComponentName : Java.Lang.Object
@@ -93,10 +87,6 @@ namespace Android.Content
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
         public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
         public Intent SetAction(string action) { Action = action; return this; }
-        public Intent SetData(Android.Net.Uri data) { Data = data; return this; }
-        public Intent SetType(string type) { Type = type; return this; }
-        public Intent AddCategory(string c) { return this; }
-        public Intent SetClass(Context c, Type t) { ComponentType = t; return this; }
         public Intent PutExtra(string name, string value) { Extras.Values[name] = value; return this; }
         public Intent PutExtra(string name, int value) { Extras.Values[name] = value; return this; }
         public Intent PutExtra(string name, long value) { Extras.Values[name] = value; return this; }
@@ -104,16 +94,9 @@ namespace Android.Content
         public Intent PutExtra(string name, double value) { Extras.Values[name] = value; return this; }
         public Intent PutExtra(string name, string[] value) { Extras.Values[name] = value; return this; }
         public Intent PutExtra(string name, int[] value) { Extras.Values[name] = value; return this; }
-        public Intent PutExtras(Bundle extras) { foreach (var kv in extras.Values) Extras.Values[kv.Key] = kv.Value; return this; }
-        public bool HasExtra(string name) => Extras.Values.ContainsKey(name);
         public string GetStringExtra(string name) => Extras.GetString(name);
         public int GetIntExtra(string name, int defaultValue) => Extras.GetInt(name, defaultValue);
-        public long GetLongExtra(string name, long defaultValue) => Extras.Values.TryGetValue(name, out var v) && v is IConvertible ? Convert.ToInt64(v) : defaultValue;
-        public bool GetBooleanExtra(string name, bool defaultValue) => Extras.GetBoolean(name, defaultValue);
-        public double GetDoubleExtra(string name, double defaultValue) => Extras.Values.TryGetValue(name, out var v) && v is IConvertible ? Convert.ToDouble(v) : defaultValue;
         public string[] GetStringArrayExtra(string name) => Extras.Values.TryGetValue(name, out var v) ? v as string[] : null;
-        public int[] GetIntArrayExtra(string name) => Extras.Values.TryGetValue(name, out var v) ? v as int[] : null;
-        public static Intent CreateChooser(Intent target, string title) => target;
         public override string ToString()
             => (Action ?? ComponentType?.Name) + (Data != null ? " " + Data : "") + (Extras.Values.Count > 0 ? " {" + string.Join(", ", Extras.Values.Select(kv => kv.Key + "=" + (kv.Value is string[] a ? string.Join(";", a) : kv.Value))) + "}" : "");
     }
@@ -138,15 +121,12 @@ namespace Android.Content
         internal readonly Dictionary<string, int> BackReferences = new Dictionary<string, int>();
         internal string Selection; internal string[] SelectionArgs;
         public static Builder NewInsert(Android.Net.Uri uri) => new Builder(new ContentProviderOperation { Uri = uri, Kind = "insert" });
-        public static Builder NewUpdate(Android.Net.Uri uri) => new Builder(new ContentProviderOperation { Uri = uri, Kind = "update" });
-        public static Builder NewDelete(Android.Net.Uri uri) => new Builder(new ContentProviderOperation { Uri = uri, Kind = "delete" });
         public class Builder : Java.Lang.Object
         {
             readonly ContentProviderOperation op;
             internal Builder(ContentProviderOperation op) { this.op = op; }
             public Builder WithValue(string key, Java.Lang.Object value) { op.Values[key] = value?.ToString(); return this; }
             public Builder WithValueBackReference(string key, int previousResult) { op.BackReferences[key] = previousResult; return this; }
-            public Builder WithSelection(string selection, string[] args) { op.Selection = selection; op.SelectionArgs = args; return this; }
             public ContentProviderOperation Build() => op;
         }
     }
@@ -361,7 +341,6 @@ namespace Android.Database
     public abstract class DataSetObserver : Java.Lang.Object
     {
         public virtual void OnChanged() { }
-        public virtual void OnInvalidated() { }
         internal sealed class Callback : DataSetObserver { readonly Action a; public Callback(Action a) { this.a = a; } public override void OnChanged() => a(); }
     }
 }
@@ -374,7 +353,6 @@ namespace Android.Net
         string text;
         public static Uri Parse(string uriString) => new StringUri(uriString ?? "");
         public static Uri WithAppendedPath(Uri baseUri, string pathSegment) => new StringUri(baseUri.text.TrimEnd('/') + "/" + System.Uri.EscapeDataString(pathSegment ?? ""));
-        public static Uri FromParts(string scheme, string ssp, string fragment) => Parse(scheme + ":" + ssp);
         public string Scheme => text.Contains(':') ? text.Substring(0, text.IndexOf(':')) : null;
         public string Path { get { var s = text; var i = s.IndexOf("://", StringComparison.Ordinal); if (i < 0) return s.Substring(s.IndexOf(':') + 1); s = s.Substring(i + 3); var j = s.IndexOf('/'); return j < 0 ? "" : s.Substring(j).Split('?')[0]; } }
         public IList<string> PathSegments => Path.Split('/', StringSplitOptions.RemoveEmptyEntries).Select(System.Uri.UnescapeDataString).ToList();
@@ -396,7 +374,6 @@ namespace Android.Provider
 {
     public sealed class ContactsContract : Java.Lang.Object
     {
-        public const string Authority = "com.android.contacts";
         public sealed class Contacts
         {
             public static Android.Net.Uri ContentUri { get; } = Android.Net.Uri.Parse("content://com.android.contacts/contacts");
@@ -423,7 +400,6 @@ namespace Android.OS
     public static class Build
     {
         public static string Manufacturer => "StandIn"; public static string Model => "Phone";
-        public static class VERSION { public static BuildVersionCodes SdkInt => BuildVersionCodes.Tiramisu; public static string Release => "13"; }
     }
     /// <summary>Saved state / extras: a string-keyed bag of values.</summary>
     public sealed class Bundle : Java.Lang.Object
@@ -441,14 +417,12 @@ namespace Android.OS
         public bool GetBoolean(string key, bool d) => Values.TryGetValue(key, out var v) && v is bool b ? b : d;
         public long GetLong(string key) => Values.TryGetValue(key, out var v) && v is IConvertible ? Convert.ToInt64(v) : 0;
         public bool ContainsKey(string key) => Values.ContainsKey(key);
-        public ICollection<string> KeySet() => Values.Keys;
     }
     public sealed class PersistableBundle : Java.Lang.Object { }
     /// <summary>The UI thread's looper (the only one the app uses).</summary>
     public sealed class Looper : Java.Lang.Object
     {
         public static Looper MainLooper { get; } = new Looper();
-        public static Looper MyLooper() => Phone.Ui.IsCurrent ? MainLooper : null;
         public static void Prepare() { }
         public Java.Lang.Thread Thread => null;
     }
@@ -460,10 +434,8 @@ namespace Android.OS
         public bool Post(Action action) { Phone.Ui.Post(action); return true; }
         public bool Post(Java.Lang.IRunnable r) { Phone.Ui.Post(r.Run); return true; }
         public bool PostDelayed(Action action, long delayMillis) { System.Threading.Tasks.Task.Delay((int)delayMillis).ContinueWith(_ => Phone.Ui.Post(action)); return true; }
-        public void RemoveCallbacksAndMessages(Java.Lang.Object token) { }
     }
     public interface IBinder : IJavaObject { }
-    public sealed class Binder : Java.Lang.Object, IBinder { }
 }
 namespace Java.Lang { public class Thread : Java.Lang.Object { } }
 
@@ -478,7 +450,6 @@ namespace Android.Content.PM
     {
         public string VersionName { get; set; }
         public int VersionCode { get; set; }
-        public long LongVersionCode => VersionCode;
         public string PackageName { get; set; }
     }
     public class PackageManager : Java.Lang.Object
@@ -509,10 +480,8 @@ namespace Android.Content.Res
         public static Resources System { get; } = new Resources();
         public Configuration Configuration { get; } = new Configuration();
         public Android.Util.DisplayMetrics DisplayMetrics => Android.Util.DisplayMetrics.Screen;
-        public void UpdateConfiguration(Configuration c, Android.Util.DisplayMetrics m) { Configuration.Locale = c.Locale; }
         /// <summary>Dimensions: there is no dimen resource in the app, so 0 unless it is a platform value.</summary>
         public int GetDimensionPixelOffset(int id) => id == Android.Resource.Attribute.ActionBarSize ? (int)(56 * DisplayMetrics.Density) : 0;
-        public int GetDimensionPixelSize(int id) => GetDimensionPixelOffset(id);
         public float GetDimension(int id) => GetDimensionPixelOffset(id);
         public int GetIdentifier(string name, string defType, string defPackage)
         {

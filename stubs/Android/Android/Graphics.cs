@@ -37,10 +37,8 @@ namespace Android.Graphics
         public static Color DarkGray => new Color(unchecked((int)0xFF444444));
         public static Color LightGray => new Color(unchecked((int)0xFFCCCCCC));
         public static Color Yellow => new Color(unchecked((int)0xFFFFFF00));
-        public static Color Orange => new Color(unchecked((int)0xFFFFA500));
         public static Color Transparent => new Color(0);
         public static Color Rgb(int r, int g, int b) => new Color((byte)r, (byte)g, (byte)b);
-        public static Color Argb(int a, int r, int g, int b) => new Color((byte)r, (byte)g, (byte)b, (byte)a);
         /// <summary>"#RRGGBB", "#AARRGGBB" or a colour name, as Android parses it.</summary>
         public static Color ParseColor(string s)
         {
@@ -58,9 +56,6 @@ namespace Android.Graphics
                 _ => throw new ArgumentException("Unknown color"),
             };
         }
-        public static int GetRedComponent(int c) => (c >> 16) & 255;
-        public static int GetGreenComponent(int c) => (c >> 8) & 255;
-        public static int GetBlueComponent(int c) => c & 255;
         public static implicit operator int(Color c) => c.ToArgb;
         public override string ToString() => "#" + ToArgb.ToString("X8");
         /// <summary>Platform colour resources (android.R.color).</summary>
@@ -88,11 +83,9 @@ namespace Android.Graphics
                     b.Pixels[y * dstWidth + x] = src.Pixels[(y * src.Height / dstHeight) * src.Width + x * src.Width / dstWidth];
             return b;
         }
-        public int GetPixel(int x, int y) => Pixels[y * Width + x];
         public void SetPixel(int x, int y, int color) { if (x >= 0 && y >= 0 && x < Width && y < Height) Pixels[y * Width + x] = color; }
         public void EraseColor(int color) { Array.Fill(Pixels, color); }
         public void Recycle() { IsRecycled = true; }
-        public int ByteCount => Pixels.Length * 4;
         public bool Compress(CompressFormat format, int quality, Stream stream) { Png.Write(this, stream); return true; }
 
         public sealed class Config : Java.Lang.Object
@@ -111,7 +104,6 @@ namespace Android.Graphics
         {
             try { return Png.Read(new MemoryStream(data, offset, length)); } catch { return null; }
         }
-        public static Bitmap DecodeStream(Stream s) { try { return Png.Read(s); } catch { return null; } }
     }
 
     /// <summary>PNG (RGBA, 8 bit) writer and reader.</summary>
@@ -194,7 +186,6 @@ namespace Android.Graphics
         public Canvas(Bitmap bitmap) { Bitmap = bitmap; }
         public Bitmap Bitmap { get; }
         public void DrawColor(Color c) => Bitmap?.EraseColor(c);
-        public void DrawRect(RectF r, Paint p) { for (int y = (int)r.Top; y < (int)r.Bottom; y++) for (int x = (int)r.Left; x < (int)r.Right; x++) Bitmap?.SetPixel(x, y, p.Color); }
         public void DrawLine(float x0, float y0, float x1, float y1, Paint p)
         {
             int n = (int)Math.Max(Math.Abs(x1 - x0), Math.Abs(y1 - y0)) + 1; int r = Math.Max(0, (int)(p.StrokeWidth / 2));
@@ -220,9 +211,7 @@ namespace Android.Graphics
         Typeface(string name) { Name = name; }
         public string Name { get; }
         public static Typeface Default { get; } = new Typeface("default");
-        public static Typeface DefaultBold { get; } = new Typeface("default-bold");
         public static Typeface SansSerif { get; } = new Typeface("sans-serif");
-        public static Typeface Monospace { get; } = new Typeface("monospace");
         public static Typeface Create(Typeface family, TypefaceStyle style) => family;
     }
 }
@@ -231,7 +220,6 @@ namespace Android.Graphics.Drawables
 {
     public abstract class Drawable : Java.Lang.Object { public int Alpha { get; set; } = 255; }
     public class ColorDrawable : Drawable { public ColorDrawable(Color c) { Color = c; } public Color Color { get; set; } }
-    public class BitmapDrawable : Drawable { public BitmapDrawable(Android.Content.Res.Resources r, Bitmap b) { Bitmap = b; } public Bitmap Bitmap { get; } }
     public class GradientDrawable : Drawable
     {
         public Color Color { get; private set; }
@@ -240,7 +228,6 @@ namespace Android.Graphics.Drawables
         public float CornerRadius { get; set; }
         public void SetColor(int color) { Color = new Color(color); }
         public void SetStroke(int width, Color color) { StrokeWidth = width; StrokeColor = color; }
-        public void SetCornerRadius(float r) { CornerRadius = r; }
     }
 }
 
@@ -268,7 +255,6 @@ namespace Android.Util
     {
         public static int Debug(string tag, string msg) { Android.StandIn.Phone.Write("D/" + tag + ": " + msg); return 0; }
         public static int Info(string tag, string msg) { Android.StandIn.Phone.Write("I/" + tag + ": " + msg); return 0; }
-        public static int Warn(string tag, string msg) { Android.StandIn.Phone.Write("W/" + tag + ": " + msg); return 0; }
         public static int Error(string tag, string msg) { Android.StandIn.Phone.Write("E/" + tag + ": " + msg); return 0; }
     }
 }
@@ -284,8 +270,6 @@ namespace Android.Text
         public IEnumerable<char> Text { get; } public int Start { get; } public int BeforeCount { get; } public int AfterCount { get; }
     }
     public class AfterTextChangedEventArgs : EventArgs { public AfterTextChangedEventArgs(string text) { Editable = text; } public string Editable { get; } }
-    public static class TextUtils { public static bool IsEmpty(string s) => string.IsNullOrEmpty(s); }
-    public class Html { public static string FromHtml(string s) => System.Text.RegularExpressions.Regex.Replace(s ?? "", "<[^>]+>", ""); }
 }
 namespace Android.Text.Format
 {
@@ -321,5 +305,4 @@ namespace Android.Views.Animations { internal sealed class Namespace { } }
 namespace Android.Views.InputMethods
 {
     public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1 }
-    public class InputMethodManager : Java.Lang.Object { public bool HideSoftInputFromWindow(Android.OS.IBinder token, HideSoftInputFlags f) => true; }
 }

@@ -30,10 +30,7 @@ namespace Android.Content.PM
         public static ShortcutManager Instance { get; } = new ShortcutManager();
         readonly List<ShortcutInfo> shortcuts = new List<ShortcutInfo>();
         public IList<ShortcutInfo> DynamicShortcuts { get { lock (shortcuts) return shortcuts.ToList(); } }
-        public int MaxShortcutCountPerActivity => 4;
         public bool SetDynamicShortcuts(IList<ShortcutInfo> list) { lock (shortcuts) { shortcuts.Clear(); shortcuts.AddRange(list); } return true; }
-        public bool AddDynamicShortcuts(IList<ShortcutInfo> list) { lock (shortcuts) { shortcuts.RemoveAll(x => list.Any(n => n.Id == x.Id)); shortcuts.AddRange(list); } return true; }
-        public void RemoveDynamicShortcuts(IList<string> ids) { lock (shortcuts) shortcuts.RemoveAll(x => ids.Contains(x.Id)); }
         public void RemoveAllDynamicShortcuts() { lock (shortcuts) shortcuts.Clear(); }
         /// <summary>The user opens a shortcut from the launcher.</summary>
         public bool Open(string id)

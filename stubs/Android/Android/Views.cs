@@ -69,7 +69,6 @@ namespace Android.Views
         public virtual ViewStates Visibility { get => visibility; set { visibility = value; Phone.Changed(); } }
         public virtual bool Enabled { get; set; } = true;
         public bool Focusable { get; set; } = true;
-        public bool Clickable { get; set; }
         public bool IsFocused { get; private set; }
         public bool HasFocus => IsFocused;
         public Java.Lang.Object Tag { get; set; }
@@ -97,11 +96,7 @@ namespace Android.Views
         /// <summary>No real layout: a view is as wide as the screen and 48 dp high unless its LayoutParams say otherwise.</summary>
         public int Width => LayoutParameters != null && LayoutParameters.Width > 0 ? LayoutParameters.Width : DisplayMetrics.Screen.WidthPixels;
         public int Height => LayoutParameters != null && LayoutParameters.Height > 0 ? LayoutParameters.Height : (int)(48 * DisplayMetrics.Screen.Density);
-        public int MeasuredWidth => Width;
-        public int MeasuredHeight => Height;
         public virtual void Draw(Canvas canvas) { }
-        public void Invalidate() { }
-        public void RequestLayout() { }
 
         public bool IsShown
         {
@@ -115,7 +110,6 @@ namespace Android.Views
         public event EventHandler<TouchEventArgs> Touch;
         public bool HasClickHandler => Click != null;
         public bool HasLongClickHandler => LongClick != null;
-        public void SetOnClickListener(IOnClickListener l) { Click += (s, e) => l?.OnClick(this); }
 
         /// <summary>Runs the click as a tap does (false when nobody listens).</summary>
         public virtual bool PerformClick()
@@ -170,7 +164,6 @@ namespace Android.Views
         public View FindViewById(int id) => FindViewTraversal(id);
         public T FindViewById<T>(int id) where T : View => (T)FindViewTraversal(id);
         internal virtual View FindViewTraversal(int id) => id != 0 && Id == id ? this : null;
-        public View FindViewWithTag(Java.Lang.Object tag) => Phone.AllViews(this).FirstOrDefault(v => Equals(v.Tag, tag));
 
         public static View Inflate(Context context, int resource, ViewGroup root) => LayoutInflater.From(context).Inflate(resource, root);
 
@@ -240,7 +233,6 @@ namespace Android.Views
         public void AddView(View child, int index, LayoutParams lp) { child.LayoutParameters = lp; AddView(child, index); }
         public void AddView(View child, int width, int height) { child.LayoutParameters = new LayoutParams(width, height); AddView(child); }
         public virtual void RemoveView(View child) { lock (children) if (children.Remove(child)) child.ParentGroup = null; Phone.Changed(); }
-        public void RemoveViewAt(int index) { var c = GetChildAt(index); if (c != null) RemoveView(c); }
         public virtual void RemoveAllViews() { lock (children) { foreach (var c in children) c.ParentGroup = null; children.Clear(); } Phone.Changed(); }
         public int IndexOfChild(View child) { lock (children) return children.IndexOf(child); }
         internal override View FindViewTraversal(int id)
@@ -284,7 +276,6 @@ namespace Android.Views
         public Keycode KeyCode { get; }
     }
 
-    public class DragEvent : Java.Lang.Object { }
 
     /// <summary>The attributes of one layout element.</summary>
     public sealed class AttributeSet : Java.Lang.Object, IAttributeSet
@@ -505,9 +496,6 @@ namespace Android.Views
         public WindowManagerFlags Flags { get; private set; }
         public void SetFlags(WindowManagerFlags flags, WindowManagerFlags mask) { Flags = (Flags & ~mask) | (flags & mask); }
         public void AddFlags(WindowManagerFlags flags) { Flags |= flags; }
-        public void ClearFlags(WindowManagerFlags flags) { Flags &= ~flags; }
-        public void SetSoftInputMode(SoftInput mode) { }
-        public void SetLayout(int width, int height) { }
         public View FindViewById(int id) => DecorView?.FindViewById(id);
     }
     [Flags] public enum SoftInput { StateHidden = 2, AdjustResize = 16, AdjustPan = 32 }
@@ -521,7 +509,6 @@ namespace Android.Views
     public sealed class WindowManagerImpl : Java.Lang.Object, IWindowManager { public Display DefaultDisplay { get; } = new Display(); }
     public class Display : Java.Lang.Object
     {
-        public void GetMetrics(DisplayMetrics outMetrics) => outMetrics.CopyFrom(DisplayMetrics.Screen);
         public void GetRealMetrics(DisplayMetrics outMetrics) => outMetrics.CopyFrom(DisplayMetrics.Screen);
         public int Width => DisplayMetrics.Screen.WidthPixels;
         public int Height => DisplayMetrics.Screen.HeightPixels;

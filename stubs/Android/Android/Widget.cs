@@ -39,14 +39,11 @@ namespace Android.Widget
                 Phone.Changed();
             }
         }
-        public Java.Lang.ICharSequence TextFormatted { get => new StringSequence(Text); set => Text = value?.ToString(); }
-        public void SetText(string value, BufferType type) => Text = value;
         public void Append(string value) => Text += value;
         public string Hint { get; set; }
         public event EventHandler<TextChangedEventArgs> TextChanged;
         public event EventHandler<TextChangedEventArgs> BeforeTextChanged;
         public event EventHandler<AfterTextChangedEventArgs> AfterTextChanged;
-        public event EventHandler<EditorActionEventArgs> EditorAction;
         public GravityFlags Gravity { get; set; }
         public IMovementMethod MovementMethod { get; set; }
         public Color TextColor { get; private set; } = Color.Black;
@@ -57,11 +54,7 @@ namespace Android.Widget
         public TypefaceStyle TypefaceStyle { get; private set; }
         public void SetTypeface(Typeface tf, TypefaceStyle style) { Typeface = tf; TypefaceStyle = style; }
         public float TextSize { get; set; } = 14;
-        public void SetTextSize(ComplexUnitType unit, float size) { TextSize = size; }
         public InputTypes InputType { get; set; }
-        public int MaxLines { get; set; }
-        public void SetSingleLine(bool v) { }
-        public void SetLines(int n) { }
         /// <summary>Links made by Linkify (phone numbers, mails, web addresses); tapping one opens it.</summary>
         public List<string> Links { get; } = new List<string>();
         public void TypeText(string value) => Text = value;
@@ -86,11 +79,9 @@ namespace Android.Widget
         public EditText(Context context) : base(context) { }
         public EditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public void SetSelection(int index) { }
-        public void SelectAll() { }
         protected internal override bool WantsTap => true;
         protected override void OnTapped() { RequestFocus(); }
     }
-    public class AutoCompleteTextView : EditText { public AutoCompleteTextView(Context c) : base(c) { } public AutoCompleteTextView(Context c, IAttributeSet a) : base(c, a) { } }
 
     public class Button : TextView
     {
@@ -136,7 +127,6 @@ namespace Android.Widget
     public class CheckBox : CompoundButton { public CheckBox(Context c) : base(c) { } public CheckBox(Context c, IAttributeSet a) : base(c, a) { } }
     public class RadioButton : CompoundButton { public RadioButton(Context c) : base(c) { } public RadioButton(Context c, IAttributeSet a) : base(c, a) { } }
     public class Switch : CompoundButton { public Switch(Context c) : base(c) { } public Switch(Context c, IAttributeSet a) : base(c, a) { } }
-    public class ToggleButton : CompoundButton { public ToggleButton(Context c) : base(c) { } public ToggleButton(Context c, IAttributeSet a) : base(c, a) { } }
 
     public class ImageView : View
     {
@@ -147,23 +137,10 @@ namespace Android.Widget
         public Android.Graphics.Drawables.Drawable Drawable { get; private set; }
         public void SetImageBitmap(Bitmap bm) { Bitmap = bm; ImageResource = 0; } // one image at a time, as on Android
         public void SetImageResource(int resId) { ImageResource = resId; Bitmap = null; }
-        public void SetImageDrawable(Android.Graphics.Drawables.Drawable d) { Drawable = d; }
-        public void SetColorFilter(Color c) { }
-        public void SetScaleType(ImageViewScaleType t) { }
         protected override string State() => base.State() + (ImageResource != 0 ? " img=" + (Res.Name("Drawable", ImageResource) ?? ImageResource.ToString()) : Bitmap != null ? " img=bitmap" : "");
     }
     public class ImageButton : ImageView { public ImageButton(Context c) : base(c) { } public ImageButton(Context c, IAttributeSet a) : base(c, a) { } }
 
-    public class ProgressBar : View
-    {
-        public ProgressBar(Context c) : base(c) { } public ProgressBar(Context c, IAttributeSet a) : base(c, a) { }
-        public int Progress { get; set; } public int Max { get; set; } = 100; public bool Indeterminate { get; set; }
-    }
-    public class RatingBar : View
-    {
-        public RatingBar(Context c) : base(c) { } public RatingBar(Context c, IAttributeSet a) : base(c, a) { }
-        public float Rating { get; set; } public int NumStars { get; set; } = 5;
-    }
 
     public class FrameLayout : ViewGroup
     {
@@ -186,7 +163,6 @@ namespace Android.Widget
         public GravityFlags Gravity { get; private set; }
         public void SetGravity(GravityFlags g) { Gravity = g; }
         public void SetVerticalGravity(GravityFlags g) { Gravity = g; }
-        public void SetHorizontalGravity(GravityFlags g) { Gravity = g; }
         protected override void ApplyAttributes(IAttributeSet attrs)
         {
             base.ApplyAttributes(attrs);
@@ -221,7 +197,6 @@ namespace Android.Widget
     public class ScrollView : FrameLayout
     {
         public ScrollView(Context c) : base(c) { } public ScrollView(Context c, IAttributeSet a) : base(c, a) { }
-        public void FullScroll(FocusSearchDirection d) { } public void SmoothScrollTo(int x, int y) => ScrollTo(x, y);
     }
     public enum FocusSearchDirection { Up = 33, Down = 130, Left = 17, Right = 66 }
     public class HorizontalScrollView : FrameLayout
@@ -244,7 +219,6 @@ namespace Android.Widget
             if (!b.Checked) return;
             foreach (var r in Children.OfType<RadioButton>()) if (r != b) r.Checked = false;
         }
-        public int CheckedRadioButtonId => Children.OfType<RadioButton>().FirstOrDefault(r => r.Checked)?.Id ?? -1;
     }
     public class DatePicker : FrameLayout, ITypeable
     {
@@ -315,7 +289,6 @@ namespace Android.Widget
         public abstract View GetView(int position, View convertView, ViewGroup parent);
         public virtual View GetDropDownView(int position, View convertView, ViewGroup parent) => GetView(position, convertView, parent);
         public virtual bool HasStableIds => false;
-        public virtual int ViewTypeCount => 1;
         public virtual int GetItemViewType(int position) => 0;
         public virtual bool IsEnabled(int position) => true;
         public void RegisterDataSetObserver(Android.Database.DataSetObserver o) { lock (observers) observers.Add(o); }
@@ -326,7 +299,6 @@ namespace Android.Widget
             List<Android.Database.DataSetObserver> os; lock (observers) os = observers.ToList();
             foreach (var o in os) o.OnChanged();
         }
-        public void NotifyDataSetInvalidated() => NotifyDataSetChanged();
     }
     public abstract class BaseAdapter<T> : BaseAdapter
     {
@@ -345,7 +317,6 @@ namespace Android.Widget
         public override int Count { get { lock (items) return items.Count; } }
         public override Java.Lang.Object GetItem(int position) { lock (items) return position >= 0 && position < items.Count ? JavaObject.Wrap(items[position]) : null; }
         public override long GetItemId(int position) => position;
-        public void SetDropDownViewResource(int resource) { dropDownResource = resource; }
         public void Clear() { lock (items) items.Clear(); NotifyDataSetChanged(); }
         public void Remove(Java.Lang.Object item) { lock (items) items.RemoveAll(x => Equals(JavaObject.Wrap(x), item) || Equals(x?.ToString(), item?.ToString())); NotifyDataSetChanged(); }
         public int GetPosition(Java.Lang.Object item) { lock (items) return items.FindIndex(x => Equals(x?.ToString(), item?.ToString())); }
@@ -366,7 +337,6 @@ namespace Android.Widget
         public ArrayAdapter(Context context, int resource, T[] objects) : base(context, resource, objects) { }
         public new T GetItem(int position) { lock (items) return (T)items[position]; }
         public void Add(T item) { lock (items) items.Add(item); NotifyDataSetChanged(); }
-        public void AddAll(ICollection<T> collection) { lock (items) items.AddRange(collection.Cast<object>()); NotifyDataSetChanged(); }
         public void Insert(T item, int index) { lock (items) items.Insert(index, item); NotifyDataSetChanged(); }
         public int GetPosition(T item) { lock (items) return items.IndexOf(item); }
     }
@@ -378,10 +348,8 @@ namespace Android.Widget
         protected AdapterView(Context c, IAttributeSet a) : base(c, a) { }
         internal IAdapter RawAdapter;
         readonly Android.Database.DataSetObserver observer;
-        internal Android.Database.DataSetObserver Observer => observer ?? new Android.Database.DataSetObserver.Callback(() => Phone.Ui.Post(Rebuild));
         public int Count => RawAdapter?.Count ?? 0;
         public int FirstVisiblePosition { get; protected set; }
-        public int LastVisiblePosition => Count - 1;
         public Java.Lang.Object GetItemAtPosition(int position) => position >= 0 && position < Count ? RawAdapter.GetItem(position) : null;
         public long GetItemIdAtPosition(int position) => RawAdapter?.GetItemId(position) ?? -1;
         public View EmptyView { get; set; }
@@ -407,7 +375,6 @@ namespace Android.Widget
         public event EventHandler<ItemClickEventArgs> ItemClick;
         public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
         public event EventHandler<ItemSelectedEventArgs> ItemSelected;
-        public event EventHandler<NothingSelectedEventArgs> NothingSelected;
         /// <summary>The row view shown for a position (lists) or null.</summary>
         public virtual View RowView(int position) => GetChildAt(position);
         public virtual int PositionOfRow(View row) => IndexOfChild(row);
@@ -477,7 +444,6 @@ namespace Android.Widget
         public bool FastScrollEnabled { get; set; }
         public ChoiceMode ChoiceMode { get; set; }
         public event EventHandler<ScrollEventArgs> Scroll;
-        public event EventHandler<ScrollStateChangedEventArgs> ScrollStateChanged;
         public void SmoothScrollToPosition(int position) => SetSelection(position);
         public override void SetSelection(int position)
         {
@@ -495,8 +461,6 @@ namespace Android.Widget
     public class ListView : AbsListView
     {
         public ListView(Context c) : base(c) { } public ListView(Context c, IAttributeSet a) : base(c, a) { }
-        public int DividerHeight { get; set; }
-        public void AddHeaderView(View v) { }
     }
     public class GridView : AbsListView { public GridView(Context c) : base(c) { } public GridView(Context c, IAttributeSet a) : base(c, a) { } public int NumColumns { get; set; } }
 

@@ -17,10 +17,6 @@ using Android.Widget;
 namespace AndroidX.Core.App
 {
     public class ComponentActivity : Activity { }
-    public static class ActivityCompat
-    {
-        public static void RequestPermissions(Activity activity, string[] permissions, int requestCode) => activity.RequestPermissions(permissions, requestCode);
-    }
 }
 
 namespace AndroidX.Core.Content
@@ -30,7 +26,6 @@ namespace AndroidX.Core.Content
         /// <summary>A colour resource: the app's values/colors.xml or a platform colour.</summary>
         public static int GetColor(Context context, int id) => Res.Color(id);
         public static Permission CheckSelfPermission(Context context, string permission) => context.CheckSelfPermission(permission);
-        public static Android.Graphics.Drawables.Drawable GetDrawable(Context context, int id) => new Android.Graphics.Drawables.ColorDrawable(Android.Graphics.Color.Transparent);
     }
 }
 
@@ -62,7 +57,6 @@ namespace AndroidX.SwipeRefreshLayout.Widget
         public bool Refreshing { get; set; }
         public event EventHandler Refresh;
         public void SetColorSchemeResources(params int[] colors) { }
-        public void SetColorSchemeColors(params int[] colors) { }
         /// <summary>The user pulls down: the spinner shows and Refresh is raised.</summary>
         public void Pull() { if (!Enabled) return; Refreshing = true; Refresh?.Invoke(this, EventArgs.Empty); }
         protected override string State() => base.State() + (Refreshing ? " [refreshing]" : "") + (Refresh != null ? " (pull)" : "");
@@ -79,7 +73,6 @@ namespace AndroidX.AppCompat.Widget
         public string Subtitle { get; set; }
         public IMenu Menu { get; } = new Android.Views.Menu();
         public void InflateMenu(int res) => new MenuInflater(Context).Inflate(res, Menu);
-        public event EventHandler NavigationClick;
         protected override string State() => base.State() + (Title != null ? " \"" + Title + "\"" : "");
     }
     public class SearchView : LinearLayoutCompat, ITypeable
@@ -117,14 +110,7 @@ namespace AndroidX.AppCompat.App
         // A toolbar set as the action bar hides and shows with it.
         public void Hide() { IsShowing = false; if (this is ToolbarActionBar t) t.Toolbar.Visibility = Android.Views.ViewStates.Gone; }
         public void Show() { IsShowing = true; if (this is ToolbarActionBar t) t.Toolbar.Visibility = Android.Views.ViewStates.Visible; }
-        public void SetDisplayHomeAsUpEnabled(bool v) { }
-        public void SetDisplayShowTitleEnabled(bool v) { }
-        public void SetDisplayShowHomeEnabled(bool v) { }
-        public void SetHomeButtonEnabled(bool v) { }
-        public void SetDisplayShowCustomEnabled(bool v) { }
-        public void SetHomeAsUpIndicator(int res) { }
         public Android.Views.View CustomView { get; set; }
-        public void SetCustomView(Android.Views.View v) { CustomView = v; }
         internal sealed class ToolbarActionBar : ActionBar { public ToolbarActionBar(AndroidX.AppCompat.Widget.Toolbar t) { Toolbar = t; } public AndroidX.AppCompat.Widget.Toolbar Toolbar { get; } }
     }
 
@@ -205,23 +191,16 @@ namespace AndroidX.Fragment.App
         public Context Context => Activity;
         public Android.Content.Res.Resources Resources => Activity?.Resources ?? Android.Content.Res.Resources.System;
         public Android.Views.View View { get; internal set; }
-        public Bundle Arguments { get; set; }
         public string Tag { get; internal set; }
         public int Id { get; internal set; }
         public bool IsAdded => state != State.Detached;
         public bool IsVisible => IsAdded && (View?.IsShown ?? false);
         public bool IsResumed => state == State.Resumed;
-        public bool IsDetached => state == State.Detached;
         public bool HasOptionsMenu { get; private set; }
-        public bool RetainInstance { get; set; }
         public FragmentManager FragmentManager => Activity?.SupportFragmentManager;
-        public FragmentManager ParentFragmentManager => FragmentManager;
         FragmentManager child;
-        public FragmentManager ChildFragmentManager => child ??= AndroidX.Fragment.App.FragmentManager.Create(Activity);
         public FragmentActivity RequireActivity() => Activity ?? throw new Java.Lang.IllegalStateException("Fragment not attached to an activity.");
-        public Context RequireContext() => RequireActivity();
         public LayoutInflater LayoutInflater => LayoutInflater.From(Activity);
-        public void SetHasOptionsMenu(bool v) { HasOptionsMenu = v; Activity?.InvalidateOptionsMenu(); }
         public string GetString(int id) => Resources.GetString(id);
 
         public virtual void OnAttach(Context context) { }
@@ -300,9 +279,6 @@ namespace AndroidX.Fragment.App
         public IList<Fragment> Fragments { get { lock (added) return added.Select(x => x.Fragment).ToList(); } }
         public int BackStackEntryCount => backStack.Count;
         public FragmentTransaction BeginTransaction() => new FragmentTransaction.Impl(this);
-        public Fragment FindFragmentByTag(string tag) => Fragments.FirstOrDefault(f => f.Tag == tag);
-        public Fragment FindFragmentById(int id) => Fragments.FirstOrDefault(f => f.Id == id);
-        public bool ExecutePendingTransactions() { Phone.WaitIdle(); return true; }
         public void PopBackStack() { if (backStack.Count > 0) { var undo = backStack.Pop(); Phone.Ui.Post(() => { foreach (var u in undo) u(); }); } }
         internal void PushBack(List<Action> undo) => backStack.Push(undo);
         internal void ResumeAll() { foreach (var f in Fragments) f.PerformResume(); }
@@ -352,18 +328,10 @@ namespace AndroidX.Fragment.App
         public FragmentTransaction Remove(Fragment fragment) { ops.Add(() => manager.Remove(fragment)); return this; }
         public FragmentTransaction Hide(Fragment fragment) { ops.Add(() => { if (fragment.View != null) fragment.View.Visibility = ViewStates.Gone; fragment.OnHiddenChanged(true); }); return this; }
         public FragmentTransaction Show(Fragment fragment) { ops.Add(() => { if (fragment.View != null) fragment.View.Visibility = ViewStates.Visible; fragment.OnHiddenChanged(false); }); return this; }
-        public FragmentTransaction Detach(Fragment fragment) => Remove(fragment);
-        public FragmentTransaction Attach(Fragment fragment) { ops.Add(() => manager.Add(fragment, fragment.Id, fragment.Tag)); return this; }
-        public FragmentTransaction AddToBackStack(string name) { toBackStack = true; return this; }
-        public FragmentTransaction SetTransition(int transit) => this;
-        public FragmentTransaction SetCustomAnimations(int enter, int exit) => this;
-        public FragmentTransaction SetReorderingAllowed(bool v) => this;
         void Run() { foreach (var op in ops) op(); if (toBackStack) manager.PushBack(undo); }
         /// <summary>Schedules the transaction on the UI thread (as Android does).</summary>
         public int Commit() { Phone.Ui.Post(Run); return 0; }
-        public int CommitAllowingStateLoss() => Commit();
         public void CommitNow() { if (Phone.Ui.IsCurrent) Run(); else Phone.Ui.Run(Run); }
-        public void CommitNowAllowingStateLoss() => CommitNow();
     }
 
     public class DialogFragment : Fragment
@@ -373,7 +341,6 @@ namespace AndroidX.Fragment.App
         public int Theme { get; private set; }
         public int Style { get; private set; }
         public bool Cancelable { get; set; } = true;
-        public bool ShowsDialog { get; set; } = true;
         public void SetStyle(int style, int theme) { Style = style; Theme = theme; }
         public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => new Dialog(Context, Theme);
         public virtual void SetupDialog(Dialog dialog, int style) { }
@@ -385,7 +352,6 @@ namespace AndroidX.Fragment.App
             var f = manager ?? (Phone.TopActivity as FragmentActivity)?.SupportFragmentManager;
             Phone.Ui.Post(() => f.Add(this, 0, tag));
         }
-        public void ShowNow(FragmentManager manager, string tag) => Phone.Ui.Run(() => manager.Add(this, 0, tag));
         internal override void PerformAdd(FragmentActivity activity, ViewGroup container)
         {
             Activity = activity;
@@ -411,7 +377,6 @@ namespace AndroidX.Fragment.App
             base.PerformRemove();
         }
         public virtual void Dismiss() { if (Phone.Ui.IsCurrent) Close(); else Phone.Ui.Post(Close); }
-        public void DismissAllowingStateLoss() => Dismiss();
         void Close() { if (Dialog != null && Dialog.IsShowing) Dialog.Dismiss(); else if (IsAdded) Activity?.SupportFragmentManager.Remove(this); }
     }
 }
@@ -423,10 +388,8 @@ namespace AndroidX.RecyclerView.Widget
         public RecyclerView(Context c) : base(c) { } public RecyclerView(Context c, IAttributeSet a) : base(c, a) { }
         Adapter adapter;
         public bool HasFixedSize { get; set; }
-        public LayoutManager GetLayoutManager() => layout;
         LayoutManager layout;
         public void SetLayoutManager(LayoutManager layoutManager) { layout = layoutManager; }
-        public Adapter GetAdapter() => adapter;
         public void SetAdapter(Adapter a)
         {
             adapter?.Views.Remove(this);
@@ -434,13 +397,10 @@ namespace AndroidX.RecyclerView.Widget
             a?.Views.Add(this);
             Rebuild();
         }
-        public void AddItemDecoration(ItemDecoration d) { }
-        public void ScrollToPosition(int position) { }
         public void SmoothScrollToPosition(int position) { }
         /// <summary>The row views (item views of the bound view holders), in adapter order.</summary>
         public IReadOnlyList<Android.Views.View> RowViews => Children;
         readonly List<ViewHolder> holders = new List<ViewHolder>();
-        public ViewHolder FindViewHolderForAdapterPosition(int position) => holders.ElementAtOrDefault(position);
         /// <summary>Creates and binds a view holder for every item (a layout pass).</summary>
         public void Rebuild()
         {
@@ -472,10 +432,6 @@ namespace AndroidX.RecyclerView.Widget
             public void NotifyItemChanged(int position) => Changed();
             public void NotifyItemInserted(int position) => Changed();
             public void NotifyItemRemoved(int position) => Changed();
-            public void NotifyItemRangeChanged(int start, int count) => Changed();
-            public void NotifyItemRangeInserted(int start, int count) => Changed();
-            public void NotifyItemRangeRemoved(int start, int count) => Changed();
-            public void NotifyItemMoved(int from, int to) => Changed();
         }
         public abstract class ViewHolder : Java.Lang.Object
         {
@@ -484,10 +440,6 @@ namespace AndroidX.RecyclerView.Widget
             internal RecyclerView Owner;
             public Android.Views.View ItemView { get; }
             public int Position => position;
-            public int AdapterPosition => position;
-            public int LayoutPosition => position;
-            public int BindingAdapterPosition => position;
-            public int ItemViewType { get; internal set; }
         }
         public abstract class LayoutManager : Java.Lang.Object { }
         public abstract class ItemDecoration : Java.Lang.Object { }
@@ -499,6 +451,4 @@ namespace AndroidX.RecyclerView.Widget
         public LinearLayoutManager(Context context, int orientation, bool reverseLayout) { Orientation = orientation; }
         public int Orientation { get; set; } = Vertical;
     }
-    public class GridLayoutManager : LinearLayoutManager { public GridLayoutManager(Context c, int spanCount) : base(c) { SpanCount = spanCount; } public int SpanCount { get; } }
-    public class DividerItemDecoration : RecyclerView.ItemDecoration { public DividerItemDecoration(Context c, int orientation) { } }
 }

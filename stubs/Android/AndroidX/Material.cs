@@ -69,7 +69,6 @@ namespace Google.Android.Material.BottomNavigation
         public BottomNavigationItemView(Context c) : base(c) { } public BottomNavigationItemView(Context c, IAttributeSet a) : base(c, a) { }
         public IMenuItem ItemData { get; internal set; }
         public void SetChecked(bool v) => ItemData?.SetChecked(v);
-        public void SetShifting(bool v) { }
     }
 }
 
@@ -84,8 +83,6 @@ namespace Google.Android.Material.BottomSheet
         public int PeekHeight { get; set; }
         public bool Hideable { get; set; }
         public bool SkipCollapsed { get; set; }
-        public bool Draggable { get; set; } = true;
-        public bool FitToContents { get; set; } = true;
         /// <summary>Changing the state tells the callback; a hidden sheet closes its dialog.</summary>
         public int State
         {
@@ -99,7 +96,6 @@ namespace Google.Android.Material.BottomSheet
             }
         }
         public void SetBottomSheetCallback(BottomSheetCallback cb) { callback = cb; }
-        public void AddBottomSheetCallback(BottomSheetCallback cb) { callback = cb; }
         public abstract class BottomSheetCallback : Java.Lang.Object
         {
             public abstract void OnSlide(View bottomSheet, float slideOffset);

@@ -88,7 +88,6 @@ namespace Java.Lang
     {
         public Integer(int value) { Value = value; }
         public int Value { get; }
-        public int IntValue() => Value;
         public override string ToString() => Value.ToString();
         public override bool Equals(object o) => o is Integer i && i.Value == Value;
         public override int GetHashCode() => Value;
@@ -104,7 +103,6 @@ namespace Java.Lang
         public Boolean(bool value) { Value = value; }
         public Boolean(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { Value = JavaSide.TargetOf(handle) is bool b && b; }
         public bool Value { get; }
-        public bool BooleanValue() => Value;
         public static explicit operator Boolean(bool value) => new Boolean(value);
         public override string ToString() => Value ? "true" : "false";
     }
@@ -114,7 +112,6 @@ namespace Java.Lang
         internal Class(Type type) { Type = type; }
         public Type Type { get; }
         public string Name => Type.FullName;
-        public string SimpleName => Type.Name;
         public Reflect.Field GetDeclaredField(string name) => new Reflect.Field(Type, name);
     }
 
@@ -131,12 +128,6 @@ namespace Java.Lang
     public class IllegalStateException : Exception { public IllegalStateException(string m) : base(m) { } }
 
     public interface IRunnable : IJavaObject { void Run(); }
-    public sealed class Runnable : Object, IRunnable
-    {
-        readonly Action action;
-        public Runnable(Action action) { this.action = action; }
-        public void Run() => action();
-    }
 }
 
 namespace Java.Lang.Reflect

@@ -62,7 +62,6 @@ namespace Java.Util
                 Minute => Value.AddMinutes(amount), Second => Value.AddSeconds(amount), Millisecond => Value.AddMilliseconds(amount), _ => Value,
             };
         }
-        public Java.Lang.Object Clone() => new GregorianCalendar { Value = Value, TimeZone = TimeZone, FirstDayOfWeek = FirstDayOfWeek };
         public bool Before(Java.Lang.Object when) => when is Calendar c && Value < c.Value;
         public bool After(Java.Lang.Object when) => when is Calendar c && Value > c.Value;
         public override string ToString() => Value.ToString("yyyy-MM-dd HH:mm:ss");
@@ -95,8 +94,6 @@ namespace Java.Util
         public static Locale Default { get; set; } = new Locale("en", "US");
         public static Locale German { get; } = new Locale("de");
         public static Locale Germany { get; } = new Locale("de", "DE");
-        public static Locale English { get; } = new Locale("en");
-        public static Locale Us { get; } = new Locale("en", "US");
         public override string ToString() => Country == "" ? Language : Language + "_" + Country;
     }
 
@@ -105,7 +102,6 @@ namespace Java.Util
         sealed class Host : TimeZone { public Host(TimeZoneInfo info) { Info = info; } }
         public TimeZoneInfo Info { get; protected set; }
         public static TimeZone Default { get; set; } = new Host(TimeZoneInfo.Local);
-        public static TimeZone GetTimeZone(string id) { try { return new Host(TimeZoneInfo.FindSystemTimeZoneById(id)); } catch { return new Host(TimeZoneInfo.Utc); } }
         public int RawOffset => (int)Info.BaseUtcOffset.TotalMilliseconds;
         public string ID => Info.Id;
         public int GetOffset(long date) => (int)Info.GetUtcOffset(DateTimeOffset.FromUnixTimeMilliseconds(date)).TotalMilliseconds;

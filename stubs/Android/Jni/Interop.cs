@@ -16,7 +16,6 @@ namespace Java.Interop
     {
         public JniObjectReference(IntPtr handle) { Handle = handle; }
         public IntPtr Handle { get; }
-        public bool IsValid => Handle != IntPtr.Zero;
     }
 
     [StructLayout(LayoutKind.Explicit)]
@@ -78,10 +77,8 @@ namespace Java.Interop
             public bool InvokeVirtualBooleanMethod(string id, IJavaPeerable self, JniArgumentValue* a) => Call(id, self, a) is bool b && b;
             public int InvokeVirtualInt32Method(string id, IJavaPeerable self, JniArgumentValue* a) => System.Convert.ToInt32(Call(id, self, a) ?? 0);
             public long InvokeVirtualInt64Method(string id, IJavaPeerable self, JniArgumentValue* a) => System.Convert.ToInt64(Call(id, self, a) ?? 0L);
-            public float InvokeVirtualSingleMethod(string id, IJavaPeerable self, JniArgumentValue* a) => System.Convert.ToSingle(Call(id, self, a) ?? 0f);
             public double InvokeVirtualDoubleMethod(string id, IJavaPeerable self, JniArgumentValue* a) => System.Convert.ToDouble(Call(id, self, a) ?? 0d);
             public JniObjectReference InvokeVirtualObjectMethod(string id, IJavaPeerable self, JniArgumentValue* a) => new JniObjectReference(JavaSide.ToHandle(Call(id, self, a)));
-            public void InvokeNonvirtualVoidMethod(string id, IJavaPeerable self, JniArgumentValue* a) => Call(id, self, a);
         }
 
         public sealed unsafe class JniStaticMethods
@@ -90,9 +87,7 @@ namespace Java.Interop
             internal JniStaticMethods(JniPeerMembers m) { this.m = m; }
             object Call(string id, JniArgumentValue* a)
             { var (n, s) = Split(id); return JavaSide.Call(m.JniPeerType.PeerReference.Handle, n, s, JavaSide.Unpack(s, a)); }
-            public void InvokeVoidMethod(string id, JniArgumentValue* a) => Call(id, a);
             public bool InvokeBooleanMethod(string id, JniArgumentValue* a) => Call(id, a) is bool b && b;
-            public int InvokeInt32Method(string id, JniArgumentValue* a) => System.Convert.ToInt32(Call(id, a) ?? 0);
             public JniObjectReference InvokeObjectMethod(string id, JniArgumentValue* a) => new JniObjectReference(JavaSide.ToHandle(Call(id, a)));
         }
     }

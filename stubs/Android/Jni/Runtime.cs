@@ -21,13 +21,10 @@ namespace Android.Runtime
         public string Signature { get; set; }
         public string Connector { get; set; }
         public bool DoNotGenerateAcw { get; set; }
-        public int ApiSince { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue)]
     public sealed class GeneratedEnumAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.All)]
-    public sealed class PreserveAttribute : Attribute { public bool AllMembers { get; set; } }
 
     [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
     public sealed class NamespaceMappingAttribute : Attribute { public string Java { get; set; } public string Managed { get; set; } }
@@ -57,7 +54,6 @@ namespace Android.Runtime
     /// <summary>JNI functions over the JavaSide table: handles are table keys, method ids name a method.</summary>
     public static unsafe class JNIEnv
     {
-        sealed class ClassRef { public string Name; }
         sealed class MethodRef { public string Name, Signature; }
         static readonly Dictionary<string, IntPtr> classRefs = new Dictionary<string, IntPtr>();
 
@@ -73,7 +69,6 @@ namespace Android.Runtime
         public static string GetClassNameFromInstance(IntPtr handle) => (JavaSide.ClassOf(handle) ?? "java/lang/Object").Replace('/', '.');
         public static bool IsInstanceOf(IntPtr handle, IntPtr klass) => handle != IntPtr.Zero;
         public static IntPtr GetMethodID(IntPtr klass, string name, string signature) => JavaSide.NewHandle(new MethodRef { Name = name, Signature = signature });
-        public static IntPtr GetStaticMethodID(IntPtr klass, string name, string signature) => GetMethodID(klass, name, signature);
         static object Call(IntPtr self, IntPtr method, JValue* args)
         {
             var m = (MethodRef)JavaSide.TargetOf(method);
@@ -83,14 +78,11 @@ namespace Android.Runtime
         public static void CallVoidMethod(IntPtr self, IntPtr method) => Call(self, method, null);
         public static IntPtr CallObjectMethod(IntPtr self, IntPtr method, JValue* args) => JavaSide.ToHandle(Call(self, method, args));
         public static IntPtr CallObjectMethod(IntPtr self, IntPtr method) => JavaSide.ToHandle(Call(self, method, null));
-        public static bool CallBooleanMethod(IntPtr self, IntPtr method, JValue* args) => Call(self, method, args) is bool b && b;
-        public static int CallIntMethod(IntPtr self, IntPtr method, JValue* args) => Convert.ToInt32(Call(self, method, args) ?? 0);
         public static double CallDoubleMethod(IntPtr self, IntPtr method, JValue* args) => Convert.ToDouble(Call(self, method, args) ?? 0d);
 
         public static IntPtr NewGlobalRef(IntPtr handle) => handle;
         public static void DeleteGlobalRef(IntPtr handle) { }
         public static void DeleteLocalRef(IntPtr handle) { }
-        public static void DeleteWeakGlobalRef(IntPtr handle) { }
 
         public static IntPtr NewString(string text) => text == null ? IntPtr.Zero : JavaSide.NewHandle(text, "java/lang/String");
         public static string GetString(IntPtr handle, JniHandleOwnership transfer)

@@ -43,7 +43,6 @@ namespace Android.StandIn
         public void Post(Action a) { Interlocked.Increment(ref busy); queue.Add(a); }
         public override void Post(SendOrPostCallback d, object state) => Post(() => d(state));
         public override void Send(SendOrPostCallback d, object state) => Run(() => d(state));
-        public override SynchronizationContext CreateCopy() => this;
         /// <summary>Runs an action on the UI thread and waits for it (inline when already there).</summary>
         public void Run(Action a)
         {

@@ -39,7 +39,6 @@ namespace Android.StandIn
             if (res != null) byValue = bv; 
             byName = bn;
         }
-        public static void Reload() { byValue = null; byName = null; }
 
         /// <summary>The name of a resource value of a kind (Id, Layout, Menu, Drawable, Color, Style), or null.</summary>
         public static string Name(string kind, int value) { Load(); return byValue != null && byValue.TryGetValue(kind, out var d) && d.TryGetValue(value, out var s) ? s : null; }

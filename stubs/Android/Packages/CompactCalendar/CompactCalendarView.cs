@@ -40,14 +40,11 @@ namespace Com.Github.Sundeepk.Compactcalendarview
         public void SetListener(ICompactCalendarViewListener l) { listener = l; }
         public void AddEvent(Event e) { lock (events) events.Add(e); Phone.Changed(); }
         public void AddEvent(Event e, bool refresh) => AddEvent(e);
-        public void AddEvents(IList<Event> es) { lock (events) events.AddRange(es); Phone.Changed(); }
         public void RemoveAllEvents() { lock (events) events.Clear(); Phone.Changed(); }
-        public void RemoveEvents(Java.Util.Date date) { var d = date.ToDateTime().Date; lock (events) events.RemoveAll(e => Day(e) == d); }
         public IList<Event> GetEvents(Java.Util.Date date) { var d = date.ToDateTime().Date; lock (events) return events.Where(e => Day(e) == d).ToList(); }
         public IList<Event> GetEvents(long epochMillis) => GetEvents(new Java.Util.Date(epochMillis));
         DateTime Day(Event e) => DateTimeOffset.FromUnixTimeMilliseconds(e.TimeInMillis).UtcDateTime.AddMilliseconds(TimeZone.GetOffset(e.TimeInMillis)).Date;
         static Java.Util.Date Date(DateTime d) => new Java.Util.Date(new DateTimeOffset(d).ToUnixTimeMilliseconds());
-        public Java.Util.Date FirstDayOfCurrentMonth => Date(new DateTime(CurrentDate.Year, CurrentDate.Month, 1));
         /// <summary>The user taps a day of the shown month.</summary>
         public void ClickDay(DateTime day) { CurrentDate = day.Date; listener?.OnDayClick(Date(day.Date)); Phone.Changed(); }
         /// <summary>The user swipes to the next (+1) or previous (-1) month.</summary>
@@ -58,8 +55,6 @@ namespace Com.Github.Sundeepk.Compactcalendarview
             listener?.OnMonthScroll(Date(first));
             Phone.Changed();
         }
-        public void ShowNextMonth() => ScrollMonth(1);
-        public void ShowPreviousMonth() => ScrollMonth(-1);
         /// <summary>Typing a date (dd.MM.yyyy) taps that day; "+1"/"-1" scrolls the month.</summary>
         public void TypeText(string text)
         {

@@ -22,8 +22,6 @@ namespace Xamarin.Contacts
     {
         public AddressBook(Context context) { }
         public bool IsReadOnly => true;
-        public bool LoadSupported => true;
-        public System.Threading.Tasks.Task<bool> RequestPermission() => System.Threading.Tasks.Task.FromResult(true);
         public Contact Load(string id) => this.FirstOrDefault(c => c.Id == id);
         public IEnumerator<Contact> GetEnumerator()
         {

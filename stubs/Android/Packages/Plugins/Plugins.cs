@@ -118,7 +118,6 @@ namespace Xamarin.Essentials
     public class BrowserLaunchOptions
     {
         public BrowserLaunchMode LaunchMode { get; set; } public BrowserTitleMode TitleMode { get; set; }
-        public System.Drawing.Color? PreferredToolbarColor { get; set; } public System.Drawing.Color? PreferredControlColor { get; set; }
     }
     /// <summary>Opening a page hands a VIEW intent to the phone (recorded, not performed).</summary>
     public static class Browser

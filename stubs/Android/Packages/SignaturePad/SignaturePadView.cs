@@ -34,7 +34,6 @@ namespace Xamarin.Controls
         public new Color BackgroundColor { get; set; } = Color.White;
         public new Drawable Background { get; } = new ColorDrawable(Color.White);
         public bool IsBlank => strokes.All(s => s.Count == 0);
-        public IReadOnlyList<IReadOnlyList<PointF>> Strokes => strokes;
         public event EventHandler StrokeCompleted;
         public event EventHandler Cleared;
         /// <summary>Draws one stroke through the points (view coordinates).</summary>

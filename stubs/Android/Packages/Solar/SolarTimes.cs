@@ -11,7 +11,6 @@ namespace Innovative.SolarCalculator
         /// <summary>Local time of sunrise (the day's date at 00:00 for polar night, as the library does).</summary>
         public DateTime Sunrise => Event(true);
         public DateTime Sunset => Event(false);
-        public DateTime SolarNoon => ForDate.Date.AddMinutes(Noon(out _, out _));
 
         double Noon(out double decl, out double eqTime)
         {

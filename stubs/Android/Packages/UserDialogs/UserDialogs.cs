@@ -49,7 +49,6 @@ namespace Acr.UserDialogs
     {
         public string Title { get; set; } public string OkText { get; set; } = "OK"; public string CancelText { get; set; } = "Abbrechen";
         public DateTime? SelectedDate { get; set; } public bool IsCancellable { get; set; } = true;
-        public DateTime? MinimumDate { get; set; } public DateTime? MaximumDate { get; set; }
         public Action<DatePromptResult> OnAction { get; set; }
     }
     public class ProgressDialogConfig
