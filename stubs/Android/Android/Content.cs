@@ -23,7 +23,6 @@ namespace Android.Content
 
     public interface IDialogInterface : IJavaObject { void Cancel(); void Dismiss(); }
     public interface IDialogInterfaceOnKeyListener : IJavaObject { bool OnKey(IDialogInterface dialog, Android.Views.Keycode keyCode, Android.Views.KeyEvent e); }
-    public interface IDialogInterfaceOnDismissListener : IJavaObject { void OnDismiss(IDialogInterface dialog); }
     public class DialogClickEventArgs : EventArgs { public DialogClickEventArgs(int which) { Which = which; } public int Which { get; } }
     public static class DialogButtons { public const int Positive = -1, Negative = -2, Neutral = -3; }
 
@@ -396,7 +395,6 @@ namespace Android.Provider
 
 namespace Android.OS
 {
-    public enum BuildVersionCodes { M = 23, N = 24, O = 26, P = 28, Q = 29, R = 30, S = 31, Tiramisu = 33 }
     public static class Build
     {
         public static string Manufacturer => "StandIn"; public static string Model => "Phone";

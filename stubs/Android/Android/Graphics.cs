@@ -225,7 +225,6 @@ namespace Android.Graphics.Drawables
         public Color Color { get; private set; }
         public int StrokeWidth { get; private set; }
         public Color StrokeColor { get; private set; }
-        public float CornerRadius { get; set; }
         public void SetColor(int color) { Color = new Color(color); }
         public void SetStroke(int width, Color color) { StrokeWidth = width; StrokeColor = color; }
     }
@@ -302,7 +301,4 @@ namespace Android.Media { internal sealed class Namespace { } }
 namespace Android.Speech { internal sealed class Namespace { } }
 namespace Android.Views.Accessibility { internal sealed class Namespace { } }
 namespace Android.Views.Animations { internal sealed class Namespace { } }
-namespace Android.Views.InputMethods
-{
-    public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1 }
-}
+namespace Android.Views.InputMethods { internal sealed class Namespace { } }

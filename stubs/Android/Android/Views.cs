@@ -191,7 +191,6 @@ namespace Android.Views
         protected virtual string State() => (Enabled ? "" : " [disabled]") + (Visibility == ViewStates.Invisible ? " [invisible]" : "");
         public override string ToString() => GetType().Name + (IdName != null ? "#" + IdName : "");
 
-        public interface IOnClickListener : IJavaObject { void OnClick(View v); }
         public class LongClickEventArgs : EventArgs { public LongClickEventArgs(bool handled) { Handled = handled; } public bool Handled { get; set; } }
         public class FocusChangeEventArgs : EventArgs { public FocusChangeEventArgs(bool hasFocus) { HasFocus = hasFocus; } public bool HasFocus { get; } }
         public class TouchEventArgs : EventArgs { public bool Handled { get; set; } }

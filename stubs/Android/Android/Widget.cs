@@ -17,7 +17,6 @@ namespace Android.Widget
     public enum Orientation { Horizontal = 0, Vertical = 1 }
     public enum ToastLength { Short = 0, Long = 1 }
     public enum ChoiceMode { None = 0, Single = 1, Multiple = 2 }
-    public enum ImageViewScaleType { Center, CenterCrop, CenterInside, FitCenter, FitXy }
 
     public class TextView : View, ITypeable
     {
@@ -66,13 +65,6 @@ namespace Android.Widget
         protected override string State() => base.State() + (string.IsNullOrEmpty(Text) ? (Hint != null && this is EditText ? " hint=\"" + Hint + "\"" : "") : " \"" + Text.Replace("\n", "\\n") + "\"");
         public override string Describe() => IdName == null && string.IsNullOrEmpty(Text) && !HasClickHandler ? null : base.Describe();
     }
-    public sealed class StringSequence : Java.Lang.Object, Java.Lang.ICharSequence
-    {
-        readonly string s; public StringSequence(string s) { this.s = s; }
-        public int Length() => s.Length; public override string ToString() => s;
-    }
-    public enum BufferType { Normal, Spannable, Editable }
-    public class EditorActionEventArgs : EventArgs { public bool Handled { get; set; } }
 
     public class EditText : TextView
     {
@@ -198,11 +190,9 @@ namespace Android.Widget
     {
         public ScrollView(Context c) : base(c) { } public ScrollView(Context c, IAttributeSet a) : base(c, a) { }
     }
-    public enum FocusSearchDirection { Up = 33, Down = 130, Left = 17, Right = 66 }
     public class HorizontalScrollView : FrameLayout
     {
         public HorizontalScrollView(Context c) : base(c) { } public HorizontalScrollView(Context c, IAttributeSet a) : base(c, a) { }
-        public void SmoothScrollTo(int x, int y) => ScrollTo(x, y);
     }
     public class GridLayout : ViewGroup
     {
@@ -417,7 +407,6 @@ namespace Android.Widget
             public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id) { Parent = parent; View = view; Position = position; Id = id; }
             public AdapterView Parent { get; } public View View { get; } public int Position { get; } public long Id { get; }
         }
-        public class NothingSelectedEventArgs : EventArgs { }
     }
     public abstract class AdapterView<T> : AdapterView where T : class, IAdapter
     {
@@ -456,7 +445,6 @@ namespace Android.Widget
             public ScrollEventArgs(AbsListView view, int first, int visible, int total) { View = view; FirstVisibleItem = first; VisibleItemCount = visible; TotalItemCount = total; }
             public AbsListView View { get; } public int FirstVisibleItem { get; } public int VisibleItemCount { get; } public int TotalItemCount { get; }
         }
-        public class ScrollStateChangedEventArgs : EventArgs { }
     }
     public class ListView : AbsListView
     {

@@ -331,7 +331,6 @@ namespace AndroidX.Fragment.App
         void Run() { foreach (var op in ops) op(); if (toBackStack) manager.PushBack(undo); }
         /// <summary>Schedules the transaction on the UI thread (as Android does).</summary>
         public int Commit() { Phone.Ui.Post(Run); return 0; }
-        public void CommitNow() { if (Phone.Ui.IsCurrent) Run(); else Phone.Ui.Run(Run); }
     }
 
     public class DialogFragment : Fragment
@@ -442,7 +441,6 @@ namespace AndroidX.RecyclerView.Widget
             public int Position => position;
         }
         public abstract class LayoutManager : Java.Lang.Object { }
-        public abstract class ItemDecoration : Java.Lang.Object { }
     }
     public class LinearLayoutManager : RecyclerView.LayoutManager
     {

@@ -65,7 +65,6 @@ namespace Java.Interop
                 e.Peer = peer;
             }
         }
-        public static void Release(IntPtr handle) { }
 
         /// <summary>The class name a handle was created with.</summary>
         public static string ClassOf(IntPtr handle) { lock (gate) return handles.TryGetValue((long)handle, out var e) ? e.ClassName : null; }
