@@ -90,7 +90,6 @@ namespace Android.Views
         int scrollX, scrollY;
         public int ScrollX { get => scrollX; set { var o = scrollX; scrollX = value; ScrollChange?.Invoke(this, new ScrollChangeEventArgs(scrollX, scrollY, o, scrollY)); } }
         public int ScrollY { get => scrollY; set { var o = scrollY; scrollY = value; ScrollChange?.Invoke(this, new ScrollChangeEventArgs(scrollX, scrollY, scrollX, o)); } }
-        public void ScrollTo(int x, int y) { ScrollX = x; ScrollY = y; }
         public int Top { get; private set; }
         public void OffsetTopAndBottom(int offset) { Top += offset; }
         /// <summary>No real layout: a view is as wide as the screen and 48 dp high unless its LayoutParams say otherwise.</summary>
