@@ -22,7 +22,7 @@ namespace Android.App
     {
         public string Label { get; set; } public string Theme { get; set; } public string Icon { get; set; } public string RoundIcon { get; set; }
         public string Name { get; set; } public bool MainLauncher { get; set; } public bool NoHistory { get; set; } public bool Exported { get; set; }
-        public ScreenOrientation ScreenOrientation { get; set; } public ConfigChanges ConfigurationChanges { get; set; } public LaunchMode LaunchMode { get; set; }
+        public ScreenOrientation ScreenOrientation { get; set; } public LaunchMode LaunchMode { get; set; }
     }
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ServiceAttribute : Attribute { public string Name { get; set; } public bool Exported { get; set; } public bool Enabled { get; set; } = true; }

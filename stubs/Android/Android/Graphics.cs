@@ -90,11 +90,11 @@ namespace Android.Graphics
 
         public sealed class Config : Java.Lang.Object
         {
-            public static Config Argb8888 { get; } = new Config(); public static Config Rgb565 { get; } = new Config();
+            public static Config Argb8888 { get; } = new Config();
         }
         public sealed class CompressFormat : Java.Lang.Object
         {
-            public static CompressFormat Png { get; } = new CompressFormat(); public static CompressFormat Jpeg { get; } = new CompressFormat(); public static CompressFormat Webp { get; } = new CompressFormat();
+            public static CompressFormat Png { get; } = new CompressFormat();
         }
     }
 

@@ -13,7 +13,7 @@ namespace Xamarin.Contacts
     public class Contact
     {
         public string Id { get; set; } public string DisplayName { get; set; }
-        public string Prefix { get; set; } public string FirstName { get; set; } public string MiddleName { get; set; } public string LastName { get; set; } public string Suffix { get; set; }
+        public string Prefix { get; set; } public string FirstName { get; set; } public string LastName { get; set; } public string Suffix { get; set; }
         public IEnumerable<Phone> Phones { get; set; } = new List<Phone>();
         public IEnumerable<Email> Emails { get; set; } = new List<Email>();
     }
