@@ -43,13 +43,8 @@ namespace System.Json
         static IConvertible Primitive(JsonValue v) => (IConvertible)((JValue)v.token).Value;
 
         public static implicit operator JsonValue(int value) => new JsonValue(new JValue(value));
-        public static implicit operator JsonValue(string value) => value == null ? null : new JsonValue(new JValue(value));
         public static explicit operator int(JsonValue v) => Primitive(v).ToInt32(CultureInfo.InvariantCulture);
         public static explicit operator short(JsonValue v) => Primitive(v).ToInt16(CultureInfo.InvariantCulture);
-        public static explicit operator long(JsonValue v) => Primitive(v).ToInt64(CultureInfo.InvariantCulture);
-        public static explicit operator double(JsonValue v) => Primitive(v).ToDouble(CultureInfo.InvariantCulture);
-        public static explicit operator decimal(JsonValue v) => Primitive(v).ToDecimal(CultureInfo.InvariantCulture);
-        public static explicit operator bool(JsonValue v) => Primitive(v).ToBoolean(CultureInfo.InvariantCulture);
         public static explicit operator string(JsonValue v) => v == null ? null : Primitive(v).ToString(CultureInfo.InvariantCulture);
     }
 }

@@ -22,10 +22,10 @@ namespace Android.App
     {
         public string Label { get; set; } public string Theme { get; set; } public string Icon { get; set; } public string RoundIcon { get; set; }
         public string Name { get; set; } public bool MainLauncher { get; set; } public bool NoHistory { get; set; } public bool Exported { get; set; }
-        public ScreenOrientation ScreenOrientation { get; set; } public LaunchMode LaunchMode { get; set; }
+        public ScreenOrientation ScreenOrientation { get; set; }
     }
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ServiceAttribute : Attribute { public string Name { get; set; } public bool Exported { get; set; } public bool Enabled { get; set; } = true; }
+    public sealed class ServiceAttribute : Attribute { public string Name { get; set; } public bool Exported { get; set; } }
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ApplicationAttribute : Attribute { public string Label { get; set; } public string Icon { get; set; } public string Theme { get; set; } }
 
@@ -96,8 +96,6 @@ namespace Android.App
         public Window Window => window;
         public IWindowManager WindowManager { get; } = new WindowManagerImpl();
         public virtual MenuInflater MenuInflater => new MenuInflater(this);
-        public LayoutInflater LayoutInflater => LayoutInflater.From(this);
-        public Application Application => Phone.Application;
         public FragmentManager FragmentManager { get; } = new FragmentManager();
         internal bool NoHistory => GetType().GetCustomAttribute<ActivityAttribute>()?.NoHistory == true;
         /// <summary>The options menu as built by OnCreateOptionsMenu.</summary>
@@ -180,7 +178,6 @@ namespace Android.App
         public T FindViewById<T>(int id) where T : View => (T)window.DecorView.FindViewById(id);
         public bool RequestWindowFeature(WindowFeatures featureId) => true;
         public void RunOnUiThread(Action action) { if (Phone.Ui.IsCurrent) action(); else Phone.Ui.Post(action); }
-        public void RunOnUiThread(Java.Lang.IRunnable action) => RunOnUiThread(action.Run);
 
         // ---- menu ----
         public void InvalidateOptionsMenu() { if (Phone.Ui.IsCurrent) BuildOptionsMenu(); else Phone.Ui.Post(BuildOptionsMenu); }
@@ -215,7 +212,6 @@ namespace Android.App
         // ---- activities ----
         public override void StartActivity(Intent intent) => ActivityManager.Start(intent, this, this, -1);
         public void StartActivityForResult(Intent intent, int requestCode) => ActivityManager.Start(intent, this, this, requestCode);
-        public void StartActivityForResult(Type type, int requestCode) => StartActivityForResult(new Intent(this, type), requestCode);
         public void SetResult(Result resultCode) { this.resultCode = resultCode; }
         public void SetResult(Result resultCode, Intent data) { this.resultCode = resultCode; resultData = data; }
         /// <summary>Closes the activity; the one below gets the result (if it asked for one) and resumes.</summary>
@@ -236,11 +232,6 @@ namespace Android.App
 
         // ---- permissions ----
         /// <summary>Asks the user; the answer is Phone.GrantPermissions and arrives in OnRequestPermissionsResult.</summary>
-        public void RequestPermissions(string[] permissions, int requestCode)
-        {
-            var results = permissions.Select(p => { if (Phone.GrantPermissions) Phone.GrantedPermissions.Add(p); return Phone.GrantPermissions ? Permission.Granted : Permission.Denied; }).ToArray();
-            Phone.Ui.Post(() => OnRequestPermissionsResult(requestCode, permissions, results));
-        }
         public override string ToString() => GetType().Name;
     }
 
@@ -261,12 +252,6 @@ namespace Android.App
                 s.OnStartCommand(intent, 0, 1);
             });
             return new ComponentName(from, intent.ComponentType);
-        }
-        internal static bool Stop(Intent intent)
-        {
-            Service s; lock (running) { if (!running.Remove(intent.ComponentType, out s)) return false; }
-            Phone.Ui.Post(s.OnDestroy);
-            return true;
         }
         public void StopSelf() { lock (running) running.Remove(GetType()); Phone.Ui.Post(OnDestroy); }
         public virtual void OnCreate() { }
@@ -290,12 +275,8 @@ namespace Android.App
         public bool Cancelable { get; private set; } = true;
         string title;
         public virtual string Title => title;
-        public void SetTitle(string t) { title = t; }
         public View ContentView => ((ViewGroup)window.DecorView).ChildCount > 0 ? window.DecorView : null;
         public virtual void SetContentView(View view) { var d = (ViewGroup)window.DecorView; d.RemoveAllViews(); d.AddView(view); }
-        public void SetContentView(int layout) => SetContentView(LayoutInflater.From(Context).Inflate(layout, null));
-        public View FindViewById(int id) => window.DecorView.FindViewById(id);
-        public T FindViewById<T>(int id) where T : View => (T)window.DecorView.FindViewById(id);
         public void SetOnKeyListener(IDialogInterfaceOnKeyListener l) { keyListener = l; }
         public void SetCancelable(bool flag) { Cancelable = flag; }
         public event EventHandler DismissEvent;
@@ -318,7 +299,6 @@ namespace Android.App
             DismissEvent?.Invoke(this, EventArgs.Empty);
             Dismissed?.Invoke();
         }
-        public void Hide() { IsShowing = false; Phone.Hide(this); }
         /// <summary>Back: the key listener may take it; otherwise a cancelable dialog closes.</summary>
         public virtual void Cancel()
         {
@@ -342,7 +322,6 @@ namespace Android.App
         internal string AlertTitle, Message; internal string[] Items; internal EventHandler<DialogClickEventArgs> ItemsHandler; internal View CustomView;
         internal readonly Dictionary<int, (string Text, EventHandler<DialogClickEventArgs> Handler)> Buttons = new Dictionary<int, (string, EventHandler<DialogClickEventArgs>)>();
         public override string Title => AlertTitle ?? Message;
-        public void SetMessage(string message) { Message = message; if (IsBuilt) Build(); }
         public ListView ListView => Phone.AllViews(Window.DecorView).OfType<ListView>().FirstOrDefault();
         bool IsBuilt;
         public override void Show() { if (!IsBuilt && HasSpec) Build(); base.Show(); }
@@ -381,14 +360,12 @@ namespace Android.App
         {
             protected readonly AlertDialog d;
             public Builder(Context context) { d = new AlertDialog(context); }
-            public Builder(Context context, int theme) : this(context) { }
             internal Builder(AlertDialog dialog) { d = dialog; }
             public Context Context => d.Context;
             public Builder SetTitle(string title) { d.AlertTitle = title; return this; }
             public Builder SetMessage(string message) { d.Message = message; return this; }
             public Builder SetView(View view) { d.CustomView = view; return this; }
             public Builder SetCancelable(bool c) { d.SetCancelable(c); return this; }
-            public Builder SetIcon(int icon) => this;
             public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { d.Items = items; d.ItemsHandler = handler; return this; }
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { d.Buttons[DialogButtons.Positive] = (text, handler); return this; }
             public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { d.Buttons[DialogButtons.Negative] = (text, handler); return this; }
@@ -410,7 +387,6 @@ namespace Android.App
             Buttons[DialogButtons.Positive] = ("OK", (s, e) => listener?.OnDateSet(picker, picker.Year, picker.Month, picker.DayOfMonth));
         }
         public DatePicker DatePicker => picker;
-        public void UpdateDate(int year, int month, int day) => picker.UpdateDate(year, month, day);
         public interface IOnDateSetListener : IJavaObject { void OnDateSet(DatePicker view, int year, int month, int dayOfMonth); }
     }
     public class TimePickerDialog : AlertDialog
@@ -440,7 +416,6 @@ namespace Android.App
         public string Tag { get; private set; }
         public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => new Dialog(Activity);
         public virtual void OnDismiss(IDialogInterface dialog) { }
-        public void SetStyle(DialogFragmentStyle style, int theme) { }
         public void Show(FragmentManager manager, string tag)
         {
             Tag = tag;
@@ -453,6 +428,5 @@ namespace Android.App
                 Dialog.Show();
             });
         }
-        public void Dismiss() => Dialog?.Dismiss();
     }
 }

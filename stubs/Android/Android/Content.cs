@@ -36,15 +36,12 @@ namespace Android.Content
         public virtual PackageManager PackageManager => PackageManager.Instance;
         public virtual string PackageName => Phone.PackageName;
         public virtual Resources.Theme Theme => Resources.Theme.Default;
-        public virtual Looper MainLooper => Looper.MainLooper;
         /// <summary>Starts an activity of the app, or records an intent meant for another app.</summary>
         public virtual void StartActivity(Intent intent) => ActivityManager.Start(intent, this, null, -1);
         public void StartActivity(Type type) => StartActivity(new Intent(this, type));
         public virtual ComponentName StartService(Intent service) => Service.Start(this, service);
         public virtual Context CreateConfigurationContext(Configuration overrideConfiguration) => this;
-        public string GetString(int resId) => Resources.GetString(resId);
         public virtual Java.Lang.Object GetSystemService(string name) => name == WindowService ? new Android.Views.WindowManagerImpl() : name == ShortcutService ? Android.Content.PM.ShortcutManager.Instance : null;
-        public Java.Lang.Object GetSystemService(Java.Lang.Class serviceClass) => serviceClass?.Type == typeof(Android.Content.PM.ShortcutManager) ? Android.Content.PM.ShortcutManager.Instance : null;
         public const string WindowService = "window", ShortcutService = "shortcut", LayoutInflaterService = "layout_inflater", InputMethodService = "input_method";
         public Android.Graphics.Color GetColor(int id) => Resources.GetColor(id);
         public Permission CheckSelfPermission(string permission) => Phone.GrantedPermissions.Contains(permission) ? Permission.Granted : Permission.Denied;
@@ -78,21 +75,15 @@ namespace Android.Content
         public Intent(Intent o) { Action = o.Action; Data = o.Data; ComponentType = o.ComponentType; Flags = o.Flags; foreach (var kv in o.Extras.Values) Extras.Values[kv.Key] = kv.Value; }
         public string Action { get; set; }
         public Android.Net.Uri Data { get; set; }
-        public string Type { get; set; }
         /// <summary>The activity (or service) class this intent starts inside the app.</summary>
         public Type ComponentType { get; set; }
         public ActivityFlags Flags { get; set; }
         public Bundle Extras { get; } = new Bundle();
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
-        public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
         public Intent SetAction(string action) { Action = action; return this; }
         public Intent PutExtra(string name, string value) { Extras.Values[name] = value; return this; }
         public Intent PutExtra(string name, int value) { Extras.Values[name] = value; return this; }
-        public Intent PutExtra(string name, long value) { Extras.Values[name] = value; return this; }
-        public Intent PutExtra(string name, bool value) { Extras.Values[name] = value; return this; }
-        public Intent PutExtra(string name, double value) { Extras.Values[name] = value; return this; }
         public Intent PutExtra(string name, string[] value) { Extras.Values[name] = value; return this; }
-        public Intent PutExtra(string name, int[] value) { Extras.Values[name] = value; return this; }
         public string GetStringExtra(string name) => Extras.GetString(name);
         public int GetIntExtra(string name, int defaultValue) => Extras.GetInt(name, defaultValue);
         public string[] GetStringArrayExtra(string name) => Extras.Values.TryGetValue(name, out var v) ? v as string[] : null;
@@ -104,9 +95,6 @@ namespace Android.Content
     public class ContentValues : Java.Lang.Object
     {
         public readonly Dictionary<string, string> Values = new Dictionary<string, string>();
-        public void Put(string key, string value) => Values[key] = value;
-        public void Put(string key, int value) => Values[key] = value.ToString();
-        public void Put(string key, long value) => Values[key] = value.ToString();
     }
     public class ContentProviderResult : Java.Lang.Object
     {
@@ -156,8 +144,6 @@ namespace Android.Content
                 return results.ToArray();
             }
         }
-        public Android.Net.Uri Insert(Android.Net.Uri uri, ContentValues values)
-        { lock (ContactsStore.Gate) { var s = ContactsStore.Load(); var r = s.Insert(uri, values.Values); s.Save(); return r; } }
         public int Delete(Android.Net.Uri uri, string where, string[] selectionArgs)
         { lock (ContactsStore.Gate) { var s = ContactsStore.Load(); var n = s.DeleteCount(uri, where, selectionArgs); s.Save(); return n; } }
         public ICursor Query(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder)
@@ -291,7 +277,6 @@ namespace Android.Content
         static readonly object gate = new object();
         readonly string file; Dictionary<string, string> values;
         SharedPreferences(string name) { file = Path.Combine(Phone.DataFolder, "shared_prefs_" + name + ".json"); }
-        public static SharedPreferences Open(string name) => new SharedPreferences(name);
         Dictionary<string, string> V { get { lock (gate) return values ??= File.Exists(file) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(file)) : new Dictionary<string, string>(); } }
         public string GetString(string key, string d) => V.TryGetValue(key, out var v) ? v : d;
         public int GetInt(string key, int d) => V.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : d;
@@ -352,17 +337,9 @@ namespace Android.Net
         string text;
         public static Uri Parse(string uriString) => new StringUri(uriString ?? "");
         public static Uri WithAppendedPath(Uri baseUri, string pathSegment) => new StringUri(baseUri.text.TrimEnd('/') + "/" + System.Uri.EscapeDataString(pathSegment ?? ""));
-        public string Scheme => text.Contains(':') ? text.Substring(0, text.IndexOf(':')) : null;
         public string Path { get { var s = text; var i = s.IndexOf("://", StringComparison.Ordinal); if (i < 0) return s.Substring(s.IndexOf(':') + 1); s = s.Substring(i + 3); var j = s.IndexOf('/'); return j < 0 ? "" : s.Substring(j).Split('?')[0]; } }
         public IList<string> PathSegments => Path.Split('/', StringSplitOptions.RemoveEmptyEntries).Select(System.Uri.UnescapeDataString).ToList();
         public string LastPathSegment => PathSegments.LastOrDefault();
-        public string Host => text.Contains("://") ? text.Substring(text.IndexOf("://", StringComparison.Ordinal) + 3).Split('/', '?')[0] : null;
-        public string GetQueryParameter(string key)
-        {
-            var q = text.Contains('?') ? text.Substring(text.IndexOf('?') + 1) : "";
-            foreach (var p in q.Split('&')) { var kv = p.Split('=', 2); if (kv[0] == key) return System.Uri.UnescapeDataString(kv.Length > 1 ? kv[1].Replace('+', ' ') : ""); }
-            return null;
-        }
         public override string ToString() => text;
         public override bool Equals(object o) => o is Uri u && u.text == text;
         public override int GetHashCode() => text.GetHashCode();
@@ -382,12 +359,10 @@ namespace Android.Provider
         public sealed class RawContacts
         {
             public static Android.Net.Uri ContentUri { get; } = Android.Net.Uri.Parse("content://com.android.contacts/raw_contacts");
-            public static class InterfaceConsts { public const string AccountType = "account_type", AccountName = "account_name"; }
         }
         public sealed class Data
         {
             public static Android.Net.Uri ContentUri { get; } = Android.Net.Uri.Parse("content://com.android.contacts/data");
-            public static class InterfaceConsts { public const string RawContactId = "raw_contact_id", Mimetype = "mimetype", Data1 = "data1", Data2 = "data2", Data3 = "data3"; }
         }
     }
     public static class Settings { public const string ActionApplicationDetailsSettings = "android.settings.APPLICATION_DETAILS_SETTINGS"; }
@@ -395,43 +370,26 @@ namespace Android.Provider
 
 namespace Android.OS
 {
-    public static class Build
-    {
-        public static string Manufacturer => "StandIn"; public static string Model => "Phone";
-    }
     /// <summary>Saved state / extras: a string-keyed bag of values.</summary>
     public sealed class Bundle : Java.Lang.Object
     {
         public readonly Dictionary<string, object> Values = new Dictionary<string, object>();
-        public void PutString(string key, string value) => Values[key] = value;
-        public void PutInt(string key, int value) => Values[key] = value;
-        public void PutBoolean(string key, bool value) => Values[key] = value;
-        public void PutLong(string key, long value) => Values[key] = value;
         public string GetString(string key) => Values.TryGetValue(key, out var v) ? v?.ToString() : null;
-        public string GetString(string key, string d) => Values.TryGetValue(key, out var v) ? v?.ToString() : d;
-        public int GetInt(string key) => GetInt(key, 0);
         public int GetInt(string key, int d) => Values.TryGetValue(key, out var v) && v is IConvertible ? Convert.ToInt32(v) : d;
-        public bool GetBoolean(string key) => GetBoolean(key, false);
         public bool GetBoolean(string key, bool d) => Values.TryGetValue(key, out var v) && v is bool b ? b : d;
-        public long GetLong(string key) => Values.TryGetValue(key, out var v) && v is IConvertible ? Convert.ToInt64(v) : 0;
-        public bool ContainsKey(string key) => Values.ContainsKey(key);
     }
     public sealed class PersistableBundle : Java.Lang.Object { }
     /// <summary>The UI thread's looper (the only one the app uses).</summary>
     public sealed class Looper : Java.Lang.Object
     {
         public static Looper MainLooper { get; } = new Looper();
-        public static void Prepare() { }
-        public Java.Lang.Thread Thread => null;
     }
     /// <summary>Posts work to the UI thread's queue.</summary>
     public class Handler : Java.Lang.Object
     {
         public Handler() { }
-        public Handler(Looper looper) { }
         public bool Post(Action action) { Phone.Ui.Post(action); return true; }
         public bool Post(Java.Lang.IRunnable r) { Phone.Ui.Post(r.Run); return true; }
-        public bool PostDelayed(Action action, long delayMillis) { System.Threading.Tasks.Task.Delay((int)delayMillis).ContinueWith(_ => Phone.Ui.Post(action)); return true; }
     }
     public interface IBinder : IJavaObject { }
 }
@@ -470,7 +428,6 @@ namespace Android.Content.Res
     {
         public Java.Util.Locale Locale { get; set; } = Java.Util.Locale.Default;
         public void SetLocale(Java.Util.Locale locale) { Locale = locale; }
-        public Orientation Orientation { get; set; } = Orientation.Portrait;
     }
     public enum Orientation { Portrait = 1, Landscape = 2 }
     public class Resources : Java.Lang.Object
@@ -480,7 +437,6 @@ namespace Android.Content.Res
         public Android.Util.DisplayMetrics DisplayMetrics => Android.Util.DisplayMetrics.Screen;
         /// <summary>Dimensions: there is no dimen resource in the app, so 0 unless it is a platform value.</summary>
         public int GetDimensionPixelOffset(int id) => id == Android.Resource.Attribute.ActionBarSize ? (int)(56 * DisplayMetrics.Density) : 0;
-        public float GetDimension(int id) => GetDimensionPixelOffset(id);
         public int GetIdentifier(string name, string defType, string defPackage)
         {
             if (defPackage == "android" && name == "status_bar_height") return Android.Resource.Dimension.StatusBarHeight;
@@ -501,6 +457,5 @@ namespace Android.Content.Res
         readonly int[] attrs;
         internal TypedArray(int[] attrs) { this.attrs = attrs; }
         public float GetDimension(int index, float defValue) => attrs != null && index < attrs.Length && attrs[index] == Android.Resource.Attribute.ActionBarSize ? 56 * Android.Util.DisplayMetrics.Screen.Density : defValue;
-        public void Recycle() { }
     }
 }

@@ -196,14 +196,13 @@ namespace Android.Graphics
             }
         }
     }
-    public class Paint : Java.Lang.Object { public Color Color { get; set; } = Color.Black; public float StrokeWidth { get; set; } = 1; public bool AntiAlias { get; set; } }
+    public class Paint : Java.Lang.Object { public Color Color { get; set; } = Color.Black; public float StrokeWidth { get; set; } = 1; }
     public class RectF : Java.Lang.Object
     {
         public RectF() { }
         public RectF(float left, float top, float right, float bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
         protected RectF(IntPtr h, JniHandleOwnership t) : base(h, t) { }
         public float Left { get; set; } public float Top { get; set; } public float Right { get; set; } public float Bottom { get; set; }
-        public float Width() => Right - Left; public float Height() => Bottom - Top;
     }
     public enum TypefaceStyle { Normal = 0, Bold = 1, Italic = 2, BoldItalic = 3 }
     public class Typeface : Java.Lang.Object
@@ -212,7 +211,6 @@ namespace Android.Graphics
         public string Name { get; }
         public static Typeface Default { get; } = new Typeface("default");
         public static Typeface SansSerif { get; } = new Typeface("sans-serif");
-        public static Typeface Create(Typeface family, TypefaceStyle style) => family;
     }
 }
 
@@ -258,7 +256,7 @@ namespace Android.Util
     }
 }
 
-namespace Java.Lang { public interface ICharSequence : Android.Runtime.IJavaObject { int Length(); } }
+namespace Java.Lang { }
 
 namespace Android.Text
 {

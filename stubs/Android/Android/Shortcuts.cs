@@ -20,7 +20,6 @@ namespace Android.Content.PM
             public Builder SetLongLabel(string l) { s.LongLabel = l; return this; }
             public Builder SetIntent(Intent i) { s.Intent = i; return this; }
             public Builder SetRank(int r) { s.Rank = r; return this; }
-            public Builder SetIcon(Android.Graphics.Drawables.Icon icon) => this;
             public ShortcutInfo Build() => s;
         }
     }
@@ -43,4 +42,4 @@ namespace Android.Content.PM
         }
     }
 }
-namespace Android.Graphics.Drawables { public class Icon : Java.Lang.Object { public static Icon CreateWithResource(Android.Content.Context c, int res) => new Icon(); } }
+namespace Android.Graphics.Drawables { public class Icon : Java.Lang.Object { } }

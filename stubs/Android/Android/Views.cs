@@ -70,7 +70,6 @@ namespace Android.Views
         public virtual bool Enabled { get; set; } = true;
         public bool Focusable { get; set; } = true;
         public bool IsFocused { get; private set; }
-        public bool HasFocus => IsFocused;
         public Java.Lang.Object Tag { get; set; }
         public string ContentDescription { get; set; }
         public ViewGroup.LayoutParams LayoutParameters { get; set; }
@@ -86,7 +85,6 @@ namespace Android.Views
         public void SetBackgroundColor(Color color) { BackgroundColor = color; }
         public void SetBackgroundDrawable(Drawable d) { Background = d; }
         public void SetBackgroundResource(int id) { BackgroundResource = id; }
-        public float Alpha { get; set; } = 1;
         int scrollX, scrollY;
         public int ScrollX { get => scrollX; set { var o = scrollX; scrollX = value; ScrollChange?.Invoke(this, new ScrollChangeEventArgs(scrollX, scrollY, o, scrollY)); } }
         public int ScrollY { get => scrollY; set { var o = scrollY; scrollY = value; ScrollChange?.Invoke(this, new ScrollChangeEventArgs(scrollX, scrollY, scrollX, o)); } }
@@ -106,7 +104,6 @@ namespace Android.Views
         public event EventHandler<LongClickEventArgs> LongClick;
         public event EventHandler<FocusChangeEventArgs> FocusChange;
         public event EventHandler<ScrollChangeEventArgs> ScrollChange;
-        public event EventHandler<TouchEventArgs> Touch;
         public bool HasClickHandler => Click != null;
         public bool HasLongClickHandler => LongClick != null;
 
@@ -158,7 +155,6 @@ namespace Android.Views
 
         public bool Post(Action action) { Phone.Ui.Post(action); return true; }
         public bool Post(Java.Lang.IRunnable action) { Phone.Ui.Post(action.Run); return true; }
-        public bool PostDelayed(Action action, long delayMillis) { Task.Delay((int)delayMillis).ContinueWith(_ => Phone.Ui.Post(action)); return true; }
 
         public View FindViewById(int id) => FindViewTraversal(id);
         public T FindViewById<T>(int id) where T : View => (T)FindViewTraversal(id);
@@ -192,7 +188,7 @@ namespace Android.Views
 
         public class LongClickEventArgs : EventArgs { public LongClickEventArgs(bool handled) { Handled = handled; } public bool Handled { get; set; } }
         public class FocusChangeEventArgs : EventArgs { public FocusChangeEventArgs(bool hasFocus) { HasFocus = hasFocus; } public bool HasFocus { get; } }
-        public class TouchEventArgs : EventArgs { public bool Handled { get; set; } }
+        public class TouchEventArgs : EventArgs { }
         public class ScrollChangeEventArgs : EventArgs
         {
             public ScrollChangeEventArgs(int x, int y, int oldX, int oldY) { ScrollX = x; ScrollY = y; OldScrollX = oldX; OldScrollY = oldY; }
@@ -228,8 +224,6 @@ namespace Android.Views
             return new LayoutParams(width, height);
         }
         public void AddView(View child, LayoutParams lp) { child.LayoutParameters = lp; AddView(child); }
-        public void AddView(View child, int index, LayoutParams lp) { child.LayoutParameters = lp; AddView(child, index); }
-        public void AddView(View child, int width, int height) { child.LayoutParameters = new LayoutParams(width, height); AddView(child); }
         public virtual void RemoveView(View child) { lock (children) if (children.Remove(child)) child.ParentGroup = null; Phone.Changed(); }
         public virtual void RemoveAllViews() { lock (children) { foreach (var c in children) c.ParentGroup = null; children.Clear(); } Phone.Changed(); }
         public int IndexOfChild(View child) { lock (children) return children.IndexOf(child); }
@@ -264,7 +258,6 @@ namespace Android.Views
     public class ContextThemeWrapper : ContextWrapper
     {
         public ContextThemeWrapper() : base(null) { }
-        public ContextThemeWrapper(Context baseContext, int theme) : base(baseContext) { }
     }
 
     public class KeyEvent : Java.Lang.Object
@@ -280,7 +273,6 @@ namespace Android.Views
     {
         readonly XElement e;
         public AttributeSet(XElement element) { e = element; }
-        public XElement Element => e;
         public string Get(string name) => (string)e.Attribute(Res.AndroidNs + name) ?? (string)e.Attribute(Res.AppNs + name);
         public string GetAttributeValue(string ns, string name) => Get(name);
         public int AttributeCount => e.Attributes().Count();
@@ -445,7 +437,6 @@ namespace Android.Views
         public bool IsVisible { get; private set; } = true;
         public bool IsEnabled { get; private set; } = true;
         public Menu SubMenu { get; set; }
-        public int Icon { get; set; }
         public View ActionView { get; set; }
         public IMenuItem SetChecked(bool value) { IsChecked = value; return this; }
         public IMenuItem SetVisible(bool value) { IsVisible = value; return this; }
@@ -493,8 +484,6 @@ namespace Android.Views
         public View DecorView { get; protected set; }
         public WindowManagerFlags Flags { get; private set; }
         public void SetFlags(WindowManagerFlags flags, WindowManagerFlags mask) { Flags = (Flags & ~mask) | (flags & mask); }
-        public void AddFlags(WindowManagerFlags flags) { Flags |= flags; }
-        public View FindViewById(int id) => DecorView?.FindViewById(id);
     }
     [Flags] public enum SoftInput { StateHidden = 2, AdjustResize = 16, AdjustPan = 32 }
     /// <summary>The window of an activity or dialog: its decor view holds the content.</summary>
@@ -508,7 +497,5 @@ namespace Android.Views
     public class Display : Java.Lang.Object
     {
         public void GetRealMetrics(DisplayMetrics outMetrics) => outMetrics.CopyFrom(DisplayMetrics.Screen);
-        public int Width => DisplayMetrics.Screen.WidthPixels;
-        public int Height => DisplayMetrics.Screen.HeightPixels;
     }
 }

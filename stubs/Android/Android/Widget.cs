@@ -38,7 +38,6 @@ namespace Android.Widget
                 Phone.Changed();
             }
         }
-        public void Append(string value) => Text += value;
         public string Hint { get; set; }
         public event EventHandler<TextChangedEventArgs> TextChanged;
         public event EventHandler<TextChangedEventArgs> BeforeTextChanged;
@@ -70,7 +69,6 @@ namespace Android.Widget
     {
         public EditText(Context context) : base(context) { }
         public EditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public void SetSelection(int index) { }
         protected internal override bool WantsTap => true;
         protected override void OnTapped() { RequestFocus(); }
     }
@@ -153,7 +151,6 @@ namespace Android.Widget
         protected LinearLayout(IntPtr h, JniHandleOwnership t) : base(h, t) { }
         public Orientation Orientation { get; set; }
         public GravityFlags Gravity { get; private set; }
-        public void SetGravity(GravityFlags g) { Gravity = g; }
         public void SetVerticalGravity(GravityFlags g) { Gravity = g; }
         protected override void ApplyAttributes(IAttributeSet attrs)
         {
@@ -166,7 +163,6 @@ namespace Android.Widget
             public LayoutParams(int w, int h, float weight) : base(w, h) { Weight = weight; }
             public LayoutParams(ViewGroup.LayoutParams s) : base(s) { }
             public float Weight { get; set; }
-            public GravityFlags Gravity { get; set; }
         }
     }
     public class RelativeLayout : ViewGroup
@@ -174,15 +170,12 @@ namespace Android.Widget
         public RelativeLayout(Context context) : base(context) { }
         public RelativeLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public GravityFlags Gravity { get; private set; }
-        public void SetGravity(GravityFlags g) { Gravity = g; }
         public void SetVerticalGravity(GravityFlags g) { Gravity = g; }
         public new class LayoutParams : ViewGroup.MarginLayoutParams
         {
             public LayoutParams(int w, int h) : base(w, h) { }
             public LayoutParams(ViewGroup.LayoutParams s) : base(s) { }
             readonly Dictionary<LayoutRules, int> rules = new Dictionary<LayoutRules, int>();
-            public void AddRule(LayoutRules verb) => rules[verb] = -1;
-            public void AddRule(LayoutRules verb, int subject) => rules[verb] = subject;
         }
     }
     public enum LayoutRules { LeftOf = 0, RightOf = 1, Above = 2, Below = 3, AlignParentLeft = 9, AlignParentTop = 10, AlignParentRight = 11, AlignParentBottom = 12, CenterInParent = 13, CenterHorizontal = 14, CenterVertical = 15 }
@@ -203,7 +196,7 @@ namespace Android.Widget
     public class TableRow : LinearLayout { public TableRow(Context c) : base(c) { } public TableRow(Context c, IAttributeSet a) : base(c, a) { } }
     public class RadioGroup : LinearLayout
     {
-        public RadioGroup(Context c) : base(c) { } public RadioGroup(Context c, IAttributeSet a) : base(c, a) { }
+        public RadioGroup(Context c, IAttributeSet a) : base(c, a) { }
         internal void OnChildChecked(CompoundButton b)
         {
             if (!b.Checked) return;
@@ -236,7 +229,6 @@ namespace Android.Widget
     {
         public SearchView(Context c) : base(c) { } public SearchView(Context c, IAttributeSet a) : base(c, a) { }
         public string Query { get; private set; } = "";
-        public string QueryHint { get; set; }
         public bool Iconified { get; set; } = true;
         public void SetQuery(string query, bool submit)
         {
@@ -245,7 +237,6 @@ namespace Android.Widget
             if (submit) QueryTextSubmit?.Invoke(this, new QueryTextSubmitEventArgs(true, Query));
         }
         public void OnActionViewExpanded() { Iconified = false; }
-        public void SetIconifiedByDefault(bool v) { Iconified = v; }
         public void TypeText(string text) => SetQuery(text, false);
         public event EventHandler<QueryTextChangeEventArgs> QueryTextChange;
         public event EventHandler<QueryTextSubmitEventArgs> QueryTextSubmit;
@@ -278,9 +269,6 @@ namespace Android.Widget
         public abstract long GetItemId(int position);
         public abstract View GetView(int position, View convertView, ViewGroup parent);
         public virtual View GetDropDownView(int position, View convertView, ViewGroup parent) => GetView(position, convertView, parent);
-        public virtual bool HasStableIds => false;
-        public virtual int GetItemViewType(int position) => 0;
-        public virtual bool IsEnabled(int position) => true;
         public void RegisterDataSetObserver(Android.Database.DataSetObserver o) { lock (observers) observers.Add(o); }
         public void UnregisterDataSetObserver(Android.Database.DataSetObserver o) { lock (observers) observers.Remove(o); }
         /// <summary>Tells the lists showing this adapter to rebuild their rows (on the UI thread).</summary>
@@ -309,7 +297,6 @@ namespace Android.Widget
         public override long GetItemId(int position) => position;
         public void Clear() { lock (items) items.Clear(); NotifyDataSetChanged(); }
         public void Remove(Java.Lang.Object item) { lock (items) items.RemoveAll(x => Equals(JavaObject.Wrap(x), item) || Equals(x?.ToString(), item?.ToString())); NotifyDataSetChanged(); }
-        public int GetPosition(Java.Lang.Object item) { lock (items) return items.FindIndex(x => Equals(x?.ToString(), item?.ToString())); }
         public override View GetView(int position, View convertView, ViewGroup parent) => Row(resource, position, parent);
         public override View GetDropDownView(int position, View convertView, ViewGroup parent) => Row(dropDownResource, position, parent);
         View Row(int layout, int position, ViewGroup parent)
@@ -322,13 +309,9 @@ namespace Android.Widget
     }
     public class ArrayAdapter<T> : ArrayAdapter
     {
-        public ArrayAdapter(Context context, int resource) : base(context, resource) { }
         public ArrayAdapter(Context context, int resource, IList<T> objects) : base(context, resource, objects.ToList()) { }
         public ArrayAdapter(Context context, int resource, T[] objects) : base(context, resource, objects) { }
-        public new T GetItem(int position) { lock (items) return (T)items[position]; }
         public void Add(T item) { lock (items) items.Add(item); NotifyDataSetChanged(); }
-        public void Insert(T item, int index) { lock (items) items.Insert(index, item); NotifyDataSetChanged(); }
-        public int GetPosition(T item) { lock (items) return items.IndexOf(item); }
     }
 
     /// <summary>A view showing an adapter's rows (ListView, GridView) or one selected row (Spinner).</summary>
@@ -337,7 +320,6 @@ namespace Android.Widget
         protected AdapterView(Context c) : base(c) { }
         protected AdapterView(Context c, IAttributeSet a) : base(c, a) { }
         internal IAdapter RawAdapter;
-        readonly Android.Database.DataSetObserver observer;
         public int Count => RawAdapter?.Count ?? 0;
         public int FirstVisiblePosition { get; protected set; }
         public Java.Lang.Object GetItemAtPosition(int position) => position >= 0 && position < Count ? RawAdapter.GetItem(position) : null;
@@ -431,9 +413,7 @@ namespace Android.Widget
         protected AbsListView(Context c) : base(c) { }
         protected AbsListView(Context c, IAttributeSet a) : base(c, a) { }
         public bool FastScrollEnabled { get; set; }
-        public ChoiceMode ChoiceMode { get; set; }
         public event EventHandler<ScrollEventArgs> Scroll;
-        public void SmoothScrollToPosition(int position) => SetSelection(position);
         public override void SetSelection(int position)
         {
             if (position < 0 || position >= Count) return;
@@ -450,7 +430,6 @@ namespace Android.Widget
     {
         public ListView(Context c) : base(c) { } public ListView(Context c, IAttributeSet a) : base(c, a) { }
     }
-    public class GridView : AbsListView { public GridView(Context c) : base(c) { } public GridView(Context c, IAttributeSet a) : base(c, a) { } public int NumColumns { get; set; } }
 
     public abstract class AbsSpinner : AdapterView<ISpinnerAdapter>
     {
@@ -477,7 +456,6 @@ namespace Android.Widget
         public override View RowView(int position) => position == SelectedItemPosition ? SelectedView : null;
         public override int PositionOfRow(View row) => SelectedItemPosition;
         /// <summary>The texts of all entries (what the dropdown shows).</summary>
-        public IList<string> Entries => Enumerable.Range(0, Count).Select(i => GetItemAtPosition(i)?.ToString()).ToList();
         public override bool PerformClick()
         {
             if (!Enabled) return false;
@@ -522,10 +500,7 @@ namespace Android.Widget
         readonly string text;
         Toast(string text) { this.text = text; }
         public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(text);
-        public static Toast MakeText(Context context, int resId, ToastLength duration) => new Toast(Res.Name("String", resId));
         public void Show() { lock (Phone.Toasts) Phone.Toasts.Add(text); Phone.Write("toast: " + text); Phone.Changed(); }
-        public ToastLength Duration { get; set; }
-        public void SetGravity(GravityFlags g, int x, int y) { }
     }
 }
 

@@ -25,7 +25,6 @@ namespace AndroidX.Core.Content
     {
         /// <summary>A colour resource: the app's values/colors.xml or a platform colour.</summary>
         public static int GetColor(Context context, int id) => Res.Color(id);
-        public static Permission CheckSelfPermission(Context context, string permission) => context.CheckSelfPermission(permission);
     }
 }
 
@@ -70,16 +69,13 @@ namespace AndroidX.AppCompat.Widget
     {
         public Toolbar(Context c) : base(c) { } public Toolbar(Context c, IAttributeSet a) : base(c, a) { }
         public string Title { get; set; }
-        public string Subtitle { get; set; }
         public IMenu Menu { get; } = new Android.Views.Menu();
-        public void InflateMenu(int res) => new MenuInflater(Context).Inflate(res, Menu);
         protected override string State() => base.State() + (Title != null ? " \"" + Title + "\"" : "");
     }
     public class SearchView : LinearLayoutCompat, ITypeable
     {
         public SearchView(Context c) : base(c) { } public SearchView(Context c, IAttributeSet a) : base(c, a) { }
         public string Query { get; private set; } = "";
-        public string QueryHint { get; set; }
         public bool Iconified { get; set; } = true;
         public void SetQuery(string query, bool submit)
         {
@@ -87,8 +83,6 @@ namespace AndroidX.AppCompat.Widget
             QueryTextChange?.Invoke(this, new QueryTextChangeEventArgs(true, Query));
             if (submit) QueryTextSubmit?.Invoke(this, new QueryTextSubmitEventArgs(true, Query));
         }
-        public void SetIconifiedByDefault(bool v) { Iconified = v; }
-        public void OnActionViewExpanded() { Iconified = false; }
         public void TypeText(string text) => SetQuery(text, false);
         public event EventHandler<QueryTextChangeEventArgs> QueryTextChange;
         public event EventHandler<QueryTextSubmitEventArgs> QueryTextSubmit;
@@ -106,11 +100,9 @@ namespace AndroidX.AppCompat.App
     {
         public bool IsShowing { get; private set; } = true;
         public string Title { get; set; }
-        public string Subtitle { get; set; }
         // A toolbar set as the action bar hides and shows with it.
         public void Hide() { IsShowing = false; if (this is ToolbarActionBar t) t.Toolbar.Visibility = Android.Views.ViewStates.Gone; }
         public void Show() { IsShowing = true; if (this is ToolbarActionBar t) t.Toolbar.Visibility = Android.Views.ViewStates.Visible; }
-        public Android.Views.View CustomView { get; set; }
         internal sealed class ToolbarActionBar : ActionBar { public ToolbarActionBar(AndroidX.AppCompat.Widget.Toolbar t) { Toolbar = t; } public AndroidX.AppCompat.Widget.Toolbar Toolbar { get; } }
     }
 
@@ -139,12 +131,8 @@ namespace AndroidX.AppCompat.App
             readonly Android.App.AlertDialog.Builder b;
             readonly AlertDialog d;
             public Builder(Context context) { d = new AlertDialog(context); b = new Android.App.AlertDialog.Builder(d); }
-            public Builder(Context context, int theme) : this(context) { }
             public Builder SetTitle(string title) { b.SetTitle(title); return this; }
             public Builder SetMessage(string message) { b.SetMessage(message); return this; }
-            public Builder SetView(Android.Views.View view) { b.SetView(view); return this; }
-            public Builder SetCancelable(bool c) { b.SetCancelable(c); return this; }
-            public Builder SetIcon(int icon) => this;
             public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { b.SetItems(items, handler); return this; }
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { b.SetPositiveButton(text, handler); return this; }
             public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { b.SetNegativeButton(text, handler); return this; }
@@ -195,13 +183,8 @@ namespace AndroidX.Fragment.App
         public int Id { get; internal set; }
         public bool IsAdded => state != State.Detached;
         public bool IsVisible => IsAdded && (View?.IsShown ?? false);
-        public bool IsResumed => state == State.Resumed;
         public bool HasOptionsMenu { get; private set; }
-        public FragmentManager FragmentManager => Activity?.SupportFragmentManager;
-        FragmentManager child;
         public FragmentActivity RequireActivity() => Activity ?? throw new Java.Lang.IllegalStateException("Fragment not attached to an activity.");
-        public LayoutInflater LayoutInflater => LayoutInflater.From(Activity);
-        public string GetString(int id) => Resources.GetString(id);
 
         public virtual void OnAttach(Context context) { }
         public virtual void OnCreate(Bundle savedInstanceState) { }
@@ -218,7 +201,6 @@ namespace AndroidX.Fragment.App
         public virtual void OnHiddenChanged(bool hidden) { }
         public virtual void OnActivityResult(int requestCode, int resultCode, Intent data) { }
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults) { }
-        public virtual void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater) { }
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
 
         public void StartActivity(Intent intent) => (Activity ?? (Context)Phone.Application).StartActivity(intent);
@@ -229,11 +211,6 @@ namespace AndroidX.Fragment.App
             var code = (a.ResultFragments.Count + 1) << 16 | (requestCode & 0xFFFF);
             a.ResultFragments[code] = this;
             a.StartActivityForResult(intent, code);
-        }
-        public void RequestPermissions(string[] permissions, int requestCode)
-        {
-            var results = permissions.Select(p => { if (Phone.GrantPermissions) Phone.GrantedPermissions.Add(p); return Phone.GrantPermissions ? Permission.Granted : Permission.Denied; }).ToArray();
-            Phone.Ui.Post(() => OnRequestPermissionsResult(requestCode, permissions, results));
         }
 
         // ---- lifecycle driven by the fragment manager ----
@@ -326,8 +303,6 @@ namespace AndroidX.Fragment.App
         public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) { ops.Add(() => { manager.Add(fragment, containerViewId, tag); undo.Add(() => manager.Remove(fragment)); }); return this; }
         public FragmentTransaction Add(Fragment fragment, string tag) => Add(0, fragment, tag);
         public FragmentTransaction Remove(Fragment fragment) { ops.Add(() => manager.Remove(fragment)); return this; }
-        public FragmentTransaction Hide(Fragment fragment) { ops.Add(() => { if (fragment.View != null) fragment.View.Visibility = ViewStates.Gone; fragment.OnHiddenChanged(true); }); return this; }
-        public FragmentTransaction Show(Fragment fragment) { ops.Add(() => { if (fragment.View != null) fragment.View.Visibility = ViewStates.Visible; fragment.OnHiddenChanged(false); }); return this; }
         void Run() { foreach (var op in ops) op(); if (toBackStack) manager.PushBack(undo); }
         /// <summary>Schedules the transaction on the UI thread (as Android does).</summary>
         public int Commit() { Phone.Ui.Post(Run); return 0; }
@@ -375,7 +350,6 @@ namespace AndroidX.Fragment.App
             if (Dialog != null && Dialog.IsShowing) { Dialog.Dismissed = null; Dialog.Dismiss(); }
             base.PerformRemove();
         }
-        public virtual void Dismiss() { if (Phone.Ui.IsCurrent) Close(); else Phone.Ui.Post(Close); }
         void Close() { if (Dialog != null && Dialog.IsShowing) Dialog.Dismiss(); else if (IsAdded) Activity?.SupportFragmentManager.Remove(this); }
     }
 }
@@ -396,7 +370,6 @@ namespace AndroidX.RecyclerView.Widget
             a?.Views.Add(this);
             Rebuild();
         }
-        public void SmoothScrollToPosition(int position) { }
         /// <summary>The row views (item views of the bound view holders), in adapter order.</summary>
         public IReadOnlyList<Android.Views.View> RowViews => Children;
         readonly List<ViewHolder> holders = new List<ViewHolder>();
@@ -425,7 +398,6 @@ namespace AndroidX.RecyclerView.Widget
             public abstract void OnBindViewHolder(ViewHolder holder, int position);
             public virtual int GetItemViewType(int position) => 0;
             public virtual long GetItemId(int position) => -1;
-            public bool HasStableIds { get; set; }
             void Changed() { foreach (var v in Views.ToList()) Phone.Ui.Post(v.Rebuild); }
             public void NotifyDataSetChanged() => Changed();
             public void NotifyItemChanged(int position) => Changed();
@@ -446,7 +418,6 @@ namespace AndroidX.RecyclerView.Widget
     {
         public const int Vertical = 1, Horizontal = 0;
         public LinearLayoutManager(Context context) { }
-        public LinearLayoutManager(Context context, int orientation, bool reverseLayout) { Orientation = orientation; }
         public int Orientation { get; set; } = Vertical;
     }
 }

@@ -106,7 +106,6 @@ namespace Google.Android.Material.BottomSheet
     /// <summary>A dialog whose content sits in a sheet view with the id design_bottom_sheet.</summary>
     public class BottomSheetDialog : AndroidX.AppCompat.App.AppCompatDialog
     {
-        public BottomSheetDialog(Context context) : base(context) { }
         public BottomSheetDialog(Context context, int theme) : base(context) { }
         internal FrameLayout Sheet { get; private set; }
         public BottomSheetBehavior Behavior => Sheet == null ? null : BottomSheetBehavior.From(Sheet);

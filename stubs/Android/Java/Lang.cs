@@ -68,12 +68,7 @@ namespace Java.Lang
 
         public static implicit operator Object(string value) => value == null ? null : new String(value);
         public static implicit operator Object(int value) => new Integer(value);
-        public static implicit operator Object(long value) => new Long(value);
-        public static implicit operator Object(bool value) => new Boolean(value);
         public static explicit operator int(Object value) => value is Integer i ? i.Value : Convert.ToInt32(value?.ToString());
-        public static explicit operator long(Object value) => value is Long l ? l.Value : value is Integer i ? i.Value : Convert.ToInt64(value?.ToString());
-        public static explicit operator string(Object value) => value?.ToString();
-        public static explicit operator bool(Object value) => value is Boolean b && b.Value;
     }
 
     public sealed class String : Object

@@ -16,8 +16,6 @@ namespace Java.Util
         /// <summary>The local time held (milliseconds are kept).</summary>
         public DateTime Value { get; set; } = DateTime.Now;
         public static Calendar Instance => new GregorianCalendar();
-        public static Calendar GetInstance(Locale locale) => new GregorianCalendar();
-        public int FirstDayOfWeek { get; set; } = Monday;
         public long TimeInMillis
         {
             get => new DateTimeOffset(Value).ToUnixTimeMilliseconds();
@@ -25,34 +23,8 @@ namespace Java.Util
         }
         public Date Time { get => new Date(TimeInMillis); set => TimeInMillis = value.Time; }
         public TimeZone TimeZone { get; set; } = TimeZone.Default;
-        public void Set(int year, int month, int day) => Value = new DateTime(year, 1, 1).AddMonths(month).AddDays(day - 1) + Value.TimeOfDay;
-        public void Set(int year, int month, int day, int hour, int minute) => Set(year, month, day, hour, minute, 0);
         public void Set(int year, int month, int day, int hour, int minute, int second)
             => Value = new DateTime(year, 1, 1).AddMonths(month).AddDays(day - 1).AddHours(hour).AddMinutes(minute).AddSeconds(second);
-        public void Set(int field, int value)
-        {
-            var v = Value;
-            Value = field switch
-            {
-                Year => v.AddYears(value - v.Year),
-                Month => v.AddMonths(value - (v.Month - 1)),
-                DayOfMonth => v.AddDays(value - v.Day),
-                DayOfYear => v.AddDays(value - v.DayOfYear),
-                DayOfWeek => v.AddDays(value - ((int)v.DayOfWeek + 1)),
-                HourOfDay or Hour => v.AddHours(value - v.Hour),
-                Minute => v.AddMinutes(value - v.Minute),
-                Second => v.AddSeconds(value - v.Second),
-                Millisecond => v.AddMilliseconds(value - v.Millisecond),
-                _ => v,
-            };
-        }
-        public int Get(int field) => field switch
-        {
-            Year => Value.Year, Month => Value.Month - 1, DayOfMonth => Value.Day, DayOfYear => Value.DayOfYear,
-            DayOfWeek => (int)Value.DayOfWeek + 1, HourOfDay => Value.Hour, Hour => Value.Hour % 12, AmPm => Value.Hour / 12,
-            Minute => Value.Minute, Second => Value.Second, Millisecond => Value.Millisecond,
-            WeekOfYear => System.Globalization.ISOWeek.GetWeekOfYear(Value), _ => 0,
-        };
         public void Add(int field, int amount)
         {
             Value = field switch
@@ -62,7 +34,6 @@ namespace Java.Util
                 Minute => Value.AddMinutes(amount), Second => Value.AddSeconds(amount), Millisecond => Value.AddMilliseconds(amount), _ => Value,
             };
         }
-        public bool Before(Java.Lang.Object when) => when is Calendar c && Value < c.Value;
         public bool After(Java.Lang.Object when) => when is Calendar c && Value > c.Value;
         public override string ToString() => Value.ToString("yyyy-MM-dd HH:mm:ss");
     }
@@ -70,8 +41,6 @@ namespace Java.Util
     public class GregorianCalendar : Calendar
     {
         public GregorianCalendar() { }
-        public GregorianCalendar(int year, int month, int day) { Set(year, month, day, 0, 0, 0); }
-        public GregorianCalendar(int year, int month, int day, int hour, int minute) { Set(year, month, day, hour, minute, 0); }
         protected GregorianCalendar(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer)
         { if (Java.Interop.JavaSide.TargetOf(handle) is DateTime d) Value = d; }
     }
@@ -93,7 +62,6 @@ namespace Java.Util
         public string Country { get; } = "";
         public static Locale Default { get; set; } = new Locale("en", "US");
         public static Locale German { get; } = new Locale("de");
-        public static Locale Germany { get; } = new Locale("de", "DE");
         public override string ToString() => Country == "" ? Language : Language + "_" + Country;
     }
 
@@ -103,7 +71,6 @@ namespace Java.Util
         public TimeZoneInfo Info { get; protected set; }
         public static TimeZone Default { get; set; } = new Host(TimeZoneInfo.Local);
         public int RawOffset => (int)Info.BaseUtcOffset.TotalMilliseconds;
-        public string ID => Info.Id;
         public int GetOffset(long date) => (int)Info.GetUtcOffset(DateTimeOffset.FromUnixTimeMilliseconds(date)).TotalMilliseconds;
     }
 }
@@ -118,8 +85,8 @@ namespace Java.Net
 
 namespace Javax.Net.Ssl
 {
-    public class SSLHandshakeException : Java.Lang.Exception { public SSLHandshakeException(string m) : base(m) { } }
+    public class SSLHandshakeException : Java.Lang.Exception { }
 }
 namespace Java.IO { public class IOException : Java.Lang.Exception { public IOException(string m) : base(m) { } } }
 namespace Java.Nio { public abstract class Buffer : Java.Lang.Object { } }
-namespace Java.Text { public class SimpleDateFormat : Java.Lang.Object { public SimpleDateFormat(string pattern) { Pattern = pattern; } public string Pattern { get; } } }
+namespace Java.Text { public class SimpleDateFormat : Java.Lang.Object { public string Pattern { get; } } }

@@ -33,15 +33,9 @@ namespace Android.Runtime
     public struct JValue
     {
         [FieldOffset(0)] JniArgumentValue v;
-        public JValue(bool value) : this() { v = new JniArgumentValue(value); }
-        public JValue(short value) : this() { v = new JniArgumentValue(value); }
         public JValue(int value) : this() { v = new JniArgumentValue(value); }
-        public JValue(long value) : this() { v = new JniArgumentValue(value); }
-        public JValue(float value) : this() { v = new JniArgumentValue(value); }
-        public JValue(double value) : this() { v = new JniArgumentValue(value); }
         public JValue(IntPtr value) : this() { v = new JniArgumentValue(value); }
         public JValue(IJavaObject value) : this() { v = new JniArgumentValue(value == null ? IntPtr.Zero : value.Handle); }
-        public object As(char code) => v.As(code);
     }
 
     public class XAPeerMembers : JniPeerMembers
@@ -75,9 +69,7 @@ namespace Android.Runtime
             return JavaSide.Call(self, m.Name, m.Signature, JavaSide.Unpack(m.Signature, args));
         }
         public static void CallVoidMethod(IntPtr self, IntPtr method, JValue* args) => Call(self, method, args);
-        public static void CallVoidMethod(IntPtr self, IntPtr method) => Call(self, method, null);
         public static IntPtr CallObjectMethod(IntPtr self, IntPtr method, JValue* args) => JavaSide.ToHandle(Call(self, method, args));
-        public static IntPtr CallObjectMethod(IntPtr self, IntPtr method) => JavaSide.ToHandle(Call(self, method, null));
         public static double CallDoubleMethod(IntPtr self, IntPtr method, JValue* args) => Convert.ToDouble(Call(self, method, args) ?? 0d);
 
         public static IntPtr NewGlobalRef(IntPtr handle) => handle;
@@ -99,8 +91,6 @@ namespace Android.Runtime
         }
         public static IntPtr StartCreateInstance(string jniClassName, string constructorSignature, params JValue[] constructorParameters)
             => JavaSide.Create(jniClassName.Replace('.', '/'), constructorSignature, Unpack(constructorSignature, constructorParameters));
-        public static IntPtr StartCreateInstance(Type type, string constructorSignature, params JValue[] constructorParameters)
-            => JavaSide.Create(type.FullName, constructorSignature, Unpack(constructorSignature, constructorParameters));
         public static void FinishCreateInstance(IntPtr instance, string constructorSignature, params JValue[] constructorParameters) { }
 
         /// <summary>A class object: static calls go to the registered Java side of "class:NAME" if any.</summary>
@@ -146,7 +136,6 @@ namespace Android.Runtime
     public class JavaList<T> : JavaList, IList<T>
     {
         public JavaList() { }
-        public JavaList(IEnumerable<T> items) : base(items) { }
         public static IList<T> FromJniHandle(IntPtr handle, JniHandleOwnership transfer)
         {
             if (handle == IntPtr.Zero) return null;

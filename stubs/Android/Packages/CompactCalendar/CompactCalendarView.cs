@@ -14,7 +14,6 @@ namespace Com.Github.Sundeepk.Compactcalendarview.Domain
     public class Event : Java.Lang.Object
     {
         public Event(int color, long timeInMillis) { Color = color; TimeInMillis = timeInMillis; }
-        public Event(int color, long timeInMillis, Java.Lang.Object data) : this(color, timeInMillis) { Data = data; }
         public int Color { get; } public long TimeInMillis { get; } public Java.Lang.Object Data { get; }
     }
 }
@@ -39,10 +38,8 @@ namespace Com.Github.Sundeepk.Compactcalendarview
         public void SetCurrentDate(Java.Util.Date date) { CurrentDate = date.ToDateTime().Date; Phone.Changed(); }
         public void SetListener(ICompactCalendarViewListener l) { listener = l; }
         public void AddEvent(Event e) { lock (events) events.Add(e); Phone.Changed(); }
-        public void AddEvent(Event e, bool refresh) => AddEvent(e);
         public void RemoveAllEvents() { lock (events) events.Clear(); Phone.Changed(); }
         public IList<Event> GetEvents(Java.Util.Date date) { var d = date.ToDateTime().Date; lock (events) return events.Where(e => Day(e) == d).ToList(); }
-        public IList<Event> GetEvents(long epochMillis) => GetEvents(new Java.Util.Date(epochMillis));
         DateTime Day(Event e) => DateTimeOffset.FromUnixTimeMilliseconds(e.TimeInMillis).UtcDateTime.AddMilliseconds(TimeZone.GetOffset(e.TimeInMillis)).Date;
         static Java.Util.Date Date(DateTime d) => new Java.Util.Date(new DateTimeOffset(d).ToUnixTimeMilliseconds());
         /// <summary>The user taps a day of the shown month.</summary>

@@ -9,7 +9,7 @@ namespace Xamarin.Contacts
     public enum PhoneType { Home, HomeFax, Work, WorkFax, Pager, Mobile, Other }
     public enum EmailType { Home, Work, Other }
     public class Phone { public string Number { get; set; } public PhoneType Type { get; set; } public string Label { get; set; } }
-    public class Email { public string Address { get; set; } public EmailType Type { get; set; } public string Label { get; set; } }
+    public class Email { public string Address { get; set; } }
     public class Contact
     {
         public string Id { get; set; } public string DisplayName { get; set; }
@@ -21,8 +21,6 @@ namespace Xamarin.Contacts
     public class AddressBook : IEnumerable<Contact>
     {
         public AddressBook(Context context) { }
-        public bool IsReadOnly => true;
-        public Contact Load(string id) => this.FirstOrDefault(c => c.Id == id);
         public IEnumerator<Contact> GetEnumerator()
         {
             var list = ContactsStore.Load().Contacts().Select(c => new Contact

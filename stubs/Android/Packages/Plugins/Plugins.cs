@@ -70,7 +70,7 @@ namespace Plugin.Permissions
         public bool OpenAppSettings() { Phone.Application.StartActivity(new Intent(Android.Provider.Settings.ActionApplicationDetailsSettings)); return true; }
         public void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults) { }
     }
-    public static class CrossPermissions { public static IPermissions Current => PermissionsImplementation.Current; public static bool IsSupported => true; }
+    public static class CrossPermissions { public static IPermissions Current => PermissionsImplementation.Current; }
 }
 
 namespace Plugin.Messaging.Abstractions
@@ -122,8 +122,6 @@ namespace Xamarin.Essentials
     /// <summary>Opening a page hands a VIEW intent to the phone (recorded, not performed).</summary>
     public static class Browser
     {
-        public static Task OpenAsync(string uri) => OpenAsync(uri, new BrowserLaunchOptions());
-        public static Task OpenAsync(string uri, BrowserLaunchMode mode) => OpenAsync(uri, new BrowserLaunchOptions { LaunchMode = mode });
         public static Task OpenAsync(string uri, BrowserLaunchOptions options) => OpenAsync(new Uri(uri), options);
         public static Task<bool> OpenAsync(Uri uri, BrowserLaunchOptions options)
         {

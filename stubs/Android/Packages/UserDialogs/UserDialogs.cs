@@ -30,7 +30,6 @@ namespace Acr.UserDialogs
         public ActionSheetConfig Add(string text, Action action = null, string icon = null) { Options.Add(new ActionSheetOption(text, action)); return this; }
         public ActionSheetConfig SetCancel(string text = null, Action action = null, string icon = null) { Cancel = new ActionSheetOption(text ?? "Abbrechen", action); return this; }
         public ActionSheetConfig SetDestructive(string text = null, Action action = null, string icon = null) { Destructive = new ActionSheetOption(text ?? "Löschen", action); return this; }
-        public ActionSheetConfig SetTitle(string title) { Title = title; return this; }
     }
     public class PromptResult
     {
@@ -41,10 +40,10 @@ namespace Acr.UserDialogs
     {
         public string Title { get; set; } public string Message { get; set; } public string Text { get; set; } public string Placeholder { get; set; }
         public string OkText { get; set; } = "OK"; public string CancelText { get; set; } = "Abbrechen";
-        public InputType InputType { get; set; } public int? MaxLength { get; set; } public bool IsCancellable { get; set; } = true;
+        public InputType InputType { get; set; }
         public Action<PromptResult> OnAction { get; set; }
     }
-    public class DatePromptResult { public DatePromptResult(bool ok, DateTime date) { Ok = ok; SelectedDate = date; } public bool Ok { get; } public DateTime SelectedDate { get; } public DateTime Value => SelectedDate; }
+    public class DatePromptResult { public DatePromptResult(bool ok, DateTime date) { Ok = ok; SelectedDate = date; } public bool Ok { get; } public DateTime SelectedDate { get; } }
     public class DatePromptConfig
     {
         public string Title { get; set; } public string OkText { get; set; } = "OK"; public string CancelText { get; set; } = "Abbrechen";
@@ -54,7 +53,6 @@ namespace Acr.UserDialogs
     public class ProgressDialogConfig
     {
         public string Title { get; set; } = "Wird geladen"; public bool AutoShow { get; set; } = true; public bool IsDeterministic { get; set; }
-        public MaskType MaskType { get; set; } = MaskType.Black; public string CancelText { get; set; } public Action OnCancel { get; set; }
     }
     public interface IProgressDialog : IDisposable
     {
@@ -254,6 +252,5 @@ namespace Acr.UserDialogs
     {
         public static IUserDialogs Instance { get; set; } = new Implementation();
         public static void Init(Activity activity) { }
-        public static void Init(Func<Activity> topActivity) { }
     }
 }
