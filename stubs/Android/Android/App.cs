@@ -364,8 +364,6 @@ namespace Android.App
             public Context Context => d.Context;
             public Builder SetTitle(string title) { d.AlertTitle = title; return this; }
             public Builder SetMessage(string message) { d.Message = message; return this; }
-            public Builder SetView(View view) { d.CustomView = view; return this; }
-            public Builder SetCancelable(bool c) { d.SetCancelable(c); return this; }
             public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { d.Items = items; d.ItemsHandler = handler; return this; }
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { d.Buttons[DialogButtons.Positive] = (text, handler); return this; }
             public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { d.Buttons[DialogButtons.Negative] = (text, handler); return this; }

@@ -44,7 +44,6 @@ namespace Android.Content
         public virtual Java.Lang.Object GetSystemService(string name) => name == WindowService ? new Android.Views.WindowManagerImpl() : name == ShortcutService ? Android.Content.PM.ShortcutManager.Instance : null;
         public const string WindowService = "window", ShortcutService = "shortcut", LayoutInflaterService = "layout_inflater", InputMethodService = "input_method";
         public Android.Graphics.Color GetColor(int id) => Resources.GetColor(id);
-        public Permission CheckSelfPermission(string permission) => Phone.GrantedPermissions.Contains(permission) ? Permission.Granted : Permission.Denied;
     }
 
     public class ContextWrapper : Context
@@ -92,10 +91,6 @@ namespace Android.Content
     }
 
     // ---------- content provider (contacts) ----------
-    public class ContentValues : Java.Lang.Object
-    {
-        public readonly Dictionary<string, string> Values = new Dictionary<string, string>();
-    }
     public class ContentProviderResult : Java.Lang.Object
     {
         public ContentProviderResult(Android.Net.Uri uri) { Uri = uri; }
@@ -276,7 +271,6 @@ namespace Android.Content
     {
         static readonly object gate = new object();
         readonly string file; Dictionary<string, string> values;
-        SharedPreferences(string name) { file = Path.Combine(Phone.DataFolder, "shared_prefs_" + name + ".json"); }
         Dictionary<string, string> V { get { lock (gate) return values ??= File.Exists(file) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(file)) : new Dictionary<string, string>(); } }
         public string GetString(string key, string d) => V.TryGetValue(key, out var v) ? v : d;
         public int GetInt(string key, int d) => V.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : d;
@@ -376,24 +370,16 @@ namespace Android.OS
         public readonly Dictionary<string, object> Values = new Dictionary<string, object>();
         public string GetString(string key) => Values.TryGetValue(key, out var v) ? v?.ToString() : null;
         public int GetInt(string key, int d) => Values.TryGetValue(key, out var v) && v is IConvertible ? Convert.ToInt32(v) : d;
-        public bool GetBoolean(string key, bool d) => Values.TryGetValue(key, out var v) && v is bool b ? b : d;
     }
     public sealed class PersistableBundle : Java.Lang.Object { }
     /// <summary>The UI thread's looper (the only one the app uses).</summary>
     public sealed class Looper : Java.Lang.Object
     {
-        public static Looper MainLooper { get; } = new Looper();
     }
     /// <summary>Posts work to the UI thread's queue.</summary>
-    public class Handler : Java.Lang.Object
-    {
-        public Handler() { }
-        public bool Post(Action action) { Phone.Ui.Post(action); return true; }
-        public bool Post(Java.Lang.IRunnable r) { Phone.Ui.Post(r.Run); return true; }
-    }
     public interface IBinder : IJavaObject { }
 }
-namespace Java.Lang { public class Thread : Java.Lang.Object { } }
+namespace Java.Lang { }
 
 namespace Android.Content.PM
 {
@@ -401,7 +387,6 @@ namespace Android.Content.PM
     [Flags] public enum PackageInfoFlags { Activities = 1, MetaData = 128 }
     public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1, Sensor = 4, FullSensor = 10 }
     [Flags] public enum ConfigChanges { Orientation = 128, ScreenSize = 1024, Keyboard = 16, KeyboardHidden = 32, Locale = 4 }
-    public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
     public class PackageInfo : Java.Lang.Object
     {
         public string VersionName { get; set; }
@@ -429,7 +414,6 @@ namespace Android.Content.Res
         public Java.Util.Locale Locale { get; set; } = Java.Util.Locale.Default;
         public void SetLocale(Java.Util.Locale locale) { Locale = locale; }
     }
-    public enum Orientation { Portrait = 1, Landscape = 2 }
     public class Resources : Java.Lang.Object
     {
         public static Resources System { get; } = new Resources();
@@ -443,7 +427,6 @@ namespace Android.Content.Res
             var kind = string.IsNullOrEmpty(defType) ? "Id" : char.ToUpper(defType[0]) + defType.Substring(1);
             return Android.StandIn.Res.Value(kind, name);
         }
-        public string GetString(int id) => Android.StandIn.Res.Name("String", id) is string n ? Android.StandIn.Res.Text("@string/" + n) : id.ToString();
         public Android.Graphics.Color GetColor(int id) => Android.Graphics.Color.Colors.TryGetValue(id, out var c) ? c : Android.Graphics.Color.Black;
         public Android.Graphics.Color GetColor(int id, Theme theme) => GetColor(id);
         public sealed class Theme : Java.Lang.Object

@@ -42,4 +42,4 @@ namespace Android.Content.PM
         }
     }
 }
-namespace Android.Graphics.Drawables { public class Icon : Java.Lang.Object { } }
+namespace Android.Graphics.Drawables { }

@@ -16,7 +16,6 @@ namespace Android.Widget
 {
     public enum Orientation { Horizontal = 0, Vertical = 1 }
     public enum ToastLength { Short = 0, Long = 1 }
-    public enum ChoiceMode { None = 0, Single = 1, Multiple = 2 }
 
     public class TextView : View, ITypeable
     {
@@ -175,7 +174,6 @@ namespace Android.Widget
         {
             public LayoutParams(int w, int h) : base(w, h) { }
             public LayoutParams(ViewGroup.LayoutParams s) : base(s) { }
-            readonly Dictionary<LayoutRules, int> rules = new Dictionary<LayoutRules, int>();
         }
     }
     public enum LayoutRules { LeftOf = 0, RightOf = 1, Above = 2, Below = 3, AlignParentLeft = 9, AlignParentTop = 10, AlignParentRight = 11, AlignParentBottom = 12, CenterInParent = 13, CenterHorizontal = 14, CenterVertical = 15 }

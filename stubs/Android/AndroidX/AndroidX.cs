@@ -198,7 +198,6 @@ namespace AndroidX.Fragment.App
         public virtual void OnDestroyView() { }
         public virtual void OnDestroy() { }
         public virtual void OnDetach() { }
-        public virtual void OnHiddenChanged(bool hidden) { }
         public virtual void OnActivityResult(int requestCode, int resultCode, Intent data) { }
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults) { }
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
@@ -350,7 +349,6 @@ namespace AndroidX.Fragment.App
             if (Dialog != null && Dialog.IsShowing) { Dialog.Dismissed = null; Dialog.Dismiss(); }
             base.PerformRemove();
         }
-        void Close() { if (Dialog != null && Dialog.IsShowing) Dialog.Dismiss(); else if (IsAdded) Activity?.SupportFragmentManager.Remove(this); }
     }
 }
 
@@ -418,6 +416,5 @@ namespace AndroidX.RecyclerView.Widget
     {
         public const int Vertical = 1, Horizontal = 0;
         public LinearLayoutManager(Context context) { }
-        public int Orientation { get; set; } = Vertical;
     }
 }

@@ -89,7 +89,6 @@ namespace Java.Lang
     }
     public sealed class Long : Object
     {
-        public Long(long value) { Value = value; }
         public long Value { get; }
         public override string ToString() => Value.ToString();
     }

@@ -24,10 +24,8 @@ namespace Java.Interop
         [FieldOffset(0)] long j; [FieldOffset(0)] int i; [FieldOffset(0)] byte z; [FieldOffset(0)] double d;
         [FieldOffset(0)] float f; [FieldOffset(0)] short s; [FieldOffset(0)] IntPtr l;
         public JniArgumentValue(bool value) : this() { z = (byte)(value ? 1 : 0); }
-        public JniArgumentValue(short value) : this() { s = value; }
         public JniArgumentValue(int value) : this() { i = value; }
         public JniArgumentValue(long value) : this() { j = value; }
-        public JniArgumentValue(float value) : this() { f = value; }
         public JniArgumentValue(double value) : this() { d = value; }
         public JniArgumentValue(IntPtr value) : this() { l = value; }
         /// <summary>The value read as the JNI type code says (L = object behind the handle).</summary>

@@ -116,7 +116,6 @@ namespace Android.Runtime
     {
         protected readonly List<object> items = new List<object>();
         public JavaList() { }
-        public JavaList(IEnumerable items) { foreach (var x in items) this.items.Add(x); }
         public JavaList(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer)
         { if (JavaSide.TargetOf(handle) is IEnumerable e) foreach (var x in e) items.Add(x); }
         public int Count => items.Count;

@@ -14,7 +14,7 @@ namespace Com.Github.Sundeepk.Compactcalendarview.Domain
     public class Event : Java.Lang.Object
     {
         public Event(int color, long timeInMillis) { Color = color; TimeInMillis = timeInMillis; }
-        public int Color { get; } public long TimeInMillis { get; } public Java.Lang.Object Data { get; }
+        public int Color { get; } public long TimeInMillis { get; }
     }
 }
 
@@ -39,7 +39,6 @@ namespace Com.Github.Sundeepk.Compactcalendarview
         public void SetListener(ICompactCalendarViewListener l) { listener = l; }
         public void AddEvent(Event e) { lock (events) events.Add(e); Phone.Changed(); }
         public void RemoveAllEvents() { lock (events) events.Clear(); Phone.Changed(); }
-        public IList<Event> GetEvents(Java.Util.Date date) { var d = date.ToDateTime().Date; lock (events) return events.Where(e => Day(e) == d).ToList(); }
         DateTime Day(Event e) => DateTimeOffset.FromUnixTimeMilliseconds(e.TimeInMillis).UtcDateTime.AddMilliseconds(TimeZone.GetOffset(e.TimeInMillis)).Date;
         static Java.Util.Date Date(DateTime d) => new Java.Util.Date(new DateTimeOffset(d).ToUnixTimeMilliseconds());
         /// <summary>The user taps a day of the shown month.</summary>

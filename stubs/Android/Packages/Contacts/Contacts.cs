@@ -7,7 +7,6 @@ using Android.Content;
 namespace Xamarin.Contacts
 {
     public enum PhoneType { Home, HomeFax, Work, WorkFax, Pager, Mobile, Other }
-    public enum EmailType { Home, Work, Other }
     public class Phone { public string Number { get; set; } public PhoneType Type { get; set; } public string Label { get; set; } }
     public class Email { public string Address { get; set; } }
     public class Contact
