@@ -373,9 +373,6 @@ namespace Android.OS
     }
     public sealed class PersistableBundle : Java.Lang.Object { }
     /// <summary>The UI thread's looper (the only one the app uses).</summary>
-    public sealed class Looper : Java.Lang.Object
-    {
-    }
     /// <summary>Posts work to the UI thread's queue.</summary>
     public interface IBinder : IJavaObject { }
 }

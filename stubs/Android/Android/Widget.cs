@@ -176,7 +176,6 @@ namespace Android.Widget
             public LayoutParams(ViewGroup.LayoutParams s) : base(s) { }
         }
     }
-    public enum LayoutRules { LeftOf = 0, RightOf = 1, Above = 2, Below = 3, AlignParentLeft = 9, AlignParentTop = 10, AlignParentRight = 11, AlignParentBottom = 12, CenterInParent = 13, CenterHorizontal = 14, CenterVertical = 15 }
     public class ScrollView : FrameLayout
     {
         public ScrollView(Context c) : base(c) { } public ScrollView(Context c, IAttributeSet a) : base(c, a) { }
