@@ -17,9 +17,9 @@ using Android.StandIn;
 namespace Android.Content
 {
     [Flags]
-    public enum ActivityFlags { NewTask = 0x10000000, ClearTop = 0x04000000, SingleTop = 0x20000000, ClearTask = 0x00008000, NoHistory = 0x40000000, ReorderToFront = 0x00020000, NoAnimation = 0x00010000, ExcludeFromRecents = 0x00800000, GrantReadUriPermission = 1 }
+    public enum ActivityFlags { NewTask = 0x10000000, ClearTop = 0x04000000, SingleTop = 0x20000000, ClearTask = 0x00008000 }
     [Flags] public enum FileCreationMode { Private = 0, Append = 32 }
-    public enum StartCommandResult { NotSticky = 2, Sticky = 1, RedeliverIntent = 3 }
+    public enum StartCommandResult { NotSticky = 2 }
 
     public interface IDialogInterface : IJavaObject { void Cancel(); void Dismiss(); }
     public interface IDialogInterfaceOnKeyListener : IJavaObject { bool OnKey(IDialogInterface dialog, Android.Views.Keycode keyCode, Android.Views.KeyEvent e); }
@@ -382,7 +382,7 @@ namespace Android.Content.PM
 {
     public enum Permission { Granted = 0, Denied = -1 }
     [Flags] public enum PackageInfoFlags { Activities = 1, MetaData = 128 }
-    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1, Sensor = 4, FullSensor = 10 }
+    public enum ScreenOrientation { Landscape = 0, Portrait = 1 }
     [Flags] public enum ConfigChanges { Orientation = 128, ScreenSize = 1024, Keyboard = 16, KeyboardHidden = 32, Locale = 4 }
     public class PackageInfo : Java.Lang.Object
     {

@@ -204,7 +204,7 @@ namespace Android.Graphics
         protected RectF(IntPtr h, JniHandleOwnership t) : base(h, t) { }
         public float Left { get; set; } public float Top { get; set; } public float Right { get; set; } public float Bottom { get; set; }
     }
-    public enum TypefaceStyle { Normal = 0, Bold = 1, Italic = 2, BoldItalic = 3 }
+    public enum TypefaceStyle { Normal = 0, Bold = 1, BoldItalic = 3 }
     public class Typeface : Java.Lang.Object
     {
         Typeface(string name) { Name = name; }
@@ -231,7 +231,7 @@ namespace Android.Graphics.Drawables
 namespace Android.Util
 {
     public interface IAttributeSet : IJavaObject { string GetAttributeValue(string ns, string name); int AttributeCount { get; } }
-    public enum ComplexUnitType { Px = 0, Dip = 1, Sp = 2, Pt = 3, In = 4, Mm = 5 }
+    public enum ComplexUnitType { Dip = 1, Sp = 2, Pt = 3, In = 4, Mm = 5 }
     public class DisplayMetrics : Java.Lang.Object
     {
         /// <summary>The stand-in's screen: 1080 × 2160 pixels at density 2.75 (xxhdpi-ish).</summary>
@@ -260,7 +260,7 @@ namespace Java.Lang { }
 
 namespace Android.Text
 {
-    [Flags] public enum InputTypes { Null = 0, ClassText = 1, ClassNumber = 2, ClassPhone = 3, ClassDatetime = 4, NumberFlagDecimal = 8192, TextVariationPassword = 128, TextVariationEmailAddress = 32 }
+    [Flags] public enum InputTypes { ClassText = 1, ClassPhone = 3, TextVariationPassword = 128, TextVariationEmailAddress = 32 }
     public class TextChangedEventArgs : EventArgs
     {
         public TextChangedEventArgs(string text, int start, int before, int after) { Text = text; Start = start; BeforeCount = before; AfterCount = after; }
@@ -279,7 +279,7 @@ namespace Android.Text.Method
 }
 namespace Android.Text.Util
 {
-    [Flags] public enum MatchOptions { WebUrls = 1, EmailAddresses = 2, PhoneNumbers = 4, MapAddresses = 8, All = 15 }
+    [Flags] public enum MatchOptions { All = 15 }
     /// <summary>Finds phone numbers, mail and web addresses in a text view's text; tapping the view opens the first.</summary>
     public class Linkify : Java.Lang.Object
     {

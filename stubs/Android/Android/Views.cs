@@ -15,11 +15,11 @@ using Android.Util;
 namespace Android.Views
 {
     public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
-    [Flags] public enum GravityFlags { NoGravity = 0, Top = 48, Bottom = 80, Left = 3, Right = 5, CenterVertical = 16, CenterHorizontal = 1, Center = 17, FillVertical = 112, Start = 8388611, End = 8388613, AxisPullBefore = 2 }
-    [Flags] public enum ShowAsAction { Never = 0, IfRoom = 1, Always = 2, WithText = 4, CollapseActionView = 8 }
-    public enum WindowFeatures { NoTitle = 1, ActionBar = 8 }
-    [Flags] public enum WindowManagerFlags { KeepScreenOn = 128, Fullscreen = 1024, Secure = 8192 }
-    public enum Keycode { Back = 4, Enter = 66, Menu = 82 }
+    [Flags] public enum GravityFlags { Bottom = 80, Right = 5, CenterVertical = 16, Center = 17, FillVertical = 112, Start = 8388611, AxisPullBefore = 2 }
+    [Flags] public enum ShowAsAction { Always = 2 }
+    public enum WindowFeatures { NoTitle = 1 }
+    [Flags] public enum WindowManagerFlags { KeepScreenOn = 128 }
+    public enum Keycode { Back = 4, Menu = 82 }
     public enum KeyEventActions { Down = 0, Up = 1 }
 
     public interface IViewParent : IJavaObject { }

@@ -28,7 +28,7 @@ namespace Plugin.Connectivity
 
 namespace Plugin.Permissions.Abstractions
 {
-    public enum Permission { Unknown, Calendar, Camera, Contacts, Location, Microphone, Phone, Photos, Reminders, Sensors, Sms, Storage, Speech }
+    public enum Permission { Unknown, Calendar, Camera, Contacts, Location }
     public enum PermissionStatus { Denied, Disabled, Granted, Restricted, Unknown }
     public interface IPermissions
     {
@@ -111,10 +111,10 @@ namespace Plugin.Messaging
 
 namespace Xamarin.Essentials
 {
-    public enum NetworkAccess { Unknown = 0, None = 1, Local = 2, ConstrainedInternet = 3, Internet = 4 }
+    public enum NetworkAccess { Unknown = 0, None = 1, Internet = 4 }
     public static class Connectivity { public static NetworkAccess NetworkAccess => Network.Connected ? NetworkAccess.Internet : NetworkAccess.None; }
-    public enum BrowserLaunchMode { SystemPreferred = 0, External = 1 }
-    public enum BrowserTitleMode { Default = 0, Show = 1, Hide = 2 }
+    public enum BrowserLaunchMode { SystemPreferred = 0 }
+    public enum BrowserTitleMode { Show = 1 }
     public class BrowserLaunchOptions
     {
         public BrowserLaunchMode LaunchMode { get; set; } public BrowserTitleMode TitleMode { get; set; }

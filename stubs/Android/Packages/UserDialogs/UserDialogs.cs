@@ -12,7 +12,7 @@ using Android.Widget;
 namespace Acr.UserDialogs
 {
     public enum InputType { Default, Email, Name, Number, DecimalNumber, Password, NumericPassword, Phone, Url }
-    public enum MaskType { None, Clear, Black, Gradient }
+    public enum MaskType { None, Clear }
 
     public class AlertConfig { public string Title { get; set; } public string Message { get; set; } public string OkText { get; set; } = "OK"; public Action OnAction { get; set; } }
     public class ConfirmConfig
