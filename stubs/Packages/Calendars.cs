@@ -36,7 +36,6 @@ namespace Plugin.Calendars.Abstractions
         Task AddOrUpdateCalendarAsync(Calendar calendar);
         Task<bool> DeleteCalendarAsync(Calendar calendar);
         Task<CalendarEvent> GetEventByIdAsync(string externalId);
-        Task<IList<CalendarEvent>> GetEventsAsync(Calendar calendar, DateTime start, DateTime end);
         Task AddOrUpdateEventAsync(Calendar calendar, CalendarEvent calendarEvent);
         Task<bool> DeleteEventAsync(Calendar calendar, CalendarEvent calendarEvent);
     }
@@ -105,9 +104,6 @@ namespace Plugin.Calendars
         public Task<CalendarEvent> GetEventByIdAsync(string externalId) =>
             Task.FromResult(Load().Events.FirstOrDefault(e => e.ExternalID == externalId));
 
-        public Task<IList<CalendarEvent>> GetEventsAsync(Calendar calendar, DateTime start, DateTime end) =>
-            Task.FromResult<IList<CalendarEvent>>(Load().Events
-                .Where(e => e.CalendarID == calendar.ExternalID && e.End > start && e.Start < end).ToList());
 
         public Task AddOrUpdateEventAsync(Calendar calendar, CalendarEvent calendarEvent) => Task.FromResult(Change(s =>
         {

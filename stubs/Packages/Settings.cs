@@ -14,7 +14,6 @@ namespace Plugin.Settings.Abstractions
         T GetValueOrDefault<T>(string key, T defaultValue, string fileName = null);
         bool AddOrUpdateValue<T>(string key, T value, string fileName = null);
         void Remove(string key, string fileName = null);
-        bool Contains(string key, string fileName = null);
     }
 }
 
@@ -74,10 +73,5 @@ namespace Plugin.Settings
             }
         }
 
-        public bool Contains(string key, string fileName = null)
-        {
-            lock (gate)
-                return Load(fileName).ContainsKey(key);
-        }
     }
 }

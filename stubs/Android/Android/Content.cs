@@ -21,7 +21,7 @@ namespace Android.Content
     [Flags] public enum FileCreationMode { Private = 0, Append = 32 }
     public enum StartCommandResult { NotSticky = 2 }
 
-    public interface IDialogInterface : IJavaObject { void Cancel(); void Dismiss(); }
+    public interface IDialogInterface : IJavaObject { }
     public interface IDialogInterfaceOnKeyListener : IJavaObject { bool OnKey(IDialogInterface dialog, Android.Views.Keycode keyCode, Android.Views.KeyEvent e); }
     public class DialogClickEventArgs : EventArgs { public DialogClickEventArgs(int which) { Which = which; } public int Which { get; } }
     public static class DialogButtons { public const int Positive = -1, Negative = -2, Neutral = -3; }
@@ -248,23 +248,12 @@ namespace Android.Content
 
     public interface ISharedPreferences : IJavaObject
     {
-        string GetString(string key, string defValue);
-        int GetInt(string key, int defValue);
-        bool GetBoolean(string key, bool defValue);
-        long GetLong(string key, long defValue);
-        bool Contains(string key);
-        ISharedPreferencesEditor Edit();
     }
     public interface ISharedPreferencesEditor : IJavaObject
     {
-        ISharedPreferencesEditor PutString(string key, string value);
-        ISharedPreferencesEditor PutInt(string key, int value);
-        ISharedPreferencesEditor PutBoolean(string key, bool value);
-        ISharedPreferencesEditor PutLong(string key, long value);
         ISharedPreferencesEditor Remove(string key);
         ISharedPreferencesEditor Clear();
         bool Commit();
-        void Apply();
     }
     /// <summary>SharedPreferences kept as JSON files in the data folder (shared_prefs_NAME.json).</summary>
     public sealed class SharedPreferences : Java.Lang.Object, ISharedPreferences, ISharedPreferencesEditor
@@ -272,20 +261,9 @@ namespace Android.Content
         static readonly object gate = new object();
         readonly string file; Dictionary<string, string> values;
         Dictionary<string, string> V { get { lock (gate) return values ??= File.Exists(file) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(file)) : new Dictionary<string, string>(); } }
-        public string GetString(string key, string d) => V.TryGetValue(key, out var v) ? v : d;
-        public int GetInt(string key, int d) => V.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : d;
-        public long GetLong(string key, long d) => V.TryGetValue(key, out var v) && long.TryParse(v, out var i) ? i : d;
-        public bool GetBoolean(string key, bool d) => V.TryGetValue(key, out var v) && bool.TryParse(v, out var b) ? b : d;
-        public bool Contains(string key) => V.ContainsKey(key);
-        public ISharedPreferencesEditor Edit() => this;
-        public ISharedPreferencesEditor PutString(string k, string v) { V[k] = v; return this; }
-        public ISharedPreferencesEditor PutInt(string k, int v) { V[k] = v.ToString(); return this; }
-        public ISharedPreferencesEditor PutLong(string k, long v) { V[k] = v.ToString(); return this; }
-        public ISharedPreferencesEditor PutBoolean(string k, bool v) { V[k] = v.ToString(); return this; }
         public ISharedPreferencesEditor Remove(string k) { V.Remove(k); return this; }
         public ISharedPreferencesEditor Clear() { V.Clear(); return this; }
         public bool Commit() { lock (gate) { Directory.CreateDirectory(Phone.DataFolder); File.WriteAllText(file, JsonSerializer.Serialize(V)); } return true; }
-        public void Apply() => Commit();
     }
 }
 
@@ -295,11 +273,7 @@ namespace Android.Database
     {
         int Count { get; }
         bool MoveToNext();
-        bool MoveToFirst();
         string GetString(int columnIndex);
-        int GetInt(int columnIndex);
-        long GetLong(int columnIndex);
-        int GetColumnIndex(string columnName);
         void Close();
     }
     public class MatrixCursor : Java.Lang.Object, ICursor
@@ -309,11 +283,7 @@ namespace Android.Database
         public int Count => rows.Count;
         public bool IsClosed { get; private set; }
         public bool MoveToNext() => !IsClosed && ++pos < rows.Count;
-        public bool MoveToFirst() { pos = 0; return rows.Count > 0; }
         public string GetString(int i) => IsClosed ? throw new InvalidOperationException("cursor closed") : rows[pos][i];
-        public int GetInt(int i) => int.TryParse(GetString(i), out var v) ? v : 0;
-        public long GetLong(int i) => long.TryParse(GetString(i), out var v) ? v : 0;
-        public int GetColumnIndex(string name) => Array.IndexOf(columns, name);
         public void Close() { IsClosed = true; }
     }
     public abstract class DataSetObserver : Java.Lang.Object

@@ -230,7 +230,7 @@ namespace Android.Graphics.Drawables
 
 namespace Android.Util
 {
-    public interface IAttributeSet : IJavaObject { string GetAttributeValue(string ns, string name); int AttributeCount { get; } }
+    public interface IAttributeSet : IJavaObject { }
     public enum ComplexUnitType { Dip = 1, Sp = 2, Pt = 3, In = 4, Mm = 5 }
     public class DisplayMetrics : Java.Lang.Object
     {

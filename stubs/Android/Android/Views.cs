@@ -26,14 +26,10 @@ namespace Android.Views
     public interface IMenuItem : IJavaObject
     {
         int ItemId { get; }
-        int GroupId { get; }
-        string TitleFormatted { get; }
         bool IsChecked { get; }
         bool IsVisible { get; }
         IMenuItem SetChecked(bool value);
         IMenuItem SetVisible(bool value);
-        IMenuItem SetTitle(string title);
-        IMenuItem SetEnabled(bool value);
         void SetShowAsAction(ShowAsAction action);
         View ActionView { get; set; }
     }
@@ -42,8 +38,6 @@ namespace Android.Views
         IMenuItem FindItem(int id);
         IMenuItem Add(string title);
         IMenuItem Add(int groupId, int itemId, int order, string title);
-        IMenuItem GetItem(int index);
-        int Size();
         void Clear();
     }
 
@@ -273,8 +267,6 @@ namespace Android.Views
         readonly XElement e;
         public AttributeSet(XElement element) { e = element; }
         public string Get(string name) => (string)e.Attribute(Res.AndroidNs + name) ?? (string)e.Attribute(Res.AppNs + name);
-        public string GetAttributeValue(string ns, string name) => Get(name);
-        public int AttributeCount => e.Attributes().Count();
     }
 
     /// <summary>Builds view objects from Resources/layout XML: element name = view class, android:id = Resource.Id.</summary>
@@ -418,8 +410,6 @@ namespace Android.Views
         public IMenuItem FindItem(int id) => Items.FirstOrDefault(i => i.ItemId == id) ?? Items.Select(i => i.SubMenu?.FindItem(id)).FirstOrDefault(i => i != null);
         public IMenuItem Add(string title) => Add(0, 0, 0, title);
         public IMenuItem Add(int groupId, int itemId, int order, string title) { var m = new MenuItem(itemId, null, title) { GroupId = groupId }; Items.Add(m); return m; }
-        public IMenuItem GetItem(int index) => Items[index];
-        public int Size() => Items.Count;
         public void Clear() => Items.Clear();
         public IEnumerable<MenuItem> All => Items.SelectMany(i => new[] { i }.Concat(i.SubMenu?.All ?? Enumerable.Empty<MenuItem>()));
     }
@@ -439,8 +429,6 @@ namespace Android.Views
         public View ActionView { get; set; }
         public IMenuItem SetChecked(bool value) { IsChecked = value; return this; }
         public IMenuItem SetVisible(bool value) { IsVisible = value; return this; }
-        public IMenuItem SetTitle(string title) { TitleFormatted = title; return this; }
-        public IMenuItem SetEnabled(bool value) { IsEnabled = value; return this; }
         public void SetShowAsAction(ShowAsAction action) { }
         public override string ToString() => (IdName ?? ItemId.ToString()) + " \"" + Title + "\"" + (IsChecked ? " [checked]" : "") + (IsVisible ? "" : " [hidden]");
     }

@@ -255,7 +255,7 @@ namespace Android.Widget
         void UnregisterDataSetObserver(Android.Database.DataSetObserver observer);
     }
     public interface IListAdapter : IAdapter { }
-    public interface ISpinnerAdapter : IAdapter { View GetDropDownView(int position, View convertView, ViewGroup parent); }
+    public interface ISpinnerAdapter : IAdapter { }
 
     public abstract class BaseAdapter : Java.Lang.Object, IListAdapter, ISpinnerAdapter
     {

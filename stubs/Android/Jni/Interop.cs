@@ -9,7 +9,6 @@ namespace Java.Interop
     public interface IJavaPeerable : IDisposable
     {
         JniObjectReference PeerReference { get; }
-        JniPeerMembers JniPeerMembers { get; }
     }
 
     public struct JniObjectReference

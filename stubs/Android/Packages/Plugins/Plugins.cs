@@ -34,8 +34,6 @@ namespace Plugin.Permissions.Abstractions
     {
         Task<PermissionStatus> CheckPermissionStatusAsync(Permission permission);
         Task<Dictionary<Permission, PermissionStatus>> RequestPermissionsAsync(params Permission[] permissions);
-        Task<bool> ShouldShowRequestPermissionRationaleAsync(Permission permission);
-        bool OpenAppSettings();
     }
 }
 namespace Plugin.Permissions
@@ -66,8 +64,6 @@ namespace Plugin.Permissions
             Phone.Write("permissions asked: " + string.Join(", ", r.Select(kv => kv.Key + "=" + kv.Value)));
             return Task.FromResult(r);
         }
-        public Task<bool> ShouldShowRequestPermissionRationaleAsync(Permission permission) => Task.FromResult(false);
-        public bool OpenAppSettings() { Phone.Application.StartActivity(new Intent(Android.Provider.Settings.ActionApplicationDetailsSettings)); return true; }
         public void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults) { }
     }
     public static class CrossPermissions { public static IPermissions Current => PermissionsImplementation.Current; }
@@ -77,8 +73,8 @@ namespace Plugin.Messaging.Abstractions
 {
     public interface IPhoneCallTask { bool CanMakePhoneCall { get; } void MakePhoneCall(string number, string name = null); }
     public interface IEmailTask { bool CanSendEmail { get; } void SendEmail(string to, string subject = null, string message = null); }
-    public interface ISmsTask { bool CanSendSms { get; } void SendSms(string recipient = null, string message = null); }
-    public interface IMessaging { IPhoneCallTask PhoneDialer { get; } IEmailTask EmailMessenger { get; } ISmsTask SmsMessenger { get; } }
+    public interface ISmsTask { }
+    public interface IMessaging { IPhoneCallTask PhoneDialer { get; } IEmailTask EmailMessenger { get; } }
 }
 namespace Plugin.Messaging
 {
@@ -88,8 +84,8 @@ namespace Plugin.Messaging
     {
         sealed class Impl : IMessaging, IPhoneCallTask, IEmailTask, ISmsTask
         {
-            public IPhoneCallTask PhoneDialer => this; public IEmailTask EmailMessenger => this; public ISmsTask SmsMessenger => this;
-            public bool CanMakePhoneCall => true; public bool CanSendEmail => true; public bool CanSendSms => true;
+            public IPhoneCallTask PhoneDialer => this; public IEmailTask EmailMessenger => this;
+            public bool CanMakePhoneCall => true; public bool CanSendEmail => true;
             static void Send(Intent i) => Phone.Application.StartActivity(i);
             public void MakePhoneCall(string number, string name = null)
             {
@@ -103,7 +99,6 @@ namespace Plugin.Messaging
                 if (message != null) i.PutExtra(Intent.ExtraText, message);
                 Send(i);
             }
-            public void SendSms(string recipient = null, string message = null) => Send(new Intent(Intent.ActionSendto, Android.Net.Uri.Parse("smsto:" + recipient)).PutExtra("sms_body", message));
         }
         public static IMessaging Current { get; } = new Impl();
     }

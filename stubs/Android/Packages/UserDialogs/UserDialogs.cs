@@ -63,17 +63,14 @@ namespace Acr.UserDialogs
     public interface IUserDialogs
     {
         IDisposable Alert(string message, string title = null, string okText = null);
-        IDisposable Alert(AlertConfig config);
         Task AlertAsync(string message, string title = null, string okText = null, CancellationToken? cancelToken = null);
         IDisposable Confirm(ConfirmConfig config);
         Task<bool> ConfirmAsync(ConfirmConfig config, CancellationToken? cancelToken = null);
         Task<bool> ConfirmAsync(string message, string title = null, string okText = null, string cancelText = null, CancellationToken? cancelToken = null);
         IDisposable ActionSheet(ActionSheetConfig config);
-        Task<string> ActionSheetAsync(string title, string cancel, string destructive, CancellationToken? cancelToken = null, params string[] buttons);
         IDisposable Prompt(PromptConfig config);
         Task<PromptResult> PromptAsync(PromptConfig config, CancellationToken? cancelToken = null);
         IDisposable DatePrompt(DatePromptConfig config);
-        Task<DatePromptResult> DatePromptAsync(DatePromptConfig config, CancellationToken? cancelToken = null);
         IProgressDialog Progress(ProgressDialogConfig config);
         IProgressDialog Loading(string title = null, Action onCancel = null, string cancelText = null, bool show = true, MaskType? maskType = null);
         void ShowLoading(string title = null, MaskType? maskType = null);
@@ -181,16 +178,6 @@ namespace Acr.UserDialogs
             if (c.Cancel != null) w.AddButton("cancel", c.Cancel.Text, c.Cancel.Action, true);
             return w.Show();
         }
-        public Task<string> ActionSheetAsync(string title, string cancel, string destructive, CancellationToken? cancelToken = null, params string[] buttons)
-        {
-            var t = new TaskCompletionSource<string>();
-            var c = new ActionSheetConfig { Title = title };
-            foreach (var b in buttons) c.Add(b, () => t.TrySetResult(b));
-            if (destructive != null) c.SetDestructive(destructive, () => t.TrySetResult(destructive));
-            if (cancel != null) c.SetCancel(cancel, () => t.TrySetResult(cancel));
-            ActionSheet(c);
-            return t.Task;
-        }
         public IDisposable Prompt(PromptConfig c)
         {
             var w = new DialogWindow("prompt", c.Title, c.Message);
@@ -216,14 +203,6 @@ namespace Acr.UserDialogs
             w.AddButton("cancel", c.CancelText ?? "Abbrechen", () => c.OnAction?.Invoke(new DatePromptResult(false, picker.Date)), true);
             w.AddButton("ok", c.OkText ?? "OK", () => c.OnAction?.Invoke(new DatePromptResult(true, picker.Date)));
             return w.Show();
-        }
-        public Task<DatePromptResult> DatePromptAsync(DatePromptConfig c, CancellationToken? cancelToken = null)
-        {
-            var t = new TaskCompletionSource<DatePromptResult>();
-            var user = c.OnAction;
-            c.OnAction = r => { user?.Invoke(r); t.TrySetResult(r); };
-            DatePrompt(c);
-            return t.Task;
         }
         public IProgressDialog Progress(ProgressDialogConfig c)
         {
