@@ -259,7 +259,7 @@ namespace Android.App
         public abstract IBinder OnBind(Intent intent);
         public virtual void OnDestroy() { }
     }
-    [Flags] public enum StartCommandFlags { Redelivery = 1, Retry = 2 }
+    [Flags] public enum StartCommandFlags { }
 
     /// <summary>A dialog window over its activity.</summary>
     public class Dialog : Java.Lang.Object, IDialogInterface, IPhoneWindow

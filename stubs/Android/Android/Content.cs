@@ -68,7 +68,6 @@ namespace Android.Content
             ActionSend = "android.intent.action.SEND", ActionSendto = "android.intent.action.SENDTO", ActionMain = "android.intent.action.MAIN",
             CategoryLauncher = "android.intent.category.LAUNCHER", ExtraEmail = "android.intent.extra.EMAIL", ExtraSubject = "android.intent.extra.SUBJECT", ExtraText = "android.intent.extra.TEXT";
         public Intent() { }
-        public Intent(string action) { Action = action; }
         public Intent(string action, Android.Net.Uri uri) { Action = action; Data = uri; }
         public Intent(Context context, Type type) { ComponentType = type; }
         public Intent(Intent o) { Action = o.Action; Data = o.Data; ComponentType = o.ComponentType; Flags = o.Flags; foreach (var kv in o.Extras.Values) Extras.Values[kv.Key] = kv.Value; }
@@ -329,7 +328,6 @@ namespace Android.Provider
             public static Android.Net.Uri ContentUri { get; } = Android.Net.Uri.Parse("content://com.android.contacts/data");
         }
     }
-    public static class Settings { public const string ActionApplicationDetailsSettings = "android.settings.APPLICATION_DETAILS_SETTINGS"; }
 }
 
 namespace Android.OS
@@ -350,8 +348,8 @@ namespace Java.Lang { }
 
 namespace Android.Content.PM
 {
-    public enum Permission { Granted = 0, Denied = -1 }
-    [Flags] public enum PackageInfoFlags { Activities = 1, MetaData = 128 }
+    public enum Permission { }
+    [Flags] public enum PackageInfoFlags { }
     public enum ScreenOrientation { Landscape = 0, Portrait = 1 }
     [Flags] public enum ConfigChanges { Orientation = 128, ScreenSize = 1024, Keyboard = 16, KeyboardHidden = 32, Locale = 4 }
     public class PackageInfo : Java.Lang.Object

@@ -424,7 +424,6 @@ namespace Android.Views
         public bool IsChecked { get; private set; }
         public bool IsCheckable { get; set; }
         public bool IsVisible { get; private set; } = true;
-        public bool IsEnabled { get; private set; } = true;
         public Menu SubMenu { get; set; }
         public View ActionView { get; set; }
         public IMenuItem SetChecked(bool value) { IsChecked = value; return this; }

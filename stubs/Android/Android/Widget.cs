@@ -265,7 +265,6 @@ namespace Android.Widget
         public abstract Java.Lang.Object GetItem(int position);
         public abstract long GetItemId(int position);
         public abstract View GetView(int position, View convertView, ViewGroup parent);
-        public virtual View GetDropDownView(int position, View convertView, ViewGroup parent) => GetView(position, convertView, parent);
         public void RegisterDataSetObserver(Android.Database.DataSetObserver o) { lock (observers) observers.Add(o); }
         public void UnregisterDataSetObserver(Android.Database.DataSetObserver o) { lock (observers) observers.Remove(o); }
         /// <summary>Tells the lists showing this adapter to rebuild their rows (on the UI thread).</summary>
@@ -295,7 +294,6 @@ namespace Android.Widget
         public void Clear() { lock (items) items.Clear(); NotifyDataSetChanged(); }
         public void Remove(Java.Lang.Object item) { lock (items) items.RemoveAll(x => Equals(JavaObject.Wrap(x), item) || Equals(x?.ToString(), item?.ToString())); NotifyDataSetChanged(); }
         public override View GetView(int position, View convertView, ViewGroup parent) => Row(resource, position, parent);
-        public override View GetDropDownView(int position, View convertView, ViewGroup parent) => Row(dropDownResource, position, parent);
         View Row(int layout, int position, ViewGroup parent)
         {
             var v = LayoutInflater.From(context ?? parent?.Context).Inflate(layout, null);
