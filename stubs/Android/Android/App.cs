@@ -25,7 +25,7 @@ namespace Android.App
         public ScreenOrientation ScreenOrientation { get; set; }
     }
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ServiceAttribute : Attribute { public string Name { get; set; } public bool Exported { get; set; } }
+    public sealed class ServiceAttribute : Attribute { public bool Exported { get; set; } }
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ApplicationAttribute : Attribute { public string Label { get; set; } public string Icon { get; set; } public string Theme { get; set; } }
 
@@ -34,7 +34,6 @@ namespace Android.App
         public Application() : base(null) { }
         /// <summary>The application context (the phone's one application).</summary>
         public static Context Context => Phone.Application;
-        public virtual void OnCreate() { }
     }
 
     /// <summary>Runs activity starts and finishes on the phone's UI thread.</summary>
@@ -322,7 +321,6 @@ namespace Android.App
         internal string AlertTitle, Message; internal string[] Items; internal EventHandler<DialogClickEventArgs> ItemsHandler; internal View CustomView;
         internal readonly Dictionary<int, (string Text, EventHandler<DialogClickEventArgs> Handler)> Buttons = new Dictionary<int, (string, EventHandler<DialogClickEventArgs>)>();
         public override string Title => AlertTitle ?? Message;
-        public ListView ListView => Phone.AllViews(Window.DecorView).OfType<ListView>().FirstOrDefault();
         bool IsBuilt;
         public override void Show() { if (!IsBuilt && HasSpec) Build(); base.Show(); }
         bool HasSpec => AlertTitle != null || Message != null || Items != null || CustomView != null || Buttons.Count > 0;
@@ -361,7 +359,6 @@ namespace Android.App
             protected readonly AlertDialog d;
             public Builder(Context context) { d = new AlertDialog(context); }
             internal Builder(AlertDialog dialog) { d = dialog; }
-            public Context Context => d.Context;
             public Builder SetTitle(string title) { d.AlertTitle = title; return this; }
             public Builder SetMessage(string message) { d.Message = message; return this; }
             public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { d.Items = items; d.ItemsHandler = handler; return this; }
@@ -384,7 +381,6 @@ namespace Android.App
             Buttons[DialogButtons.Negative] = ("Abbrechen", null);
             Buttons[DialogButtons.Positive] = ("OK", (s, e) => listener?.OnDateSet(picker, picker.Year, picker.Month, picker.DayOfMonth));
         }
-        public DatePicker DatePicker => picker;
         public interface IOnDateSetListener : IJavaObject { void OnDateSet(DatePicker view, int year, int month, int dayOfMonth); }
     }
     public class TimePickerDialog : AlertDialog

@@ -43,7 +43,6 @@ namespace Android.Content
         public virtual Context CreateConfigurationContext(Configuration overrideConfiguration) => this;
         public virtual Java.Lang.Object GetSystemService(string name) => name == WindowService ? new Android.Views.WindowManagerImpl() : name == ShortcutService ? Android.Content.PM.ShortcutManager.Instance : null;
         public const string WindowService = "window", ShortcutService = "shortcut", LayoutInflaterService = "layout_inflater", InputMethodService = "input_method";
-        public Android.Graphics.Color GetColor(int id) => Resources.GetColor(id);
     }
 
     public class ContextWrapper : Context
@@ -250,9 +249,6 @@ namespace Android.Content
     }
     public interface ISharedPreferencesEditor : IJavaObject
     {
-        ISharedPreferencesEditor Remove(string key);
-        ISharedPreferencesEditor Clear();
-        bool Commit();
     }
     /// <summary>SharedPreferences kept as JSON files in the data folder (shared_prefs_NAME.json).</summary>
     public sealed class SharedPreferences : Java.Lang.Object, ISharedPreferences, ISharedPreferencesEditor
@@ -260,9 +256,6 @@ namespace Android.Content
         static readonly object gate = new object();
         readonly string file; Dictionary<string, string> values;
         Dictionary<string, string> V { get { lock (gate) return values ??= File.Exists(file) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(file)) : new Dictionary<string, string>(); } }
-        public ISharedPreferencesEditor Remove(string k) { V.Remove(k); return this; }
-        public ISharedPreferencesEditor Clear() { V.Clear(); return this; }
-        public bool Commit() { lock (gate) { Directory.CreateDirectory(Phone.DataFolder); File.WriteAllText(file, JsonSerializer.Serialize(V)); } return true; }
     }
 }
 
@@ -270,7 +263,6 @@ namespace Android.Database
 {
     public interface ICursor : IJavaObject
     {
-        int Count { get; }
         bool MoveToNext();
         string GetString(int columnIndex);
         void Close();
@@ -279,7 +271,6 @@ namespace Android.Database
     {
         readonly string[] columns; readonly List<string[]> rows; int pos = -1;
         public MatrixCursor(string[] columns, List<string[]> rows) { this.columns = columns; this.rows = rows; }
-        public int Count => rows.Count;
         public bool IsClosed { get; private set; }
         public bool MoveToNext() => !IsClosed && ++pos < rows.Count;
         public string GetString(int i) => IsClosed ? throw new InvalidOperationException("cursor closed") : rows[pos][i];
@@ -393,7 +384,6 @@ namespace Android.Content.Res
             return Android.StandIn.Res.Value(kind, name);
         }
         public Android.Graphics.Color GetColor(int id) => Android.Graphics.Color.Colors.TryGetValue(id, out var c) ? c : Android.Graphics.Color.Black;
-        public Android.Graphics.Color GetColor(int id, Theme theme) => GetColor(id);
         public sealed class Theme : Java.Lang.Object
         {
             internal static readonly Theme Default = new Theme();

@@ -16,7 +16,6 @@ namespace Android
         public sealed class Color { public const int HoloBlueLight = 17170450, HoloGreenLight = 17170452, HoloOrangeLight = 17170456, HoloRedLight = 17170454, White = 17170443, Black = 17170444, Transparent = 17170445; }
         public sealed class Id { public const int Text1 = 16908308, Content = 16908290, Home = 16908332; }
         public sealed class Dimension { public const int StatusBarHeight = 17104896; }
-        public sealed class Style { public const int ThemeMaterialLightDialog = 16974393; }
     }
 }
 
@@ -27,7 +26,7 @@ namespace Android.Graphics
         public Color(int argb) { ToArgb = argb; }
         public Color(byte r, byte g, byte b, byte a = 255) { ToArgb = a << 24 | r << 16 | g << 8 | b; }
         public int ToArgb { get; }
-        public byte A => (byte)(ToArgb >> 24); public byte R => (byte)(ToArgb >> 16); public byte G => (byte)(ToArgb >> 8); public byte B => (byte)ToArgb;
+        public byte R => (byte)(ToArgb >> 16); public byte G => (byte)(ToArgb >> 8); public byte B => (byte)ToArgb;
         public static Color Black => new Color(unchecked((int)0xFF000000));
         public static Color White => new Color(unchecked((int)0xFFFFFFFF));
         public static Color Red => new Color(unchecked((int)0xFFFF0000));
@@ -200,7 +199,6 @@ namespace Android.Graphics
     public class RectF : Java.Lang.Object
     {
         public RectF() { }
-        public RectF(float left, float top, float right, float bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
         protected RectF(IntPtr h, JniHandleOwnership t) : base(h, t) { }
         public float Left { get; set; } public float Top { get; set; } public float Right { get; set; } public float Bottom { get; set; }
     }
@@ -251,8 +249,6 @@ namespace Android.Util
     public sealed class Log
     {
         public static int Debug(string tag, string msg) { Android.StandIn.Phone.Write("D/" + tag + ": " + msg); return 0; }
-        public static int Info(string tag, string msg) { Android.StandIn.Phone.Write("I/" + tag + ": " + msg); return 0; }
-        public static int Error(string tag, string msg) { Android.StandIn.Phone.Write("E/" + tag + ": " + msg); return 0; }
     }
 }
 

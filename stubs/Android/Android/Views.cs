@@ -27,7 +27,6 @@ namespace Android.Views
     {
         int ItemId { get; }
         bool IsChecked { get; }
-        bool IsVisible { get; }
         IMenuItem SetChecked(bool value);
         IMenuItem SetVisible(bool value);
         void SetShowAsAction(ShowAsAction action);
@@ -36,9 +35,6 @@ namespace Android.Views
     public interface IMenu : IJavaObject
     {
         IMenuItem FindItem(int id);
-        IMenuItem Add(string title);
-        IMenuItem Add(int groupId, int itemId, int order, string title);
-        void Clear();
     }
 
     /// <summary>A view: keeps its state, raises its events, and lives in a tree.</summary>
@@ -47,7 +43,6 @@ namespace Android.Views
     {
         public View(Context context) { Context = context; }
         public View(Context context, IAttributeSet attrs) : this(context) { ApplyAttributes(attrs); }
-        public View(Context context, IAttributeSet attrs, int defStyle) : this(context, attrs) { }
         protected View(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { bound = true; }
         /// <summary>A library's view bound from Java: its Java side may draw it (IJavaSideView).</summary>
         readonly bool bound;
@@ -147,8 +142,6 @@ namespace Android.Views
         public void ClearFocus() { if (IsFocused) SetFocus(false); }
         void SetFocus(bool f) { IsFocused = f; FocusChange?.Invoke(this, new FocusChangeEventArgs(f)); }
 
-        public bool Post(Action action) { Phone.Ui.Post(action); return true; }
-        public bool Post(Java.Lang.IRunnable action) { Phone.Ui.Post(action.Run); return true; }
 
         public View FindViewById(int id) => FindViewTraversal(id);
         public T FindViewById<T>(int id) where T : View => (T)FindViewTraversal(id);
@@ -275,7 +268,6 @@ namespace Android.Views
         readonly Context context;
         protected LayoutInflater(Context context) { this.context = context; }
         public static LayoutInflater From(Context context) => new LayoutInflater(context);
-        public Context Context => context;
 
         public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
         public View Inflate(int resource, ViewGroup root, bool attachToRoot)
@@ -408,7 +400,6 @@ namespace Android.Views
     {
         public readonly List<MenuItem> Items = new List<MenuItem>();
         public IMenuItem FindItem(int id) => Items.FirstOrDefault(i => i.ItemId == id) ?? Items.Select(i => i.SubMenu?.FindItem(id)).FirstOrDefault(i => i != null);
-        public IMenuItem Add(string title) => Add(0, 0, 0, title);
         public IMenuItem Add(int groupId, int itemId, int order, string title) { var m = new MenuItem(itemId, null, title) { GroupId = groupId }; Items.Add(m); return m; }
         public void Clear() => Items.Clear();
         public IEnumerable<MenuItem> All => Items.SelectMany(i => new[] { i }.Concat(i.SubMenu?.All ?? Enumerable.Empty<MenuItem>()));

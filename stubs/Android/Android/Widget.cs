@@ -114,8 +114,8 @@ namespace Android.Widget
         public class CheckedChangeEventArgs : EventArgs { public CheckedChangeEventArgs(bool isChecked) { IsChecked = isChecked; } public bool IsChecked { get; } }
     }
     public class CheckBox : CompoundButton { public CheckBox(Context c) : base(c) { } public CheckBox(Context c, IAttributeSet a) : base(c, a) { } }
-    public class RadioButton : CompoundButton { public RadioButton(Context c) : base(c) { } public RadioButton(Context c, IAttributeSet a) : base(c, a) { } }
-    public class Switch : CompoundButton { public Switch(Context c) : base(c) { } public Switch(Context c, IAttributeSet a) : base(c, a) { } }
+    public class RadioButton : CompoundButton { public RadioButton(Context c, IAttributeSet a) : base(c, a) { } }
+    public class Switch : CompoundButton { public Switch(Context c, IAttributeSet a) : base(c, a) { } }
 
     public class ImageView : View
     {
@@ -123,7 +123,6 @@ namespace Android.Widget
         public ImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public Bitmap Bitmap { get; private set; }
         public int ImageResource { get; private set; }
-        public Android.Graphics.Drawables.Drawable Drawable { get; private set; }
         public void SetImageBitmap(Bitmap bm) { Bitmap = bm; ImageResource = 0; } // one image at a time, as on Android
         public void SetImageResource(int resId) { ImageResource = resId; Bitmap = null; }
         protected override string State() => base.State() + (ImageResource != 0 ? " img=" + (Res.Name("Drawable", ImageResource) ?? ImageResource.ToString()) : Bitmap != null ? " img=bitmap" : "");
@@ -159,8 +158,6 @@ namespace Android.Widget
         public new class LayoutParams : ViewGroup.MarginLayoutParams
         {
             public LayoutParams(int w, int h) : base(w, h) { }
-            public LayoutParams(int w, int h, float weight) : base(w, h) { Weight = weight; }
-            public LayoutParams(ViewGroup.LayoutParams s) : base(s) { }
             public float Weight { get; set; }
         }
     }
@@ -182,15 +179,15 @@ namespace Android.Widget
     }
     public class HorizontalScrollView : FrameLayout
     {
-        public HorizontalScrollView(Context c) : base(c) { } public HorizontalScrollView(Context c, IAttributeSet a) : base(c, a) { }
+        public HorizontalScrollView(Context c, IAttributeSet a) : base(c, a) { }
     }
     public class GridLayout : ViewGroup
     {
-        public GridLayout(Context c) : base(c) { } public GridLayout(Context c, IAttributeSet a) : base(c, a) { }
+        public GridLayout(Context c, IAttributeSet a) : base(c, a) { }
         public int ColumnCount { get; set; } public int RowCount { get; set; }
     }
-    public class TableLayout : LinearLayout { public TableLayout(Context c) : base(c) { } public TableLayout(Context c, IAttributeSet a) : base(c, a) { } }
-    public class TableRow : LinearLayout { public TableRow(Context c) : base(c) { } public TableRow(Context c, IAttributeSet a) : base(c, a) { } }
+    public class TableLayout : LinearLayout { public TableLayout(Context c, IAttributeSet a) : base(c, a) { } }
+    public class TableRow : LinearLayout { public TableRow(Context c, IAttributeSet a) : base(c, a) { } }
     public class RadioGroup : LinearLayout
     {
         public RadioGroup(Context c, IAttributeSet a) : base(c, a) { }
@@ -224,7 +221,7 @@ namespace Android.Widget
 
     public class SearchView : LinearLayout, ITypeable
     {
-        public SearchView(Context c) : base(c) { } public SearchView(Context c, IAttributeSet a) : base(c, a) { }
+        public SearchView(Context c, IAttributeSet a) : base(c, a) { }
         public string Query { get; private set; } = "";
         public bool Iconified { get; set; } = true;
         public void SetQuery(string query, bool submit)
@@ -287,12 +284,9 @@ namespace Android.Widget
         readonly Context context; readonly int resource; int dropDownResource;
         public ArrayAdapter(Context context, int resource) { this.context = context; this.resource = resource; dropDownResource = resource; }
         public ArrayAdapter(Context context, int resource, System.Collections.IList objects) : this(context, resource) { foreach (var o in objects) items.Add(o); }
-        public Context Context => context;
         public override int Count { get { lock (items) return items.Count; } }
         public override Java.Lang.Object GetItem(int position) { lock (items) return position >= 0 && position < items.Count ? JavaObject.Wrap(items[position]) : null; }
         public override long GetItemId(int position) => position;
-        public void Clear() { lock (items) items.Clear(); NotifyDataSetChanged(); }
-        public void Remove(Java.Lang.Object item) { lock (items) items.RemoveAll(x => Equals(JavaObject.Wrap(x), item) || Equals(x?.ToString(), item?.ToString())); NotifyDataSetChanged(); }
         public override View GetView(int position, View convertView, ViewGroup parent) => Row(resource, position, parent);
         View Row(int layout, int position, ViewGroup parent)
         {
@@ -306,7 +300,6 @@ namespace Android.Widget
     {
         public ArrayAdapter(Context context, int resource, IList<T> objects) : base(context, resource, objects.ToList()) { }
         public ArrayAdapter(Context context, int resource, T[] objects) : base(context, resource, objects) { }
-        public void Add(T item) { lock (items) items.Add(item); NotifyDataSetChanged(); }
     }
 
     /// <summary>A view showing an adapter's rows (ListView, GridView) or one selected row (Spinner).</summary>

@@ -35,7 +35,7 @@ namespace AndroidX.Core.View
 
 namespace AndroidX.Core.Widget
 {
-    public class NestedScrollView : FrameLayout { public NestedScrollView(Context c) : base(c) { } public NestedScrollView(Context c, IAttributeSet a) : base(c, a) { } }
+    public class NestedScrollView : FrameLayout { public NestedScrollView(Context c, IAttributeSet a) : base(c, a) { } }
 }
 
 namespace AndroidX.CoordinatorLayout.Widget
@@ -52,7 +52,7 @@ namespace AndroidX.SwipeRefreshLayout.Widget
 {
     public class SwipeRefreshLayout : ViewGroup
     {
-        public SwipeRefreshLayout(Context c) : base(c) { } public SwipeRefreshLayout(Context c, IAttributeSet a) : base(c, a) { }
+        public SwipeRefreshLayout(Context c, IAttributeSet a) : base(c, a) { }
         public bool Refreshing { get; set; }
         public event EventHandler Refresh;
         public void SetColorSchemeResources(params int[] colors) { }
@@ -67,9 +67,8 @@ namespace AndroidX.AppCompat.Widget
     public class LinearLayoutCompat : LinearLayout { public LinearLayoutCompat(Context c) : base(c) { } public LinearLayoutCompat(Context c, IAttributeSet a) : base(c, a) { } }
     public class Toolbar : ViewGroup
     {
-        public Toolbar(Context c) : base(c) { } public Toolbar(Context c, IAttributeSet a) : base(c, a) { }
+        public Toolbar(Context c, IAttributeSet a) : base(c, a) { }
         public string Title { get; set; }
-        public IMenu Menu { get; } = new Android.Views.Menu();
         protected override string State() => base.State() + (Title != null ? " \"" + Title + "\"" : "");
     }
     public class SearchView : LinearLayoutCompat, ITypeable
@@ -99,7 +98,6 @@ namespace AndroidX.AppCompat.App
     public abstract class ActionBar : Java.Lang.Object
     {
         public bool IsShowing { get; private set; } = true;
-        public string Title { get; set; }
         // A toolbar set as the action bar hides and shows with it.
         public void Hide() { IsShowing = false; if (this is ToolbarActionBar t) t.Toolbar.Visibility = Android.Views.ViewStates.Gone; }
         public void Show() { IsShowing = true; if (this is ToolbarActionBar t) t.Toolbar.Visibility = Android.Views.ViewStates.Visible; }
@@ -182,7 +180,6 @@ namespace AndroidX.Fragment.App
         public string Tag { get; internal set; }
         public int Id { get; internal set; }
         public bool IsAdded => state != State.Detached;
-        public bool IsVisible => IsAdded && (View?.IsShown ?? false);
         public bool HasOptionsMenu { get; private set; }
         public FragmentActivity RequireActivity() => Activity ?? throw new Java.Lang.IllegalStateException("Fragment not attached to an activity.");
 
@@ -298,10 +295,7 @@ namespace AndroidX.Fragment.App
             });
             return this;
         }
-        public FragmentTransaction Add(int containerViewId, Fragment fragment) => Add(containerViewId, fragment, null);
         public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) { ops.Add(() => { manager.Add(fragment, containerViewId, tag); undo.Add(() => manager.Remove(fragment)); }); return this; }
-        public FragmentTransaction Add(Fragment fragment, string tag) => Add(0, fragment, tag);
-        public FragmentTransaction Remove(Fragment fragment) { ops.Add(() => manager.Remove(fragment)); return this; }
         void Run() { foreach (var op in ops) op(); if (toBackStack) manager.PushBack(undo); }
         /// <summary>Schedules the transaction on the UI thread (as Android does).</summary>
         public int Commit() { Phone.Ui.Post(Run); return 0; }
@@ -356,7 +350,7 @@ namespace AndroidX.RecyclerView.Widget
 {
     public class RecyclerView : ViewGroup
     {
-        public RecyclerView(Context c) : base(c) { } public RecyclerView(Context c, IAttributeSet a) : base(c, a) { }
+        public RecyclerView(Context c, IAttributeSet a) : base(c, a) { }
         Adapter adapter;
         public bool HasFixedSize { get; set; }
         LayoutManager layout;

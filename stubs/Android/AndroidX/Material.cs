@@ -17,7 +17,6 @@ namespace Google.Android.Material.BottomNavigation
     {
         readonly BottomNavigationMenuView menuView;
         IOnNavigationItemSelectedListener listener;
-        public BottomNavigationView(Context c) : this(c, null) { }
         public BottomNavigationView(Context c, IAttributeSet a) : base(c, a)
         {
             menuView = new BottomNavigationMenuView(c);

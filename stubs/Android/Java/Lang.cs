@@ -105,7 +105,6 @@ namespace Java.Lang
     {
         internal Class(Type type) { Type = type; }
         public Type Type { get; }
-        public string Name => Type.FullName;
         public Reflect.Field GetDeclaredField(string name) => new Reflect.Field(Type, name);
     }
 

@@ -25,16 +25,6 @@ namespace Java.Util
         public TimeZone TimeZone { get; set; } = TimeZone.Default;
         public void Set(int year, int month, int day, int hour, int minute, int second)
             => Value = new DateTime(year, 1, 1).AddMonths(month).AddDays(day - 1).AddHours(hour).AddMinutes(minute).AddSeconds(second);
-        public void Add(int field, int amount)
-        {
-            Value = field switch
-            {
-                Year => Value.AddYears(amount), Month => Value.AddMonths(amount), WeekOfYear => Value.AddDays(7 * amount),
-                DayOfMonth or DayOfYear or DayOfWeek => Value.AddDays(amount), HourOfDay or Hour => Value.AddHours(amount),
-                Minute => Value.AddMinutes(amount), Second => Value.AddSeconds(amount), Millisecond => Value.AddMilliseconds(amount), _ => Value,
-            };
-        }
-        public bool After(Java.Lang.Object when) => when is Calendar c && Value > c.Value;
         public override string ToString() => Value.ToString("yyyy-MM-dd HH:mm:ss");
     }
 

@@ -118,15 +118,6 @@ namespace Android.StandIn
         }
 
         /// <summary>Starts an activity of the app with string extras (as another screen or the launcher would).</summary>
-        public static Activity Start(Type activity, params (string Key, string Value)[] extras)
-        {
-            AppAssembly ??= activity.Assembly;
-            var intent = new Intent(Application, activity);
-            foreach (var (k, v) in extras) intent.PutExtra(k, v);
-            Ui.Run(() => (TopActivity ?? (Context)Application).StartActivity(intent));
-            WaitIdle();
-            return TopActivity;
-        }
 
         /// <summary>Forgets every activity and window (a fresh phone for the next test).</summary>
         public static void Reset()

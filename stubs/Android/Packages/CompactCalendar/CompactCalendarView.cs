@@ -24,7 +24,6 @@ namespace Com.Github.Sundeepk.Compactcalendarview
     {
         readonly List<Event> events = new List<Event>();
         ICompactCalendarViewListener listener;
-        public CompactCalendarView(Context c) : base(c) { }
         public CompactCalendarView(Context c, IAttributeSet a) : base(c, a) { }
         /// <summary>The month shown (first day) and the selected day, in the view's time zone.</summary>
         public DateTime CurrentDate { get; private set; } = DateTime.Today;
