@@ -1,6 +1,6 @@
 // Stands in for Android.Content (Context, Intent, ContentResolver over the phone's contacts provider,
 // provider operations, dialogs' interfaces), Android.Content.PM, Android.Content.Res, Android.Database,
-// Android.Net.Uri, Android.OS (Bundle, Handler, Looper) and Android.Provider.ContactsContract.
+// Android.Net.Uri, Android.OS (Bundle) and Android.Provider.ContactsContract.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -242,20 +242,6 @@ namespace Android.Content
                     }).ToArray());
             return new MatrixCursor(projection, rows);
         }
-    }
-
-    public interface ISharedPreferences : IJavaObject
-    {
-    }
-    public interface ISharedPreferencesEditor : IJavaObject
-    {
-    }
-    /// <summary>SharedPreferences kept as JSON files in the data folder (shared_prefs_NAME.json).</summary>
-    public sealed class SharedPreferences : Java.Lang.Object, ISharedPreferences, ISharedPreferencesEditor
-    {
-        static readonly object gate = new object();
-        readonly string file; Dictionary<string, string> values;
-        Dictionary<string, string> V { get { lock (gate) return values ??= File.Exists(file) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(file)) : new Dictionary<string, string>(); } }
     }
 }
 

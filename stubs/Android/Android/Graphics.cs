@@ -200,7 +200,7 @@ namespace Android.Graphics
     {
         public RectF() { }
         protected RectF(IntPtr h, JniHandleOwnership t) : base(h, t) { }
-        public float Left { get; set; } public float Top { get; set; } public float Right { get; set; } public float Bottom { get; set; }
+        public float Bottom { get; set; }
     }
     public enum TypefaceStyle { Normal = 0, Bold = 1, BoldItalic = 3 }
     public class Typeface : Java.Lang.Object

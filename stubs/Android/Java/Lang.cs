@@ -120,7 +120,6 @@ namespace Java.Lang
     }
     public class IllegalStateException : Exception { public IllegalStateException(string m) : base(m) { } }
 
-    public interface IRunnable : IJavaObject { void Run(); }
 }
 
 namespace Java.Lang.Reflect
