@@ -369,7 +369,6 @@ namespace Android.Content.Res
             var kind = string.IsNullOrEmpty(defType) ? "Id" : char.ToUpper(defType[0]) + defType.Substring(1);
             return Android.StandIn.Res.Value(kind, name);
         }
-        public Android.Graphics.Color GetColor(int id) => Android.Graphics.Color.Colors.TryGetValue(id, out var c) ? c : Android.Graphics.Color.Black;
         public sealed class Theme : Java.Lang.Object
         {
             internal static readonly Theme Default = new Theme();

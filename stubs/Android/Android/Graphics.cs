@@ -200,7 +200,6 @@ namespace Android.Graphics
     {
         public RectF() { }
         protected RectF(IntPtr h, JniHandleOwnership t) : base(h, t) { }
-        public float Bottom { get; set; }
     }
     public enum TypefaceStyle { Normal = 0, Bold = 1, BoldItalic = 3 }
     public class Typeface : Java.Lang.Object

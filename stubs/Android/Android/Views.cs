@@ -400,7 +400,6 @@ namespace Android.Views
     {
         public readonly List<MenuItem> Items = new List<MenuItem>();
         public IMenuItem FindItem(int id) => Items.FirstOrDefault(i => i.ItemId == id) ?? Items.Select(i => i.SubMenu?.FindItem(id)).FirstOrDefault(i => i != null);
-        public IMenuItem Add(int groupId, int itemId, int order, string title) { var m = new MenuItem(itemId, null, title) { GroupId = groupId }; Items.Add(m); return m; }
         public void Clear() => Items.Clear();
         public IEnumerable<MenuItem> All => Items.SelectMany(i => new[] { i }.Concat(i.SubMenu?.All ?? Enumerable.Empty<MenuItem>()));
     }

@@ -295,7 +295,6 @@ namespace AndroidX.Fragment.App
             });
             return this;
         }
-        public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) { ops.Add(() => { manager.Add(fragment, containerViewId, tag); undo.Add(() => manager.Remove(fragment)); }); return this; }
         void Run() { foreach (var op in ops) op(); if (toBackStack) manager.PushBack(undo); }
         /// <summary>Schedules the transaction on the UI thread (as Android does).</summary>
         public int Commit() { Phone.Ui.Post(Run); return 0; }

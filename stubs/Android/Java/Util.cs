@@ -37,7 +37,6 @@ namespace Java.Util
 
     public class Date : Java.Lang.Object
     {
-        public Date() : this(DateTimeOffset.Now.ToUnixTimeMilliseconds()) { }
         public Date(long time) { Time = time; }
         public long Time { get; set; }
         public DateTime ToDateTime() => DateTimeOffset.FromUnixTimeMilliseconds(Time).LocalDateTime;
