@@ -18,7 +18,6 @@ namespace Android.Content
 {
     [Flags]
     public enum ActivityFlags { NewTask = 0x10000000, ClearTop = 0x04000000, SingleTop = 0x20000000, ClearTask = 0x00008000 }
-    [Flags] public enum FileCreationMode { Private = 0, Append = 32 }
     public enum StartCommandResult { NotSticky = 2 }
 
     public interface IDialogInterface : IJavaObject { }
@@ -328,7 +327,6 @@ namespace Android.Content.PM
     public enum Permission { }
     [Flags] public enum PackageInfoFlags { }
     public enum ScreenOrientation { Landscape = 0, Portrait = 1 }
-    [Flags] public enum ConfigChanges { Orientation = 128, ScreenSize = 1024, Keyboard = 16, KeyboardHidden = 32, Locale = 4 }
     public class PackageInfo : Java.Lang.Object
     {
         public string VersionName { get; set; }

@@ -408,7 +408,6 @@ namespace Android.Views
         public MenuItem(int id, string idName, string title) { ItemId = id; IdName = idName; TitleFormatted = title; }
         public int ItemId { get; }
         public string IdName { get; }
-        public int GroupId { get; set; }
         public string TitleFormatted { get; private set; }
         public string Title => TitleFormatted;
         public bool IsChecked { get; private set; }
@@ -461,7 +460,6 @@ namespace Android.Views
         public WindowManagerFlags Flags { get; private set; }
         public void SetFlags(WindowManagerFlags flags, WindowManagerFlags mask) { Flags = (Flags & ~mask) | (flags & mask); }
     }
-    [Flags] public enum SoftInput { StateHidden = 2, AdjustResize = 16, AdjustPan = 32 }
     /// <summary>The window of an activity or dialog: its decor view holds the content.</summary>
     public sealed class PhoneWindow : Window
     {
