@@ -104,7 +104,6 @@ namespace Plugin.Calendars
         public Task<CalendarEvent> GetEventByIdAsync(string externalId) =>
             Task.FromResult(Load().Events.FirstOrDefault(e => e.ExternalID == externalId));
 
-
         public Task AddOrUpdateEventAsync(Calendar calendar, CalendarEvent calendarEvent) => Task.FromResult(Change(s =>
         {
             if (!s.Calendars.Any(c => c.ExternalID == calendar.ExternalID))

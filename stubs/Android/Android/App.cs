@@ -229,8 +229,6 @@ namespace Android.App
         }
         internal virtual void DeliverResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
 
-        // ---- permissions ----
-        /// <summary>Asks the user; the answer is Phone.GrantPermissions and arrives in OnRequestPermissionsResult.</summary>
         public override string ToString() => GetType().Name;
     }
 

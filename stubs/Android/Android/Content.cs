@@ -316,8 +316,6 @@ namespace Android.OS
         public int GetInt(string key, int d) => Values.TryGetValue(key, out var v) && v is IConvertible ? Convert.ToInt32(v) : d;
     }
     public sealed class PersistableBundle : Java.Lang.Object { }
-    /// <summary>The UI thread's looper (the only one the app uses).</summary>
-    /// <summary>Posts work to the UI thread's queue.</summary>
     public interface IBinder : IJavaObject { }
 }
 namespace Java.Lang { }

@@ -142,7 +142,6 @@ namespace Android.Views
         public void ClearFocus() { if (IsFocused) SetFocus(false); }
         void SetFocus(bool f) { IsFocused = f; FocusChange?.Invoke(this, new FocusChangeEventArgs(f)); }
 
-
         public View FindViewById(int id) => FindViewTraversal(id);
         public T FindViewById<T>(int id) where T : View => (T)FindViewTraversal(id);
         internal virtual View FindViewTraversal(int id) => id != 0 && Id == id ? this : null;
@@ -252,7 +251,6 @@ namespace Android.Views
         public KeyEventActions Action { get; }
         public Keycode KeyCode { get; }
     }
-
 
     /// <summary>The attributes of one layout element.</summary>
     public sealed class AttributeSet : Java.Lang.Object, IAttributeSet

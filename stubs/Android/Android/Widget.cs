@@ -129,7 +129,6 @@ namespace Android.Widget
     }
     public class ImageButton : ImageView { public ImageButton(Context c) : base(c) { } public ImageButton(Context c, IAttributeSet a) : base(c, a) { } }
 
-
     public class FrameLayout : ViewGroup
     {
         public FrameLayout(Context context) : base(context) { }
@@ -443,7 +442,6 @@ namespace Android.Widget
         }
         public override View RowView(int position) => position == SelectedItemPosition ? SelectedView : null;
         public override int PositionOfRow(View row) => SelectedItemPosition;
-        /// <summary>The texts of all entries (what the dropdown shows).</summary>
         public override bool PerformClick()
         {
             if (!Enabled) return false;

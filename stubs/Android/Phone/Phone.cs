@@ -117,8 +117,6 @@ namespace Android.StandIn
             lock (gate) return launched ?? TopActivity;
         }
 
-        /// <summary>Starts an activity of the app with string extras (as another screen or the launcher would).</summary>
-
         /// <summary>Forgets every activity and window (a fresh phone for the next test).</summary>
         public static void Reset()
         {
