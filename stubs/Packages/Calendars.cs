@@ -16,8 +16,6 @@ namespace Plugin.Calendars.Abstractions
         public string ExternalID { get; set; }
         public string Name { get; set; }
         public string Color { get; set; }
-        public bool CanEditCalendar { get; set; } = true;
-        public bool CanEditEvents { get; set; } = true;
     }
 
     public class CalendarEvent
@@ -38,7 +36,6 @@ namespace Plugin.Calendars.Abstractions
         Task AddOrUpdateCalendarAsync(Calendar calendar);
         Task<bool> DeleteCalendarAsync(Calendar calendar);
         Task<CalendarEvent> GetEventByIdAsync(string externalId);
-        Task<IList<CalendarEvent>> GetEventsAsync(Calendar calendar, DateTime start, DateTime end);
         Task AddOrUpdateEventAsync(Calendar calendar, CalendarEvent calendarEvent);
         Task<bool> DeleteEventAsync(Calendar calendar, CalendarEvent calendarEvent);
     }
@@ -106,10 +103,6 @@ namespace Plugin.Calendars
 
         public Task<CalendarEvent> GetEventByIdAsync(string externalId) =>
             Task.FromResult(Load().Events.FirstOrDefault(e => e.ExternalID == externalId));
-
-        public Task<IList<CalendarEvent>> GetEventsAsync(Calendar calendar, DateTime start, DateTime end) =>
-            Task.FromResult<IList<CalendarEvent>>(Load().Events
-                .Where(e => e.CalendarID == calendar.ExternalID && e.End > start && e.Start < end).ToList());
 
         public Task AddOrUpdateEventAsync(Calendar calendar, CalendarEvent calendarEvent) => Task.FromResult(Change(s =>
         {

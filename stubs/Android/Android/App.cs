@@ -14,19 +14,18 @@ using Android.Widget;
 
 namespace Android.App
 {
-    public enum Result { Canceled = 0, Ok = -1, FirstUser = 1 }
-    public enum DialogFragmentStyle { Normal = 0, NoTitle = 1, NoFrame = 2, NoInput = 3 }
+    public enum Result { Canceled = 0, Ok = -1 }
+    public enum DialogFragmentStyle { Normal = 0 }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ActivityAttribute : Attribute
     {
         public string Label { get; set; } public string Theme { get; set; } public string Icon { get; set; } public string RoundIcon { get; set; }
         public string Name { get; set; } public bool MainLauncher { get; set; } public bool NoHistory { get; set; } public bool Exported { get; set; }
-        public ScreenOrientation ScreenOrientation { get; set; } public ConfigChanges ConfigurationChanges { get; set; } public LaunchMode LaunchMode { get; set; }
-        public bool AlwaysRetainTaskState { get; set; } public bool ExcludeFromRecents { get; set; } public string ParentActivity { get; set; }
+        public ScreenOrientation ScreenOrientation { get; set; }
     }
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ServiceAttribute : Attribute { public string Name { get; set; } public bool Exported { get; set; } public bool Enabled { get; set; } = true; }
+    public sealed class ServiceAttribute : Attribute { public bool Exported { get; set; } }
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ApplicationAttribute : Attribute { public string Label { get; set; } public string Icon { get; set; } public string Theme { get; set; } }
 
@@ -35,7 +34,6 @@ namespace Android.App
         public Application() : base(null) { }
         /// <summary>The application context (the phone's one application).</summary>
         public static Context Context => Phone.Application;
-        public virtual void OnCreate() { }
     }
 
     /// <summary>Runs activity starts and finishes on the phone's UI thread.</summary>
@@ -91,17 +89,13 @@ namespace Android.App
 
         public Intent Intent { get; set; }
         public bool IsFinishing { get; private set; }
-        public bool IsDestroyed => state == State.Destroyed;
         public bool IsResumed => state == State.Resumed;
         public string Title { get; set; }
         public ScreenOrientation RequestedOrientation { get; set; }
         public Window Window => window;
         public IWindowManager WindowManager { get; } = new WindowManagerImpl();
         public virtual MenuInflater MenuInflater => new MenuInflater(this);
-        public LayoutInflater LayoutInflater => LayoutInflater.From(this);
-        public Application Application => Phone.Application;
         public FragmentManager FragmentManager { get; } = new FragmentManager();
-        public View CurrentFocus => Phone.AllViews(window.DecorView).FirstOrDefault(v => v.IsFocused);
         internal bool NoHistory => GetType().GetCustomAttribute<ActivityAttribute>()?.NoHistory == true;
         /// <summary>The options menu as built by OnCreateOptionsMenu.</summary>
         public IEnumerable<string> MenuItems => optionsMenu.All.Where(m => m.IsVisible).Select(m => m.ToString())
@@ -170,7 +164,6 @@ namespace Android.App
         public virtual bool OnPrepareOptionsMenu(IMenu menu) => true;
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults) { }
-        public virtual void OnWindowFocusChanged(bool hasFocus) { }
 
         // ---- content ----
         public virtual void SetContentView(int layoutResID) { SetContentView(LayoutInflater.From(this).Inflate(layoutResID, null)); }
@@ -184,7 +177,6 @@ namespace Android.App
         public T FindViewById<T>(int id) where T : View => (T)window.DecorView.FindViewById(id);
         public bool RequestWindowFeature(WindowFeatures featureId) => true;
         public void RunOnUiThread(Action action) { if (Phone.Ui.IsCurrent) action(); else Phone.Ui.Post(action); }
-        public void RunOnUiThread(Java.Lang.IRunnable action) => RunOnUiThread(action.Run);
 
         // ---- menu ----
         public void InvalidateOptionsMenu() { if (Phone.Ui.IsCurrent) BuildOptionsMenu(); else Phone.Ui.Post(BuildOptionsMenu); }
@@ -219,7 +211,6 @@ namespace Android.App
         // ---- activities ----
         public override void StartActivity(Intent intent) => ActivityManager.Start(intent, this, this, -1);
         public void StartActivityForResult(Intent intent, int requestCode) => ActivityManager.Start(intent, this, this, requestCode);
-        public void StartActivityForResult(Type type, int requestCode) => StartActivityForResult(new Intent(this, type), requestCode);
         public void SetResult(Result resultCode) { this.resultCode = resultCode; }
         public void SetResult(Result resultCode, Intent data) { this.resultCode = resultCode; resultData = data; }
         /// <summary>Closes the activity; the one below gets the result (if it asked for one) and resumes.</summary>
@@ -236,17 +227,8 @@ namespace Android.App
             }
             if (Phone.Ui.IsCurrent) Phone.Ui.Post(Run); else Phone.Ui.Post(Run);
         }
-        public void FinishAffinity() { foreach (var a in Phone.Activities.ToList()) a.Finish(); }
         internal virtual void DeliverResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
-        public void MoveTaskToBack(bool nonRoot) { }
 
-        // ---- permissions ----
-        /// <summary>Asks the user; the answer is Phone.GrantPermissions and arrives in OnRequestPermissionsResult.</summary>
-        public void RequestPermissions(string[] permissions, int requestCode)
-        {
-            var results = permissions.Select(p => { if (Phone.GrantPermissions) Phone.GrantedPermissions.Add(p); return Phone.GrantPermissions ? Permission.Granted : Permission.Denied; }).ToArray();
-            Phone.Ui.Post(() => OnRequestPermissionsResult(requestCode, permissions, results));
-        }
         public override string ToString() => GetType().Name;
     }
 
@@ -255,7 +237,6 @@ namespace Android.App
     {
         static readonly Dictionary<Type, Service> running = new Dictionary<Type, Service>();
         protected Service() : base(null) { }
-        public static IReadOnlyCollection<Type> Running { get { lock (running) return running.Keys.ToList(); } }
         internal static ComponentName Start(Context from, Intent intent)
         {
             Phone.Ui.Post(() =>
@@ -269,19 +250,13 @@ namespace Android.App
             });
             return new ComponentName(from, intent.ComponentType);
         }
-        internal static bool Stop(Intent intent)
-        {
-            Service s; lock (running) { if (!running.Remove(intent.ComponentType, out s)) return false; }
-            Phone.Ui.Post(s.OnDestroy);
-            return true;
-        }
         public void StopSelf() { lock (running) running.Remove(GetType()); Phone.Ui.Post(OnDestroy); }
         public virtual void OnCreate() { }
         public virtual StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId) => StartCommandResult.NotSticky;
         public abstract IBinder OnBind(Intent intent);
         public virtual void OnDestroy() { }
     }
-    [Flags] public enum StartCommandFlags { Redelivery = 1, Retry = 2 }
+    [Flags] public enum StartCommandFlags { }
 
     /// <summary>A dialog window over its activity.</summary>
     public class Dialog : Java.Lang.Object, IDialogInterface, IPhoneWindow
@@ -297,15 +272,10 @@ namespace Android.App
         public bool Cancelable { get; private set; } = true;
         string title;
         public virtual string Title => title;
-        public void SetTitle(string t) { title = t; }
         public View ContentView => ((ViewGroup)window.DecorView).ChildCount > 0 ? window.DecorView : null;
         public virtual void SetContentView(View view) { var d = (ViewGroup)window.DecorView; d.RemoveAllViews(); d.AddView(view); }
-        public void SetContentView(int layout) => SetContentView(LayoutInflater.From(Context).Inflate(layout, null));
-        public View FindViewById(int id) => window.DecorView.FindViewById(id);
-        public T FindViewById<T>(int id) where T : View => (T)window.DecorView.FindViewById(id);
         public void SetOnKeyListener(IDialogInterfaceOnKeyListener l) { keyListener = l; }
         public void SetCancelable(bool flag) { Cancelable = flag; }
-        public void SetCanceledOnTouchOutside(bool flag) { }
         public event EventHandler DismissEvent;
         public event EventHandler CancelEvent;
         public event EventHandler ShowEvent;
@@ -326,7 +296,6 @@ namespace Android.App
             DismissEvent?.Invoke(this, EventArgs.Empty);
             Dismissed?.Invoke();
         }
-        public void Hide() { IsShowing = false; Phone.Hide(this); }
         /// <summary>Back: the key listener may take it; otherwise a cancelable dialog closes.</summary>
         public virtual void Cancel()
         {
@@ -350,10 +319,6 @@ namespace Android.App
         internal string AlertTitle, Message; internal string[] Items; internal EventHandler<DialogClickEventArgs> ItemsHandler; internal View CustomView;
         internal readonly Dictionary<int, (string Text, EventHandler<DialogClickEventArgs> Handler)> Buttons = new Dictionary<int, (string, EventHandler<DialogClickEventArgs>)>();
         public override string Title => AlertTitle ?? Message;
-        public void SetMessage(string message) { Message = message; if (IsBuilt) Build(); }
-        public void SetButton(int which, string text, EventHandler<DialogClickEventArgs> handler) { Buttons[which] = (text, handler); }
-        public Button GetButton(int which) => Phone.AllViews(Window.DecorView).OfType<Button>().FirstOrDefault(b => b.IdName == "button" + (-which));
-        public ListView ListView => Phone.AllViews(Window.DecorView).OfType<ListView>().FirstOrDefault();
         bool IsBuilt;
         public override void Show() { if (!IsBuilt && HasSpec) Build(); base.Show(); }
         bool HasSpec => AlertTitle != null || Message != null || Items != null || CustomView != null || Buttons.Count > 0;
@@ -391,19 +356,13 @@ namespace Android.App
         {
             protected readonly AlertDialog d;
             public Builder(Context context) { d = new AlertDialog(context); }
-            public Builder(Context context, int theme) : this(context) { }
             internal Builder(AlertDialog dialog) { d = dialog; }
-            public Context Context => d.Context;
             public Builder SetTitle(string title) { d.AlertTitle = title; return this; }
             public Builder SetMessage(string message) { d.Message = message; return this; }
-            public Builder SetView(View view) { d.CustomView = view; return this; }
-            public Builder SetCancelable(bool c) { d.SetCancelable(c); return this; }
-            public Builder SetIcon(int icon) => this;
             public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { d.Items = items; d.ItemsHandler = handler; return this; }
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { d.Buttons[DialogButtons.Positive] = (text, handler); return this; }
             public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { d.Buttons[DialogButtons.Negative] = (text, handler); return this; }
             public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { d.Buttons[DialogButtons.Neutral] = (text, handler); return this; }
-            public Builder SetOnDismissListener(IDialogInterfaceOnDismissListener l) { d.DismissEvent += (s, e) => l.OnDismiss(d); return this; }
             public AlertDialog Create() { d.Build(); return d; }
             public AlertDialog Show() { var x = Create(); x.Show(); return x; }
         }
@@ -420,8 +379,6 @@ namespace Android.App
             Buttons[DialogButtons.Negative] = ("Abbrechen", null);
             Buttons[DialogButtons.Positive] = ("OK", (s, e) => listener?.OnDateSet(picker, picker.Year, picker.Month, picker.DayOfMonth));
         }
-        public DatePicker DatePicker => picker;
-        public void UpdateDate(int year, int month, int day) => picker.UpdateDate(year, month, day);
         public interface IOnDateSetListener : IJavaObject { void OnDateSet(DatePicker view, int year, int month, int dayOfMonth); }
     }
     public class TimePickerDialog : AlertDialog
@@ -435,13 +392,6 @@ namespace Android.App
             Buttons[DialogButtons.Positive] = ("OK", (s, e) => listener?.OnTimeSet(picker, picker.Hour, picker.Minute));
         }
         public interface IOnTimeSetListener : IJavaObject { void OnTimeSet(TimePicker view, int hourOfDay, int minute); }
-    }
-    public class ProgressDialog : AlertDialog
-    {
-        public ProgressDialog(Context context) : base(context) { }
-        public new void SetMessage(string m) => base.SetMessage(m);
-        public int Progress { get; set; }
-        public static ProgressDialog Show(Context c, string title, string message) { var d = new ProgressDialog(c) { AlertTitle = title, Message = message }; d.Show(); return d; }
     }
 
     /// <summary>The framework (non-AndroidX) fragment manager: only dialog fragments are shown through it.</summary>
@@ -458,7 +408,6 @@ namespace Android.App
         public string Tag { get; private set; }
         public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => new Dialog(Activity);
         public virtual void OnDismiss(IDialogInterface dialog) { }
-        public void SetStyle(DialogFragmentStyle style, int theme) { }
         public void Show(FragmentManager manager, string tag)
         {
             Tag = tag;
@@ -471,6 +420,5 @@ namespace Android.App
                 Dialog.Show();
             });
         }
-        public void Dismiss() => Dialog?.Dismiss();
     }
 }

@@ -16,7 +16,6 @@ namespace Android
         public sealed class Color { public const int HoloBlueLight = 17170450, HoloGreenLight = 17170452, HoloOrangeLight = 17170456, HoloRedLight = 17170454, White = 17170443, Black = 17170444, Transparent = 17170445; }
         public sealed class Id { public const int Text1 = 16908308, Content = 16908290, Home = 16908332; }
         public sealed class Dimension { public const int StatusBarHeight = 17104896; }
-        public sealed class Style { public const int ThemeMaterialLightDialog = 16974393; }
     }
 }
 
@@ -27,7 +26,7 @@ namespace Android.Graphics
         public Color(int argb) { ToArgb = argb; }
         public Color(byte r, byte g, byte b, byte a = 255) { ToArgb = a << 24 | r << 16 | g << 8 | b; }
         public int ToArgb { get; }
-        public byte A => (byte)(ToArgb >> 24); public byte R => (byte)(ToArgb >> 16); public byte G => (byte)(ToArgb >> 8); public byte B => (byte)ToArgb;
+        public byte R => (byte)(ToArgb >> 16); public byte G => (byte)(ToArgb >> 8); public byte B => (byte)ToArgb;
         public static Color Black => new Color(unchecked((int)0xFF000000));
         public static Color White => new Color(unchecked((int)0xFFFFFFFF));
         public static Color Red => new Color(unchecked((int)0xFFFF0000));
@@ -37,10 +36,8 @@ namespace Android.Graphics
         public static Color DarkGray => new Color(unchecked((int)0xFF444444));
         public static Color LightGray => new Color(unchecked((int)0xFFCCCCCC));
         public static Color Yellow => new Color(unchecked((int)0xFFFFFF00));
-        public static Color Orange => new Color(unchecked((int)0xFFFFA500));
         public static Color Transparent => new Color(0);
         public static Color Rgb(int r, int g, int b) => new Color((byte)r, (byte)g, (byte)b);
-        public static Color Argb(int a, int r, int g, int b) => new Color((byte)r, (byte)g, (byte)b, (byte)a);
         /// <summary>"#RRGGBB", "#AARRGGBB" or a colour name, as Android parses it.</summary>
         public static Color ParseColor(string s)
         {
@@ -58,9 +55,6 @@ namespace Android.Graphics
                 _ => throw new ArgumentException("Unknown color"),
             };
         }
-        public static int GetRedComponent(int c) => (c >> 16) & 255;
-        public static int GetGreenComponent(int c) => (c >> 8) & 255;
-        public static int GetBlueComponent(int c) => c & 255;
         public static implicit operator int(Color c) => c.ToArgb;
         public override string ToString() => "#" + ToArgb.ToString("X8");
         /// <summary>Platform colour resources (android.R.color).</summary>
@@ -88,20 +82,18 @@ namespace Android.Graphics
                     b.Pixels[y * dstWidth + x] = src.Pixels[(y * src.Height / dstHeight) * src.Width + x * src.Width / dstWidth];
             return b;
         }
-        public int GetPixel(int x, int y) => Pixels[y * Width + x];
         public void SetPixel(int x, int y, int color) { if (x >= 0 && y >= 0 && x < Width && y < Height) Pixels[y * Width + x] = color; }
         public void EraseColor(int color) { Array.Fill(Pixels, color); }
         public void Recycle() { IsRecycled = true; }
-        public int ByteCount => Pixels.Length * 4;
         public bool Compress(CompressFormat format, int quality, Stream stream) { Png.Write(this, stream); return true; }
 
         public sealed class Config : Java.Lang.Object
         {
-            public static Config Argb8888 { get; } = new Config(); public static Config Rgb565 { get; } = new Config();
+            public static Config Argb8888 { get; } = new Config();
         }
         public sealed class CompressFormat : Java.Lang.Object
         {
-            public static CompressFormat Png { get; } = new CompressFormat(); public static CompressFormat Jpeg { get; } = new CompressFormat(); public static CompressFormat Webp { get; } = new CompressFormat();
+            public static CompressFormat Png { get; } = new CompressFormat();
         }
     }
 
@@ -111,7 +103,6 @@ namespace Android.Graphics
         {
             try { return Png.Read(new MemoryStream(data, offset, length)); } catch { return null; }
         }
-        public static Bitmap DecodeStream(Stream s) { try { return Png.Read(s); } catch { return null; } }
     }
 
     /// <summary>PNG (RGBA, 8 bit) writer and reader.</summary>
@@ -194,7 +185,6 @@ namespace Android.Graphics
         public Canvas(Bitmap bitmap) { Bitmap = bitmap; }
         public Bitmap Bitmap { get; }
         public void DrawColor(Color c) => Bitmap?.EraseColor(c);
-        public void DrawRect(RectF r, Paint p) { for (int y = (int)r.Top; y < (int)r.Bottom; y++) for (int x = (int)r.Left; x < (int)r.Right; x++) Bitmap?.SetPixel(x, y, p.Color); }
         public void DrawLine(float x0, float y0, float x1, float y1, Paint p)
         {
             int n = (int)Math.Max(Math.Abs(x1 - x0), Math.Abs(y1 - y0)) + 1; int r = Math.Max(0, (int)(p.StrokeWidth / 2));
@@ -205,25 +195,19 @@ namespace Android.Graphics
             }
         }
     }
-    public class Paint : Java.Lang.Object { public Color Color { get; set; } = Color.Black; public float StrokeWidth { get; set; } = 1; public bool AntiAlias { get; set; } }
+    public class Paint : Java.Lang.Object { public Color Color { get; set; } = Color.Black; public float StrokeWidth { get; set; } = 1; }
     public class RectF : Java.Lang.Object
     {
         public RectF() { }
-        public RectF(float left, float top, float right, float bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
         protected RectF(IntPtr h, JniHandleOwnership t) : base(h, t) { }
-        public float Left { get; set; } public float Top { get; set; } public float Right { get; set; } public float Bottom { get; set; }
-        public float Width() => Right - Left; public float Height() => Bottom - Top;
     }
-    public enum TypefaceStyle { Normal = 0, Bold = 1, Italic = 2, BoldItalic = 3 }
+    public enum TypefaceStyle { Normal = 0, Bold = 1, BoldItalic = 3 }
     public class Typeface : Java.Lang.Object
     {
         Typeface(string name) { Name = name; }
         public string Name { get; }
         public static Typeface Default { get; } = new Typeface("default");
-        public static Typeface DefaultBold { get; } = new Typeface("default-bold");
         public static Typeface SansSerif { get; } = new Typeface("sans-serif");
-        public static Typeface Monospace { get; } = new Typeface("monospace");
-        public static Typeface Create(Typeface family, TypefaceStyle style) => family;
     }
 }
 
@@ -231,23 +215,20 @@ namespace Android.Graphics.Drawables
 {
     public abstract class Drawable : Java.Lang.Object { public int Alpha { get; set; } = 255; }
     public class ColorDrawable : Drawable { public ColorDrawable(Color c) { Color = c; } public Color Color { get; set; } }
-    public class BitmapDrawable : Drawable { public BitmapDrawable(Android.Content.Res.Resources r, Bitmap b) { Bitmap = b; } public Bitmap Bitmap { get; } }
     public class GradientDrawable : Drawable
     {
         public Color Color { get; private set; }
         public int StrokeWidth { get; private set; }
         public Color StrokeColor { get; private set; }
-        public float CornerRadius { get; set; }
         public void SetColor(int color) { Color = new Color(color); }
         public void SetStroke(int width, Color color) { StrokeWidth = width; StrokeColor = color; }
-        public void SetCornerRadius(float r) { CornerRadius = r; }
     }
 }
 
 namespace Android.Util
 {
-    public interface IAttributeSet : IJavaObject { string GetAttributeValue(string ns, string name); int AttributeCount { get; } }
-    public enum ComplexUnitType { Px = 0, Dip = 1, Sp = 2, Pt = 3, In = 4, Mm = 5 }
+    public interface IAttributeSet : IJavaObject { }
+    public enum ComplexUnitType { Dip = 1, Sp = 2, Pt = 3, In = 4, Mm = 5 }
     public class DisplayMetrics : Java.Lang.Object
     {
         /// <summary>The stand-in's screen: 1080 × 2160 pixels at density 2.75 (xxhdpi-ish).</summary>
@@ -267,25 +248,20 @@ namespace Android.Util
     public sealed class Log
     {
         public static int Debug(string tag, string msg) { Android.StandIn.Phone.Write("D/" + tag + ": " + msg); return 0; }
-        public static int Info(string tag, string msg) { Android.StandIn.Phone.Write("I/" + tag + ": " + msg); return 0; }
-        public static int Warn(string tag, string msg) { Android.StandIn.Phone.Write("W/" + tag + ": " + msg); return 0; }
-        public static int Error(string tag, string msg) { Android.StandIn.Phone.Write("E/" + tag + ": " + msg); return 0; }
     }
 }
 
-namespace Java.Lang { public interface ICharSequence : Android.Runtime.IJavaObject { int Length(); } }
+namespace Java.Lang { }
 
 namespace Android.Text
 {
-    [Flags] public enum InputTypes { Null = 0, ClassText = 1, ClassNumber = 2, ClassPhone = 3, ClassDatetime = 4, NumberFlagDecimal = 8192, TextVariationPassword = 128, TextVariationEmailAddress = 32 }
+    [Flags] public enum InputTypes { ClassText = 1, ClassPhone = 3, TextVariationPassword = 128, TextVariationEmailAddress = 32 }
     public class TextChangedEventArgs : EventArgs
     {
         public TextChangedEventArgs(string text, int start, int before, int after) { Text = text; Start = start; BeforeCount = before; AfterCount = after; }
         public IEnumerable<char> Text { get; } public int Start { get; } public int BeforeCount { get; } public int AfterCount { get; }
     }
     public class AfterTextChangedEventArgs : EventArgs { public AfterTextChangedEventArgs(string text) { Editable = text; } public string Editable { get; } }
-    public static class TextUtils { public static bool IsEmpty(string s) => string.IsNullOrEmpty(s); }
-    public class Html { public static string FromHtml(string s) => System.Text.RegularExpressions.Regex.Replace(s ?? "", "<[^>]+>", ""); }
 }
 namespace Android.Text.Format
 {
@@ -298,7 +274,7 @@ namespace Android.Text.Method
 }
 namespace Android.Text.Util
 {
-    [Flags] public enum MatchOptions { WebUrls = 1, EmailAddresses = 2, PhoneNumbers = 4, MapAddresses = 8, All = 15 }
+    [Flags] public enum MatchOptions { All = 15 }
     /// <summary>Finds phone numbers, mail and web addresses in a text view's text; tapping the view opens the first.</summary>
     public class Linkify : Java.Lang.Object
     {
@@ -318,8 +294,4 @@ namespace Android.Media { internal sealed class Namespace { } }
 namespace Android.Speech { internal sealed class Namespace { } }
 namespace Android.Views.Accessibility { internal sealed class Namespace { } }
 namespace Android.Views.Animations { internal sealed class Namespace { } }
-namespace Android.Views.InputMethods
-{
-    public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1 }
-    public class InputMethodManager : Java.Lang.Object { public bool HideSoftInputFromWindow(Android.OS.IBinder token, HideSoftInputFlags f) => true; }
-}
+namespace Android.Views.InputMethods { internal sealed class Namespace { } }

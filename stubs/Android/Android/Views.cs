@@ -15,36 +15,26 @@ using Android.Util;
 namespace Android.Views
 {
     public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
-    [Flags] public enum GravityFlags { NoGravity = 0, Top = 48, Bottom = 80, Left = 3, Right = 5, CenterVertical = 16, CenterHorizontal = 1, Center = 17, FillVertical = 112, Start = 8388611, End = 8388613, AxisPullBefore = 2 }
-    [Flags] public enum ShowAsAction { Never = 0, IfRoom = 1, Always = 2, WithText = 4, CollapseActionView = 8 }
-    public enum WindowFeatures { NoTitle = 1, ActionBar = 8 }
-    [Flags] public enum WindowManagerFlags { KeepScreenOn = 128, Fullscreen = 1024, Secure = 8192 }
-    public enum Keycode { Back = 4, Enter = 66, Menu = 82 }
+    [Flags] public enum GravityFlags { Bottom = 80, Right = 5, CenterVertical = 16, Center = 17, FillVertical = 112, Start = 8388611, AxisPullBefore = 2 }
+    [Flags] public enum ShowAsAction { Always = 2 }
+    public enum WindowFeatures { NoTitle = 1 }
+    [Flags] public enum WindowManagerFlags { KeepScreenOn = 128 }
+    public enum Keycode { Back = 4, Menu = 82 }
     public enum KeyEventActions { Down = 0, Up = 1 }
 
     public interface IViewParent : IJavaObject { }
     public interface IMenuItem : IJavaObject
     {
         int ItemId { get; }
-        int GroupId { get; }
-        string TitleFormatted { get; }
         bool IsChecked { get; }
-        bool IsVisible { get; }
         IMenuItem SetChecked(bool value);
         IMenuItem SetVisible(bool value);
-        IMenuItem SetTitle(string title);
-        IMenuItem SetEnabled(bool value);
         void SetShowAsAction(ShowAsAction action);
         View ActionView { get; set; }
     }
     public interface IMenu : IJavaObject
     {
         IMenuItem FindItem(int id);
-        IMenuItem Add(string title);
-        IMenuItem Add(int groupId, int itemId, int order, string title);
-        IMenuItem GetItem(int index);
-        int Size();
-        void Clear();
     }
 
     /// <summary>A view: keeps its state, raises its events, and lives in a tree.</summary>
@@ -53,7 +43,6 @@ namespace Android.Views
     {
         public View(Context context) { Context = context; }
         public View(Context context, IAttributeSet attrs) : this(context) { ApplyAttributes(attrs); }
-        public View(Context context, IAttributeSet attrs, int defStyle) : this(context, attrs) { }
         protected View(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { bound = true; }
         /// <summary>A library's view bound from Java: its Java side may draw it (IJavaSideView).</summary>
         readonly bool bound;
@@ -69,9 +58,7 @@ namespace Android.Views
         public virtual ViewStates Visibility { get => visibility; set { visibility = value; Phone.Changed(); } }
         public virtual bool Enabled { get; set; } = true;
         public bool Focusable { get; set; } = true;
-        public bool Clickable { get; set; }
         public bool IsFocused { get; private set; }
-        public bool HasFocus => IsFocused;
         public Java.Lang.Object Tag { get; set; }
         public string ContentDescription { get; set; }
         public ViewGroup.LayoutParams LayoutParameters { get; set; }
@@ -87,21 +74,15 @@ namespace Android.Views
         public void SetBackgroundColor(Color color) { BackgroundColor = color; }
         public void SetBackgroundDrawable(Drawable d) { Background = d; }
         public void SetBackgroundResource(int id) { BackgroundResource = id; }
-        public float Alpha { get; set; } = 1;
         int scrollX, scrollY;
         public int ScrollX { get => scrollX; set { var o = scrollX; scrollX = value; ScrollChange?.Invoke(this, new ScrollChangeEventArgs(scrollX, scrollY, o, scrollY)); } }
         public int ScrollY { get => scrollY; set { var o = scrollY; scrollY = value; ScrollChange?.Invoke(this, new ScrollChangeEventArgs(scrollX, scrollY, scrollX, o)); } }
-        public void ScrollTo(int x, int y) { ScrollX = x; ScrollY = y; }
         public int Top { get; private set; }
         public void OffsetTopAndBottom(int offset) { Top += offset; }
         /// <summary>No real layout: a view is as wide as the screen and 48 dp high unless its LayoutParams say otherwise.</summary>
         public int Width => LayoutParameters != null && LayoutParameters.Width > 0 ? LayoutParameters.Width : DisplayMetrics.Screen.WidthPixels;
         public int Height => LayoutParameters != null && LayoutParameters.Height > 0 ? LayoutParameters.Height : (int)(48 * DisplayMetrics.Screen.Density);
-        public int MeasuredWidth => Width;
-        public int MeasuredHeight => Height;
         public virtual void Draw(Canvas canvas) { }
-        public void Invalidate() { }
-        public void RequestLayout() { }
 
         public bool IsShown
         {
@@ -112,10 +93,8 @@ namespace Android.Views
         public event EventHandler<LongClickEventArgs> LongClick;
         public event EventHandler<FocusChangeEventArgs> FocusChange;
         public event EventHandler<ScrollChangeEventArgs> ScrollChange;
-        public event EventHandler<TouchEventArgs> Touch;
         public bool HasClickHandler => Click != null;
         public bool HasLongClickHandler => LongClick != null;
-        public void SetOnClickListener(IOnClickListener l) { Click += (s, e) => l?.OnClick(this); }
 
         /// <summary>Runs the click as a tap does (false when nobody listens).</summary>
         public virtual bool PerformClick()
@@ -163,14 +142,9 @@ namespace Android.Views
         public void ClearFocus() { if (IsFocused) SetFocus(false); }
         void SetFocus(bool f) { IsFocused = f; FocusChange?.Invoke(this, new FocusChangeEventArgs(f)); }
 
-        public bool Post(Action action) { Phone.Ui.Post(action); return true; }
-        public bool Post(Java.Lang.IRunnable action) { Phone.Ui.Post(action.Run); return true; }
-        public bool PostDelayed(Action action, long delayMillis) { Task.Delay((int)delayMillis).ContinueWith(_ => Phone.Ui.Post(action)); return true; }
-
         public View FindViewById(int id) => FindViewTraversal(id);
         public T FindViewById<T>(int id) where T : View => (T)FindViewTraversal(id);
         internal virtual View FindViewTraversal(int id) => id != 0 && Id == id ? this : null;
-        public View FindViewWithTag(Java.Lang.Object tag) => Phone.AllViews(this).FirstOrDefault(v => Equals(v.Tag, tag));
 
         public static View Inflate(Context context, int resource, ViewGroup root) => LayoutInflater.From(context).Inflate(resource, root);
 
@@ -198,10 +172,8 @@ namespace Android.Views
         protected virtual string State() => (Enabled ? "" : " [disabled]") + (Visibility == ViewStates.Invisible ? " [invisible]" : "");
         public override string ToString() => GetType().Name + (IdName != null ? "#" + IdName : "");
 
-        public interface IOnClickListener : IJavaObject { void OnClick(View v); }
         public class LongClickEventArgs : EventArgs { public LongClickEventArgs(bool handled) { Handled = handled; } public bool Handled { get; set; } }
         public class FocusChangeEventArgs : EventArgs { public FocusChangeEventArgs(bool hasFocus) { HasFocus = hasFocus; } public bool HasFocus { get; } }
-        public class TouchEventArgs : EventArgs { public bool Handled { get; set; } }
         public class ScrollChangeEventArgs : EventArgs
         {
             public ScrollChangeEventArgs(int x, int y, int oldX, int oldY) { ScrollX = x; ScrollY = y; OldScrollX = oldX; OldScrollY = oldY; }
@@ -237,10 +209,7 @@ namespace Android.Views
             return new LayoutParams(width, height);
         }
         public void AddView(View child, LayoutParams lp) { child.LayoutParameters = lp; AddView(child); }
-        public void AddView(View child, int index, LayoutParams lp) { child.LayoutParameters = lp; AddView(child, index); }
-        public void AddView(View child, int width, int height) { child.LayoutParameters = new LayoutParams(width, height); AddView(child); }
         public virtual void RemoveView(View child) { lock (children) if (children.Remove(child)) child.ParentGroup = null; Phone.Changed(); }
-        public void RemoveViewAt(int index) { var c = GetChildAt(index); if (c != null) RemoveView(c); }
         public virtual void RemoveAllViews() { lock (children) { foreach (var c in children) c.ParentGroup = null; children.Clear(); } Phone.Changed(); }
         public int IndexOfChild(View child) { lock (children) return children.IndexOf(child); }
         internal override View FindViewTraversal(int id)
@@ -274,7 +243,6 @@ namespace Android.Views
     public class ContextThemeWrapper : ContextWrapper
     {
         public ContextThemeWrapper() : base(null) { }
-        public ContextThemeWrapper(Context baseContext, int theme) : base(baseContext) { }
     }
 
     public class KeyEvent : Java.Lang.Object
@@ -284,17 +252,12 @@ namespace Android.Views
         public Keycode KeyCode { get; }
     }
 
-    public class DragEvent : Java.Lang.Object { }
-
     /// <summary>The attributes of one layout element.</summary>
     public sealed class AttributeSet : Java.Lang.Object, IAttributeSet
     {
         readonly XElement e;
         public AttributeSet(XElement element) { e = element; }
-        public XElement Element => e;
         public string Get(string name) => (string)e.Attribute(Res.AndroidNs + name) ?? (string)e.Attribute(Res.AppNs + name);
-        public string GetAttributeValue(string ns, string name) => Get(name);
-        public int AttributeCount => e.Attributes().Count();
     }
 
     /// <summary>Builds view objects from Resources/layout XML: element name = view class, android:id = Resource.Id.</summary>
@@ -303,7 +266,6 @@ namespace Android.Views
         readonly Context context;
         protected LayoutInflater(Context context) { this.context = context; }
         public static LayoutInflater From(Context context) => new LayoutInflater(context);
-        public Context Context => context;
 
         public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
         public View Inflate(int resource, ViewGroup root, bool attachToRoot)
@@ -436,10 +398,6 @@ namespace Android.Views
     {
         public readonly List<MenuItem> Items = new List<MenuItem>();
         public IMenuItem FindItem(int id) => Items.FirstOrDefault(i => i.ItemId == id) ?? Items.Select(i => i.SubMenu?.FindItem(id)).FirstOrDefault(i => i != null);
-        public IMenuItem Add(string title) => Add(0, 0, 0, title);
-        public IMenuItem Add(int groupId, int itemId, int order, string title) { var m = new MenuItem(itemId, null, title) { GroupId = groupId }; Items.Add(m); return m; }
-        public IMenuItem GetItem(int index) => Items[index];
-        public int Size() => Items.Count;
         public void Clear() => Items.Clear();
         public IEnumerable<MenuItem> All => Items.SelectMany(i => new[] { i }.Concat(i.SubMenu?.All ?? Enumerable.Empty<MenuItem>()));
     }
@@ -448,20 +406,15 @@ namespace Android.Views
         public MenuItem(int id, string idName, string title) { ItemId = id; IdName = idName; TitleFormatted = title; }
         public int ItemId { get; }
         public string IdName { get; }
-        public int GroupId { get; set; }
         public string TitleFormatted { get; private set; }
         public string Title => TitleFormatted;
         public bool IsChecked { get; private set; }
         public bool IsCheckable { get; set; }
         public bool IsVisible { get; private set; } = true;
-        public bool IsEnabled { get; private set; } = true;
         public Menu SubMenu { get; set; }
-        public int Icon { get; set; }
         public View ActionView { get; set; }
         public IMenuItem SetChecked(bool value) { IsChecked = value; return this; }
         public IMenuItem SetVisible(bool value) { IsVisible = value; return this; }
-        public IMenuItem SetTitle(string title) { TitleFormatted = title; return this; }
-        public IMenuItem SetEnabled(bool value) { IsEnabled = value; return this; }
         public void SetShowAsAction(ShowAsAction action) { }
         public override string ToString() => (IdName ?? ItemId.ToString()) + " \"" + Title + "\"" + (IsChecked ? " [checked]" : "") + (IsVisible ? "" : " [hidden]");
     }
@@ -504,13 +457,7 @@ namespace Android.Views
         public View DecorView { get; protected set; }
         public WindowManagerFlags Flags { get; private set; }
         public void SetFlags(WindowManagerFlags flags, WindowManagerFlags mask) { Flags = (Flags & ~mask) | (flags & mask); }
-        public void AddFlags(WindowManagerFlags flags) { Flags |= flags; }
-        public void ClearFlags(WindowManagerFlags flags) { Flags &= ~flags; }
-        public void SetSoftInputMode(SoftInput mode) { }
-        public void SetLayout(int width, int height) { }
-        public View FindViewById(int id) => DecorView?.FindViewById(id);
     }
-    [Flags] public enum SoftInput { StateHidden = 2, AdjustResize = 16, AdjustPan = 32 }
     /// <summary>The window of an activity or dialog: its decor view holds the content.</summary>
     public sealed class PhoneWindow : Window
     {
@@ -521,9 +468,6 @@ namespace Android.Views
     public sealed class WindowManagerImpl : Java.Lang.Object, IWindowManager { public Display DefaultDisplay { get; } = new Display(); }
     public class Display : Java.Lang.Object
     {
-        public void GetMetrics(DisplayMetrics outMetrics) => outMetrics.CopyFrom(DisplayMetrics.Screen);
         public void GetRealMetrics(DisplayMetrics outMetrics) => outMetrics.CopyFrom(DisplayMetrics.Screen);
-        public int Width => DisplayMetrics.Screen.WidthPixels;
-        public int Height => DisplayMetrics.Screen.HeightPixels;
     }
 }

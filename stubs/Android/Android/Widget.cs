@@ -16,8 +16,6 @@ namespace Android.Widget
 {
     public enum Orientation { Horizontal = 0, Vertical = 1 }
     public enum ToastLength { Short = 0, Long = 1 }
-    public enum ChoiceMode { None = 0, Single = 1, Multiple = 2 }
-    public enum ImageViewScaleType { Center, CenterCrop, CenterInside, FitCenter, FitXy }
 
     public class TextView : View, ITypeable
     {
@@ -39,14 +37,10 @@ namespace Android.Widget
                 Phone.Changed();
             }
         }
-        public Java.Lang.ICharSequence TextFormatted { get => new StringSequence(Text); set => Text = value?.ToString(); }
-        public void SetText(string value, BufferType type) => Text = value;
-        public void Append(string value) => Text += value;
         public string Hint { get; set; }
         public event EventHandler<TextChangedEventArgs> TextChanged;
         public event EventHandler<TextChangedEventArgs> BeforeTextChanged;
         public event EventHandler<AfterTextChangedEventArgs> AfterTextChanged;
-        public event EventHandler<EditorActionEventArgs> EditorAction;
         public GravityFlags Gravity { get; set; }
         public IMovementMethod MovementMethod { get; set; }
         public Color TextColor { get; private set; } = Color.Black;
@@ -57,11 +51,7 @@ namespace Android.Widget
         public TypefaceStyle TypefaceStyle { get; private set; }
         public void SetTypeface(Typeface tf, TypefaceStyle style) { Typeface = tf; TypefaceStyle = style; }
         public float TextSize { get; set; } = 14;
-        public void SetTextSize(ComplexUnitType unit, float size) { TextSize = size; }
         public InputTypes InputType { get; set; }
-        public int MaxLines { get; set; }
-        public void SetSingleLine(bool v) { }
-        public void SetLines(int n) { }
         /// <summary>Links made by Linkify (phone numbers, mails, web addresses); tapping one opens it.</summary>
         public List<string> Links { get; } = new List<string>();
         public void TypeText(string value) => Text = value;
@@ -73,24 +63,14 @@ namespace Android.Widget
         protected override string State() => base.State() + (string.IsNullOrEmpty(Text) ? (Hint != null && this is EditText ? " hint=\"" + Hint + "\"" : "") : " \"" + Text.Replace("\n", "\\n") + "\"");
         public override string Describe() => IdName == null && string.IsNullOrEmpty(Text) && !HasClickHandler ? null : base.Describe();
     }
-    public sealed class StringSequence : Java.Lang.Object, Java.Lang.ICharSequence
-    {
-        readonly string s; public StringSequence(string s) { this.s = s; }
-        public int Length() => s.Length; public override string ToString() => s;
-    }
-    public enum BufferType { Normal, Spannable, Editable }
-    public class EditorActionEventArgs : EventArgs { public bool Handled { get; set; } }
 
     public class EditText : TextView
     {
         public EditText(Context context) : base(context) { }
         public EditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public void SetSelection(int index) { }
-        public void SelectAll() { }
         protected internal override bool WantsTap => true;
         protected override void OnTapped() { RequestFocus(); }
     }
-    public class AutoCompleteTextView : EditText { public AutoCompleteTextView(Context c) : base(c) { } public AutoCompleteTextView(Context c, IAttributeSet a) : base(c, a) { } }
 
     public class Button : TextView
     {
@@ -134,9 +114,8 @@ namespace Android.Widget
         public class CheckedChangeEventArgs : EventArgs { public CheckedChangeEventArgs(bool isChecked) { IsChecked = isChecked; } public bool IsChecked { get; } }
     }
     public class CheckBox : CompoundButton { public CheckBox(Context c) : base(c) { } public CheckBox(Context c, IAttributeSet a) : base(c, a) { } }
-    public class RadioButton : CompoundButton { public RadioButton(Context c) : base(c) { } public RadioButton(Context c, IAttributeSet a) : base(c, a) { } }
-    public class Switch : CompoundButton { public Switch(Context c) : base(c) { } public Switch(Context c, IAttributeSet a) : base(c, a) { } }
-    public class ToggleButton : CompoundButton { public ToggleButton(Context c) : base(c) { } public ToggleButton(Context c, IAttributeSet a) : base(c, a) { } }
+    public class RadioButton : CompoundButton { public RadioButton(Context c, IAttributeSet a) : base(c, a) { } }
+    public class Switch : CompoundButton { public Switch(Context c, IAttributeSet a) : base(c, a) { } }
 
     public class ImageView : View
     {
@@ -144,26 +123,11 @@ namespace Android.Widget
         public ImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public Bitmap Bitmap { get; private set; }
         public int ImageResource { get; private set; }
-        public Android.Graphics.Drawables.Drawable Drawable { get; private set; }
         public void SetImageBitmap(Bitmap bm) { Bitmap = bm; ImageResource = 0; } // one image at a time, as on Android
         public void SetImageResource(int resId) { ImageResource = resId; Bitmap = null; }
-        public void SetImageDrawable(Android.Graphics.Drawables.Drawable d) { Drawable = d; }
-        public void SetColorFilter(Color c) { }
-        public void SetScaleType(ImageViewScaleType t) { }
         protected override string State() => base.State() + (ImageResource != 0 ? " img=" + (Res.Name("Drawable", ImageResource) ?? ImageResource.ToString()) : Bitmap != null ? " img=bitmap" : "");
     }
     public class ImageButton : ImageView { public ImageButton(Context c) : base(c) { } public ImageButton(Context c, IAttributeSet a) : base(c, a) { } }
-
-    public class ProgressBar : View
-    {
-        public ProgressBar(Context c) : base(c) { } public ProgressBar(Context c, IAttributeSet a) : base(c, a) { }
-        public int Progress { get; set; } public int Max { get; set; } = 100; public bool Indeterminate { get; set; }
-    }
-    public class RatingBar : View
-    {
-        public RatingBar(Context c) : base(c) { } public RatingBar(Context c, IAttributeSet a) : base(c, a) { }
-        public float Rating { get; set; } public int NumStars { get; set; } = 5;
-    }
 
     public class FrameLayout : ViewGroup
     {
@@ -184,9 +148,7 @@ namespace Android.Widget
         protected LinearLayout(IntPtr h, JniHandleOwnership t) : base(h, t) { }
         public Orientation Orientation { get; set; }
         public GravityFlags Gravity { get; private set; }
-        public void SetGravity(GravityFlags g) { Gravity = g; }
         public void SetVerticalGravity(GravityFlags g) { Gravity = g; }
-        public void SetHorizontalGravity(GravityFlags g) { Gravity = g; }
         protected override void ApplyAttributes(IAttributeSet attrs)
         {
             base.ApplyAttributes(attrs);
@@ -195,10 +157,7 @@ namespace Android.Widget
         public new class LayoutParams : ViewGroup.MarginLayoutParams
         {
             public LayoutParams(int w, int h) : base(w, h) { }
-            public LayoutParams(int w, int h, float weight) : base(w, h) { Weight = weight; }
-            public LayoutParams(ViewGroup.LayoutParams s) : base(s) { }
             public float Weight { get; set; }
-            public GravityFlags Gravity { get; set; }
         }
     }
     public class RelativeLayout : ViewGroup
@@ -206,45 +165,36 @@ namespace Android.Widget
         public RelativeLayout(Context context) : base(context) { }
         public RelativeLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public GravityFlags Gravity { get; private set; }
-        public void SetGravity(GravityFlags g) { Gravity = g; }
         public void SetVerticalGravity(GravityFlags g) { Gravity = g; }
         public new class LayoutParams : ViewGroup.MarginLayoutParams
         {
             public LayoutParams(int w, int h) : base(w, h) { }
             public LayoutParams(ViewGroup.LayoutParams s) : base(s) { }
-            readonly Dictionary<LayoutRules, int> rules = new Dictionary<LayoutRules, int>();
-            public void AddRule(LayoutRules verb) => rules[verb] = -1;
-            public void AddRule(LayoutRules verb, int subject) => rules[verb] = subject;
         }
     }
-    public enum LayoutRules { LeftOf = 0, RightOf = 1, Above = 2, Below = 3, AlignParentLeft = 9, AlignParentTop = 10, AlignParentRight = 11, AlignParentBottom = 12, CenterInParent = 13, CenterHorizontal = 14, CenterVertical = 15 }
     public class ScrollView : FrameLayout
     {
         public ScrollView(Context c) : base(c) { } public ScrollView(Context c, IAttributeSet a) : base(c, a) { }
-        public void FullScroll(FocusSearchDirection d) { } public void SmoothScrollTo(int x, int y) => ScrollTo(x, y);
     }
-    public enum FocusSearchDirection { Up = 33, Down = 130, Left = 17, Right = 66 }
     public class HorizontalScrollView : FrameLayout
     {
-        public HorizontalScrollView(Context c) : base(c) { } public HorizontalScrollView(Context c, IAttributeSet a) : base(c, a) { }
-        public void SmoothScrollTo(int x, int y) => ScrollTo(x, y);
+        public HorizontalScrollView(Context c, IAttributeSet a) : base(c, a) { }
     }
     public class GridLayout : ViewGroup
     {
-        public GridLayout(Context c) : base(c) { } public GridLayout(Context c, IAttributeSet a) : base(c, a) { }
+        public GridLayout(Context c, IAttributeSet a) : base(c, a) { }
         public int ColumnCount { get; set; } public int RowCount { get; set; }
     }
-    public class TableLayout : LinearLayout { public TableLayout(Context c) : base(c) { } public TableLayout(Context c, IAttributeSet a) : base(c, a) { } }
-    public class TableRow : LinearLayout { public TableRow(Context c) : base(c) { } public TableRow(Context c, IAttributeSet a) : base(c, a) { } }
+    public class TableLayout : LinearLayout { public TableLayout(Context c, IAttributeSet a) : base(c, a) { } }
+    public class TableRow : LinearLayout { public TableRow(Context c, IAttributeSet a) : base(c, a) { } }
     public class RadioGroup : LinearLayout
     {
-        public RadioGroup(Context c) : base(c) { } public RadioGroup(Context c, IAttributeSet a) : base(c, a) { }
+        public RadioGroup(Context c, IAttributeSet a) : base(c, a) { }
         internal void OnChildChecked(CompoundButton b)
         {
             if (!b.Checked) return;
             foreach (var r in Children.OfType<RadioButton>()) if (r != b) r.Checked = false;
         }
-        public int CheckedRadioButtonId => Children.OfType<RadioButton>().FirstOrDefault(r => r.Checked)?.Id ?? -1;
     }
     public class DatePicker : FrameLayout, ITypeable
     {
@@ -270,9 +220,8 @@ namespace Android.Widget
 
     public class SearchView : LinearLayout, ITypeable
     {
-        public SearchView(Context c) : base(c) { } public SearchView(Context c, IAttributeSet a) : base(c, a) { }
+        public SearchView(Context c, IAttributeSet a) : base(c, a) { }
         public string Query { get; private set; } = "";
-        public string QueryHint { get; set; }
         public bool Iconified { get; set; } = true;
         public void SetQuery(string query, bool submit)
         {
@@ -281,7 +230,6 @@ namespace Android.Widget
             if (submit) QueryTextSubmit?.Invoke(this, new QueryTextSubmitEventArgs(true, Query));
         }
         public void OnActionViewExpanded() { Iconified = false; }
-        public void SetIconifiedByDefault(bool v) { Iconified = v; }
         public void TypeText(string text) => SetQuery(text, false);
         public event EventHandler<QueryTextChangeEventArgs> QueryTextChange;
         public event EventHandler<QueryTextSubmitEventArgs> QueryTextSubmit;
@@ -303,7 +251,7 @@ namespace Android.Widget
         void UnregisterDataSetObserver(Android.Database.DataSetObserver observer);
     }
     public interface IListAdapter : IAdapter { }
-    public interface ISpinnerAdapter : IAdapter { View GetDropDownView(int position, View convertView, ViewGroup parent); }
+    public interface ISpinnerAdapter : IAdapter { }
 
     public abstract class BaseAdapter : Java.Lang.Object, IListAdapter, ISpinnerAdapter
     {
@@ -313,11 +261,6 @@ namespace Android.Widget
         public abstract Java.Lang.Object GetItem(int position);
         public abstract long GetItemId(int position);
         public abstract View GetView(int position, View convertView, ViewGroup parent);
-        public virtual View GetDropDownView(int position, View convertView, ViewGroup parent) => GetView(position, convertView, parent);
-        public virtual bool HasStableIds => false;
-        public virtual int ViewTypeCount => 1;
-        public virtual int GetItemViewType(int position) => 0;
-        public virtual bool IsEnabled(int position) => true;
         public void RegisterDataSetObserver(Android.Database.DataSetObserver o) { lock (observers) observers.Add(o); }
         public void UnregisterDataSetObserver(Android.Database.DataSetObserver o) { lock (observers) observers.Remove(o); }
         /// <summary>Tells the lists showing this adapter to rebuild their rows (on the UI thread).</summary>
@@ -326,7 +269,6 @@ namespace Android.Widget
             List<Android.Database.DataSetObserver> os; lock (observers) os = observers.ToList();
             foreach (var o in os) o.OnChanged();
         }
-        public void NotifyDataSetInvalidated() => NotifyDataSetChanged();
     }
     public abstract class BaseAdapter<T> : BaseAdapter
     {
@@ -341,16 +283,10 @@ namespace Android.Widget
         readonly Context context; readonly int resource; int dropDownResource;
         public ArrayAdapter(Context context, int resource) { this.context = context; this.resource = resource; dropDownResource = resource; }
         public ArrayAdapter(Context context, int resource, System.Collections.IList objects) : this(context, resource) { foreach (var o in objects) items.Add(o); }
-        public Context Context => context;
         public override int Count { get { lock (items) return items.Count; } }
         public override Java.Lang.Object GetItem(int position) { lock (items) return position >= 0 && position < items.Count ? JavaObject.Wrap(items[position]) : null; }
         public override long GetItemId(int position) => position;
-        public void SetDropDownViewResource(int resource) { dropDownResource = resource; }
-        public void Clear() { lock (items) items.Clear(); NotifyDataSetChanged(); }
-        public void Remove(Java.Lang.Object item) { lock (items) items.RemoveAll(x => Equals(JavaObject.Wrap(x), item) || Equals(x?.ToString(), item?.ToString())); NotifyDataSetChanged(); }
-        public int GetPosition(Java.Lang.Object item) { lock (items) return items.FindIndex(x => Equals(x?.ToString(), item?.ToString())); }
         public override View GetView(int position, View convertView, ViewGroup parent) => Row(resource, position, parent);
-        public override View GetDropDownView(int position, View convertView, ViewGroup parent) => Row(dropDownResource, position, parent);
         View Row(int layout, int position, ViewGroup parent)
         {
             var v = LayoutInflater.From(context ?? parent?.Context).Inflate(layout, null);
@@ -361,14 +297,8 @@ namespace Android.Widget
     }
     public class ArrayAdapter<T> : ArrayAdapter
     {
-        public ArrayAdapter(Context context, int resource) : base(context, resource) { }
         public ArrayAdapter(Context context, int resource, IList<T> objects) : base(context, resource, objects.ToList()) { }
         public ArrayAdapter(Context context, int resource, T[] objects) : base(context, resource, objects) { }
-        public new T GetItem(int position) { lock (items) return (T)items[position]; }
-        public void Add(T item) { lock (items) items.Add(item); NotifyDataSetChanged(); }
-        public void AddAll(ICollection<T> collection) { lock (items) items.AddRange(collection.Cast<object>()); NotifyDataSetChanged(); }
-        public void Insert(T item, int index) { lock (items) items.Insert(index, item); NotifyDataSetChanged(); }
-        public int GetPosition(T item) { lock (items) return items.IndexOf(item); }
     }
 
     /// <summary>A view showing an adapter's rows (ListView, GridView) or one selected row (Spinner).</summary>
@@ -377,11 +307,8 @@ namespace Android.Widget
         protected AdapterView(Context c) : base(c) { }
         protected AdapterView(Context c, IAttributeSet a) : base(c, a) { }
         internal IAdapter RawAdapter;
-        readonly Android.Database.DataSetObserver observer;
-        internal Android.Database.DataSetObserver Observer => observer ?? new Android.Database.DataSetObserver.Callback(() => Phone.Ui.Post(Rebuild));
         public int Count => RawAdapter?.Count ?? 0;
         public int FirstVisiblePosition { get; protected set; }
-        public int LastVisiblePosition => Count - 1;
         public Java.Lang.Object GetItemAtPosition(int position) => position >= 0 && position < Count ? RawAdapter.GetItem(position) : null;
         public long GetItemIdAtPosition(int position) => RawAdapter?.GetItemId(position) ?? -1;
         public View EmptyView { get; set; }
@@ -407,7 +334,6 @@ namespace Android.Widget
         public event EventHandler<ItemClickEventArgs> ItemClick;
         public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
         public event EventHandler<ItemSelectedEventArgs> ItemSelected;
-        public event EventHandler<NothingSelectedEventArgs> NothingSelected;
         /// <summary>The row view shown for a position (lists) or null.</summary>
         public virtual View RowView(int position) => GetChildAt(position);
         public virtual int PositionOfRow(View row) => IndexOfChild(row);
@@ -450,7 +376,6 @@ namespace Android.Widget
             public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id) { Parent = parent; View = view; Position = position; Id = id; }
             public AdapterView Parent { get; } public View View { get; } public int Position { get; } public long Id { get; }
         }
-        public class NothingSelectedEventArgs : EventArgs { }
     }
     public abstract class AdapterView<T> : AdapterView where T : class, IAdapter
     {
@@ -475,10 +400,7 @@ namespace Android.Widget
         protected AbsListView(Context c) : base(c) { }
         protected AbsListView(Context c, IAttributeSet a) : base(c, a) { }
         public bool FastScrollEnabled { get; set; }
-        public ChoiceMode ChoiceMode { get; set; }
         public event EventHandler<ScrollEventArgs> Scroll;
-        public event EventHandler<ScrollStateChangedEventArgs> ScrollStateChanged;
-        public void SmoothScrollToPosition(int position) => SetSelection(position);
         public override void SetSelection(int position)
         {
             if (position < 0 || position >= Count) return;
@@ -490,15 +412,11 @@ namespace Android.Widget
             public ScrollEventArgs(AbsListView view, int first, int visible, int total) { View = view; FirstVisibleItem = first; VisibleItemCount = visible; TotalItemCount = total; }
             public AbsListView View { get; } public int FirstVisibleItem { get; } public int VisibleItemCount { get; } public int TotalItemCount { get; }
         }
-        public class ScrollStateChangedEventArgs : EventArgs { }
     }
     public class ListView : AbsListView
     {
         public ListView(Context c) : base(c) { } public ListView(Context c, IAttributeSet a) : base(c, a) { }
-        public int DividerHeight { get; set; }
-        public void AddHeaderView(View v) { }
     }
-    public class GridView : AbsListView { public GridView(Context c) : base(c) { } public GridView(Context c, IAttributeSet a) : base(c, a) { } public int NumColumns { get; set; } }
 
     public abstract class AbsSpinner : AdapterView<ISpinnerAdapter>
     {
@@ -524,8 +442,6 @@ namespace Android.Widget
         }
         public override View RowView(int position) => position == SelectedItemPosition ? SelectedView : null;
         public override int PositionOfRow(View row) => SelectedItemPosition;
-        /// <summary>The texts of all entries (what the dropdown shows).</summary>
-        public IList<string> Entries => Enumerable.Range(0, Count).Select(i => GetItemAtPosition(i)?.ToString()).ToList();
         public override bool PerformClick()
         {
             if (!Enabled) return false;
@@ -570,10 +486,7 @@ namespace Android.Widget
         readonly string text;
         Toast(string text) { this.text = text; }
         public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(text);
-        public static Toast MakeText(Context context, int resId, ToastLength duration) => new Toast(Res.Name("String", resId));
         public void Show() { lock (Phone.Toasts) Phone.Toasts.Add(text); Phone.Write("toast: " + text); Phone.Changed(); }
-        public ToastLength Duration { get; set; }
-        public void SetGravity(GravityFlags g, int x, int y) { }
     }
 }
 

@@ -17,10 +17,6 @@ using Android.Widget;
 namespace AndroidX.Core.App
 {
     public class ComponentActivity : Activity { }
-    public static class ActivityCompat
-    {
-        public static void RequestPermissions(Activity activity, string[] permissions, int requestCode) => activity.RequestPermissions(permissions, requestCode);
-    }
 }
 
 namespace AndroidX.Core.Content
@@ -29,8 +25,6 @@ namespace AndroidX.Core.Content
     {
         /// <summary>A colour resource: the app's values/colors.xml or a platform colour.</summary>
         public static int GetColor(Context context, int id) => Res.Color(id);
-        public static Permission CheckSelfPermission(Context context, string permission) => context.CheckSelfPermission(permission);
-        public static Android.Graphics.Drawables.Drawable GetDrawable(Context context, int id) => new Android.Graphics.Drawables.ColorDrawable(Android.Graphics.Color.Transparent);
     }
 }
 
@@ -41,7 +35,7 @@ namespace AndroidX.Core.View
 
 namespace AndroidX.Core.Widget
 {
-    public class NestedScrollView : FrameLayout { public NestedScrollView(Context c) : base(c) { } public NestedScrollView(Context c, IAttributeSet a) : base(c, a) { } }
+    public class NestedScrollView : FrameLayout { public NestedScrollView(Context c, IAttributeSet a) : base(c, a) { } }
 }
 
 namespace AndroidX.CoordinatorLayout.Widget
@@ -58,11 +52,10 @@ namespace AndroidX.SwipeRefreshLayout.Widget
 {
     public class SwipeRefreshLayout : ViewGroup
     {
-        public SwipeRefreshLayout(Context c) : base(c) { } public SwipeRefreshLayout(Context c, IAttributeSet a) : base(c, a) { }
+        public SwipeRefreshLayout(Context c, IAttributeSet a) : base(c, a) { }
         public bool Refreshing { get; set; }
         public event EventHandler Refresh;
         public void SetColorSchemeResources(params int[] colors) { }
-        public void SetColorSchemeColors(params int[] colors) { }
         /// <summary>The user pulls down: the spinner shows and Refresh is raised.</summary>
         public void Pull() { if (!Enabled) return; Refreshing = true; Refresh?.Invoke(this, EventArgs.Empty); }
         protected override string State() => base.State() + (Refreshing ? " [refreshing]" : "") + (Refresh != null ? " (pull)" : "");
@@ -74,19 +67,14 @@ namespace AndroidX.AppCompat.Widget
     public class LinearLayoutCompat : LinearLayout { public LinearLayoutCompat(Context c) : base(c) { } public LinearLayoutCompat(Context c, IAttributeSet a) : base(c, a) { } }
     public class Toolbar : ViewGroup
     {
-        public Toolbar(Context c) : base(c) { } public Toolbar(Context c, IAttributeSet a) : base(c, a) { }
+        public Toolbar(Context c, IAttributeSet a) : base(c, a) { }
         public string Title { get; set; }
-        public string Subtitle { get; set; }
-        public IMenu Menu { get; } = new Android.Views.Menu();
-        public void InflateMenu(int res) => new MenuInflater(Context).Inflate(res, Menu);
-        public event EventHandler NavigationClick;
         protected override string State() => base.State() + (Title != null ? " \"" + Title + "\"" : "");
     }
     public class SearchView : LinearLayoutCompat, ITypeable
     {
         public SearchView(Context c) : base(c) { } public SearchView(Context c, IAttributeSet a) : base(c, a) { }
         public string Query { get; private set; } = "";
-        public string QueryHint { get; set; }
         public bool Iconified { get; set; } = true;
         public void SetQuery(string query, bool submit)
         {
@@ -94,8 +82,6 @@ namespace AndroidX.AppCompat.Widget
             QueryTextChange?.Invoke(this, new QueryTextChangeEventArgs(true, Query));
             if (submit) QueryTextSubmit?.Invoke(this, new QueryTextSubmitEventArgs(true, Query));
         }
-        public void SetIconifiedByDefault(bool v) { Iconified = v; }
-        public void OnActionViewExpanded() { Iconified = false; }
         public void TypeText(string text) => SetQuery(text, false);
         public event EventHandler<QueryTextChangeEventArgs> QueryTextChange;
         public event EventHandler<QueryTextSubmitEventArgs> QueryTextSubmit;
@@ -112,19 +98,9 @@ namespace AndroidX.AppCompat.App
     public abstract class ActionBar : Java.Lang.Object
     {
         public bool IsShowing { get; private set; } = true;
-        public string Title { get; set; }
-        public string Subtitle { get; set; }
         // A toolbar set as the action bar hides and shows with it.
         public void Hide() { IsShowing = false; if (this is ToolbarActionBar t) t.Toolbar.Visibility = Android.Views.ViewStates.Gone; }
         public void Show() { IsShowing = true; if (this is ToolbarActionBar t) t.Toolbar.Visibility = Android.Views.ViewStates.Visible; }
-        public void SetDisplayHomeAsUpEnabled(bool v) { }
-        public void SetDisplayShowTitleEnabled(bool v) { }
-        public void SetDisplayShowHomeEnabled(bool v) { }
-        public void SetHomeButtonEnabled(bool v) { }
-        public void SetDisplayShowCustomEnabled(bool v) { }
-        public void SetHomeAsUpIndicator(int res) { }
-        public Android.Views.View CustomView { get; set; }
-        public void SetCustomView(Android.Views.View v) { CustomView = v; }
         internal sealed class ToolbarActionBar : ActionBar { public ToolbarActionBar(AndroidX.AppCompat.Widget.Toolbar t) { Toolbar = t; } public AndroidX.AppCompat.Widget.Toolbar Toolbar { get; } }
     }
 
@@ -153,12 +129,8 @@ namespace AndroidX.AppCompat.App
             readonly Android.App.AlertDialog.Builder b;
             readonly AlertDialog d;
             public Builder(Context context) { d = new AlertDialog(context); b = new Android.App.AlertDialog.Builder(d); }
-            public Builder(Context context, int theme) : this(context) { }
             public Builder SetTitle(string title) { b.SetTitle(title); return this; }
             public Builder SetMessage(string message) { b.SetMessage(message); return this; }
-            public Builder SetView(Android.Views.View view) { b.SetView(view); return this; }
-            public Builder SetCancelable(bool c) { b.SetCancelable(c); return this; }
-            public Builder SetIcon(int icon) => this;
             public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { b.SetItems(items, handler); return this; }
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { b.SetPositiveButton(text, handler); return this; }
             public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { b.SetNegativeButton(text, handler); return this; }
@@ -205,24 +177,11 @@ namespace AndroidX.Fragment.App
         public Context Context => Activity;
         public Android.Content.Res.Resources Resources => Activity?.Resources ?? Android.Content.Res.Resources.System;
         public Android.Views.View View { get; internal set; }
-        public Bundle Arguments { get; set; }
         public string Tag { get; internal set; }
         public int Id { get; internal set; }
         public bool IsAdded => state != State.Detached;
-        public bool IsVisible => IsAdded && (View?.IsShown ?? false);
-        public bool IsResumed => state == State.Resumed;
-        public bool IsDetached => state == State.Detached;
         public bool HasOptionsMenu { get; private set; }
-        public bool RetainInstance { get; set; }
-        public FragmentManager FragmentManager => Activity?.SupportFragmentManager;
-        public FragmentManager ParentFragmentManager => FragmentManager;
-        FragmentManager child;
-        public FragmentManager ChildFragmentManager => child ??= AndroidX.Fragment.App.FragmentManager.Create(Activity);
         public FragmentActivity RequireActivity() => Activity ?? throw new Java.Lang.IllegalStateException("Fragment not attached to an activity.");
-        public Context RequireContext() => RequireActivity();
-        public LayoutInflater LayoutInflater => LayoutInflater.From(Activity);
-        public void SetHasOptionsMenu(bool v) { HasOptionsMenu = v; Activity?.InvalidateOptionsMenu(); }
-        public string GetString(int id) => Resources.GetString(id);
 
         public virtual void OnAttach(Context context) { }
         public virtual void OnCreate(Bundle savedInstanceState) { }
@@ -236,10 +195,8 @@ namespace AndroidX.Fragment.App
         public virtual void OnDestroyView() { }
         public virtual void OnDestroy() { }
         public virtual void OnDetach() { }
-        public virtual void OnHiddenChanged(bool hidden) { }
         public virtual void OnActivityResult(int requestCode, int resultCode, Intent data) { }
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults) { }
-        public virtual void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater) { }
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
 
         public void StartActivity(Intent intent) => (Activity ?? (Context)Phone.Application).StartActivity(intent);
@@ -250,11 +207,6 @@ namespace AndroidX.Fragment.App
             var code = (a.ResultFragments.Count + 1) << 16 | (requestCode & 0xFFFF);
             a.ResultFragments[code] = this;
             a.StartActivityForResult(intent, code);
-        }
-        public void RequestPermissions(string[] permissions, int requestCode)
-        {
-            var results = permissions.Select(p => { if (Phone.GrantPermissions) Phone.GrantedPermissions.Add(p); return Phone.GrantPermissions ? Permission.Granted : Permission.Denied; }).ToArray();
-            Phone.Ui.Post(() => OnRequestPermissionsResult(requestCode, permissions, results));
         }
 
         // ---- lifecycle driven by the fragment manager ----
@@ -300,9 +252,6 @@ namespace AndroidX.Fragment.App
         public IList<Fragment> Fragments { get { lock (added) return added.Select(x => x.Fragment).ToList(); } }
         public int BackStackEntryCount => backStack.Count;
         public FragmentTransaction BeginTransaction() => new FragmentTransaction.Impl(this);
-        public Fragment FindFragmentByTag(string tag) => Fragments.FirstOrDefault(f => f.Tag == tag);
-        public Fragment FindFragmentById(int id) => Fragments.FirstOrDefault(f => f.Id == id);
-        public bool ExecutePendingTransactions() { Phone.WaitIdle(); return true; }
         public void PopBackStack() { if (backStack.Count > 0) { var undo = backStack.Pop(); Phone.Ui.Post(() => { foreach (var u in undo) u(); }); } }
         internal void PushBack(List<Action> undo) => backStack.Push(undo);
         internal void ResumeAll() { foreach (var f in Fragments) f.PerformResume(); }
@@ -346,24 +295,9 @@ namespace AndroidX.Fragment.App
             });
             return this;
         }
-        public FragmentTransaction Add(int containerViewId, Fragment fragment) => Add(containerViewId, fragment, null);
-        public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) { ops.Add(() => { manager.Add(fragment, containerViewId, tag); undo.Add(() => manager.Remove(fragment)); }); return this; }
-        public FragmentTransaction Add(Fragment fragment, string tag) => Add(0, fragment, tag);
-        public FragmentTransaction Remove(Fragment fragment) { ops.Add(() => manager.Remove(fragment)); return this; }
-        public FragmentTransaction Hide(Fragment fragment) { ops.Add(() => { if (fragment.View != null) fragment.View.Visibility = ViewStates.Gone; fragment.OnHiddenChanged(true); }); return this; }
-        public FragmentTransaction Show(Fragment fragment) { ops.Add(() => { if (fragment.View != null) fragment.View.Visibility = ViewStates.Visible; fragment.OnHiddenChanged(false); }); return this; }
-        public FragmentTransaction Detach(Fragment fragment) => Remove(fragment);
-        public FragmentTransaction Attach(Fragment fragment) { ops.Add(() => manager.Add(fragment, fragment.Id, fragment.Tag)); return this; }
-        public FragmentTransaction AddToBackStack(string name) { toBackStack = true; return this; }
-        public FragmentTransaction SetTransition(int transit) => this;
-        public FragmentTransaction SetCustomAnimations(int enter, int exit) => this;
-        public FragmentTransaction SetReorderingAllowed(bool v) => this;
         void Run() { foreach (var op in ops) op(); if (toBackStack) manager.PushBack(undo); }
         /// <summary>Schedules the transaction on the UI thread (as Android does).</summary>
         public int Commit() { Phone.Ui.Post(Run); return 0; }
-        public int CommitAllowingStateLoss() => Commit();
-        public void CommitNow() { if (Phone.Ui.IsCurrent) Run(); else Phone.Ui.Run(Run); }
-        public void CommitNowAllowingStateLoss() => CommitNow();
     }
 
     public class DialogFragment : Fragment
@@ -373,7 +307,6 @@ namespace AndroidX.Fragment.App
         public int Theme { get; private set; }
         public int Style { get; private set; }
         public bool Cancelable { get; set; } = true;
-        public bool ShowsDialog { get; set; } = true;
         public void SetStyle(int style, int theme) { Style = style; Theme = theme; }
         public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => new Dialog(Context, Theme);
         public virtual void SetupDialog(Dialog dialog, int style) { }
@@ -385,7 +318,6 @@ namespace AndroidX.Fragment.App
             var f = manager ?? (Phone.TopActivity as FragmentActivity)?.SupportFragmentManager;
             Phone.Ui.Post(() => f.Add(this, 0, tag));
         }
-        public void ShowNow(FragmentManager manager, string tag) => Phone.Ui.Run(() => manager.Add(this, 0, tag));
         internal override void PerformAdd(FragmentActivity activity, ViewGroup container)
         {
             Activity = activity;
@@ -410,9 +342,6 @@ namespace AndroidX.Fragment.App
             if (Dialog != null && Dialog.IsShowing) { Dialog.Dismissed = null; Dialog.Dismiss(); }
             base.PerformRemove();
         }
-        public virtual void Dismiss() { if (Phone.Ui.IsCurrent) Close(); else Phone.Ui.Post(Close); }
-        public void DismissAllowingStateLoss() => Dismiss();
-        void Close() { if (Dialog != null && Dialog.IsShowing) Dialog.Dismiss(); else if (IsAdded) Activity?.SupportFragmentManager.Remove(this); }
     }
 }
 
@@ -420,13 +349,11 @@ namespace AndroidX.RecyclerView.Widget
 {
     public class RecyclerView : ViewGroup
     {
-        public RecyclerView(Context c) : base(c) { } public RecyclerView(Context c, IAttributeSet a) : base(c, a) { }
+        public RecyclerView(Context c, IAttributeSet a) : base(c, a) { }
         Adapter adapter;
         public bool HasFixedSize { get; set; }
-        public LayoutManager GetLayoutManager() => layout;
         LayoutManager layout;
         public void SetLayoutManager(LayoutManager layoutManager) { layout = layoutManager; }
-        public Adapter GetAdapter() => adapter;
         public void SetAdapter(Adapter a)
         {
             adapter?.Views.Remove(this);
@@ -434,13 +361,9 @@ namespace AndroidX.RecyclerView.Widget
             a?.Views.Add(this);
             Rebuild();
         }
-        public void AddItemDecoration(ItemDecoration d) { }
-        public void ScrollToPosition(int position) { }
-        public void SmoothScrollToPosition(int position) { }
         /// <summary>The row views (item views of the bound view holders), in adapter order.</summary>
         public IReadOnlyList<Android.Views.View> RowViews => Children;
         readonly List<ViewHolder> holders = new List<ViewHolder>();
-        public ViewHolder FindViewHolderForAdapterPosition(int position) => holders.ElementAtOrDefault(position);
         /// <summary>Creates and binds a view holder for every item (a layout pass).</summary>
         public void Rebuild()
         {
@@ -466,16 +389,11 @@ namespace AndroidX.RecyclerView.Widget
             public abstract void OnBindViewHolder(ViewHolder holder, int position);
             public virtual int GetItemViewType(int position) => 0;
             public virtual long GetItemId(int position) => -1;
-            public bool HasStableIds { get; set; }
             void Changed() { foreach (var v in Views.ToList()) Phone.Ui.Post(v.Rebuild); }
             public void NotifyDataSetChanged() => Changed();
             public void NotifyItemChanged(int position) => Changed();
             public void NotifyItemInserted(int position) => Changed();
             public void NotifyItemRemoved(int position) => Changed();
-            public void NotifyItemRangeChanged(int start, int count) => Changed();
-            public void NotifyItemRangeInserted(int start, int count) => Changed();
-            public void NotifyItemRangeRemoved(int start, int count) => Changed();
-            public void NotifyItemMoved(int from, int to) => Changed();
         }
         public abstract class ViewHolder : Java.Lang.Object
         {
@@ -484,21 +402,12 @@ namespace AndroidX.RecyclerView.Widget
             internal RecyclerView Owner;
             public Android.Views.View ItemView { get; }
             public int Position => position;
-            public int AdapterPosition => position;
-            public int LayoutPosition => position;
-            public int BindingAdapterPosition => position;
-            public int ItemViewType { get; internal set; }
         }
         public abstract class LayoutManager : Java.Lang.Object { }
-        public abstract class ItemDecoration : Java.Lang.Object { }
     }
     public class LinearLayoutManager : RecyclerView.LayoutManager
     {
         public const int Vertical = 1, Horizontal = 0;
         public LinearLayoutManager(Context context) { }
-        public LinearLayoutManager(Context context, int orientation, bool reverseLayout) { Orientation = orientation; }
-        public int Orientation { get; set; } = Vertical;
     }
-    public class GridLayoutManager : LinearLayoutManager { public GridLayoutManager(Context c, int spanCount) : base(c) { SpanCount = spanCount; } public int SpanCount { get; } }
-    public class DividerItemDecoration : RecyclerView.ItemDecoration { public DividerItemDecoration(Context c, int orientation) { } }
 }

@@ -17,7 +17,6 @@ namespace Google.Android.Material.BottomNavigation
     {
         readonly BottomNavigationMenuView menuView;
         IOnNavigationItemSelectedListener listener;
-        public BottomNavigationView(Context c) : this(c, null) { }
         public BottomNavigationView(Context c, IAttributeSet a) : base(c, a)
         {
             menuView = new BottomNavigationMenuView(c);
@@ -69,7 +68,6 @@ namespace Google.Android.Material.BottomNavigation
         public BottomNavigationItemView(Context c) : base(c) { } public BottomNavigationItemView(Context c, IAttributeSet a) : base(c, a) { }
         public IMenuItem ItemData { get; internal set; }
         public void SetChecked(bool v) => ItemData?.SetChecked(v);
-        public void SetShifting(bool v) { }
     }
 }
 
@@ -84,8 +82,6 @@ namespace Google.Android.Material.BottomSheet
         public int PeekHeight { get; set; }
         public bool Hideable { get; set; }
         public bool SkipCollapsed { get; set; }
-        public bool Draggable { get; set; } = true;
-        public bool FitToContents { get; set; } = true;
         /// <summary>Changing the state tells the callback; a hidden sheet closes its dialog.</summary>
         public int State
         {
@@ -99,7 +95,6 @@ namespace Google.Android.Material.BottomSheet
             }
         }
         public void SetBottomSheetCallback(BottomSheetCallback cb) { callback = cb; }
-        public void AddBottomSheetCallback(BottomSheetCallback cb) { callback = cb; }
         public abstract class BottomSheetCallback : Java.Lang.Object
         {
             public abstract void OnSlide(View bottomSheet, float slideOffset);
@@ -110,7 +105,6 @@ namespace Google.Android.Material.BottomSheet
     /// <summary>A dialog whose content sits in a sheet view with the id design_bottom_sheet.</summary>
     public class BottomSheetDialog : AndroidX.AppCompat.App.AppCompatDialog
     {
-        public BottomSheetDialog(Context context) : base(context) { }
         public BottomSheetDialog(Context context, int theme) : base(context) { }
         internal FrameLayout Sheet { get; private set; }
         public BottomSheetBehavior Behavior => Sheet == null ? null : BottomSheetBehavior.From(Sheet);

@@ -68,12 +68,7 @@ namespace Java.Lang
 
         public static implicit operator Object(string value) => value == null ? null : new String(value);
         public static implicit operator Object(int value) => new Integer(value);
-        public static implicit operator Object(long value) => new Long(value);
-        public static implicit operator Object(bool value) => new Boolean(value);
         public static explicit operator int(Object value) => value is Integer i ? i.Value : Convert.ToInt32(value?.ToString());
-        public static explicit operator long(Object value) => value is Long l ? l.Value : value is Integer i ? i.Value : Convert.ToInt64(value?.ToString());
-        public static explicit operator string(Object value) => value?.ToString();
-        public static explicit operator bool(Object value) => value is Boolean b && b.Value;
     }
 
     public sealed class String : Object
@@ -88,14 +83,12 @@ namespace Java.Lang
     {
         public Integer(int value) { Value = value; }
         public int Value { get; }
-        public int IntValue() => Value;
         public override string ToString() => Value.ToString();
         public override bool Equals(object o) => o is Integer i && i.Value == Value;
         public override int GetHashCode() => Value;
     }
     public sealed class Long : Object
     {
-        public Long(long value) { Value = value; }
         public long Value { get; }
         public override string ToString() => Value.ToString();
     }
@@ -104,7 +97,6 @@ namespace Java.Lang
         public Boolean(bool value) { Value = value; }
         public Boolean(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { Value = JavaSide.TargetOf(handle) is bool b && b; }
         public bool Value { get; }
-        public bool BooleanValue() => Value;
         public static explicit operator Boolean(bool value) => new Boolean(value);
         public override string ToString() => Value ? "true" : "false";
     }
@@ -113,8 +105,6 @@ namespace Java.Lang
     {
         internal Class(Type type) { Type = type; }
         public Type Type { get; }
-        public string Name => Type.FullName;
-        public string SimpleName => Type.Name;
         public Reflect.Field GetDeclaredField(string name) => new Reflect.Field(Type, name);
     }
 
@@ -130,13 +120,6 @@ namespace Java.Lang
     }
     public class IllegalStateException : Exception { public IllegalStateException(string m) : base(m) { } }
 
-    public interface IRunnable : IJavaObject { void Run(); }
-    public sealed class Runnable : Object, IRunnable
-    {
-        readonly Action action;
-        public Runnable(Action action) { this.action = action; }
-        public void Run() => action();
-    }
 }
 
 namespace Java.Lang.Reflect

@@ -9,14 +9,12 @@ namespace Java.Interop
     public interface IJavaPeerable : IDisposable
     {
         JniObjectReference PeerReference { get; }
-        JniPeerMembers JniPeerMembers { get; }
     }
 
     public struct JniObjectReference
     {
         public JniObjectReference(IntPtr handle) { Handle = handle; }
         public IntPtr Handle { get; }
-        public bool IsValid => Handle != IntPtr.Zero;
     }
 
     [StructLayout(LayoutKind.Explicit)]
@@ -25,15 +23,10 @@ namespace Java.Interop
         [FieldOffset(0)] long j; [FieldOffset(0)] int i; [FieldOffset(0)] byte z; [FieldOffset(0)] double d;
         [FieldOffset(0)] float f; [FieldOffset(0)] short s; [FieldOffset(0)] IntPtr l;
         public JniArgumentValue(bool value) : this() { z = (byte)(value ? 1 : 0); }
-        public JniArgumentValue(sbyte value) : this() { i = value; }
-        public JniArgumentValue(char value) : this() { i = value; }
-        public JniArgumentValue(short value) : this() { s = value; }
         public JniArgumentValue(int value) : this() { i = value; }
         public JniArgumentValue(long value) : this() { j = value; }
-        public JniArgumentValue(float value) : this() { f = value; }
         public JniArgumentValue(double value) : this() { d = value; }
         public JniArgumentValue(IntPtr value) : this() { l = value; }
-        public JniArgumentValue(JniObjectReference value) : this() { l = value.Handle; }
         /// <summary>The value read as the JNI type code says (L = object behind the handle).</summary>
         public object As(char code) => code switch
         {
@@ -78,10 +71,8 @@ namespace Java.Interop
             public bool InvokeVirtualBooleanMethod(string id, IJavaPeerable self, JniArgumentValue* a) => Call(id, self, a) is bool b && b;
             public int InvokeVirtualInt32Method(string id, IJavaPeerable self, JniArgumentValue* a) => System.Convert.ToInt32(Call(id, self, a) ?? 0);
             public long InvokeVirtualInt64Method(string id, IJavaPeerable self, JniArgumentValue* a) => System.Convert.ToInt64(Call(id, self, a) ?? 0L);
-            public float InvokeVirtualSingleMethod(string id, IJavaPeerable self, JniArgumentValue* a) => System.Convert.ToSingle(Call(id, self, a) ?? 0f);
             public double InvokeVirtualDoubleMethod(string id, IJavaPeerable self, JniArgumentValue* a) => System.Convert.ToDouble(Call(id, self, a) ?? 0d);
             public JniObjectReference InvokeVirtualObjectMethod(string id, IJavaPeerable self, JniArgumentValue* a) => new JniObjectReference(JavaSide.ToHandle(Call(id, self, a)));
-            public void InvokeNonvirtualVoidMethod(string id, IJavaPeerable self, JniArgumentValue* a) => Call(id, self, a);
         }
 
         public sealed unsafe class JniStaticMethods
@@ -90,9 +81,7 @@ namespace Java.Interop
             internal JniStaticMethods(JniPeerMembers m) { this.m = m; }
             object Call(string id, JniArgumentValue* a)
             { var (n, s) = Split(id); return JavaSide.Call(m.JniPeerType.PeerReference.Handle, n, s, JavaSide.Unpack(s, a)); }
-            public void InvokeVoidMethod(string id, JniArgumentValue* a) => Call(id, a);
             public bool InvokeBooleanMethod(string id, JniArgumentValue* a) => Call(id, a) is bool b && b;
-            public int InvokeInt32Method(string id, JniArgumentValue* a) => System.Convert.ToInt32(Call(id, a) ?? 0);
             public JniObjectReference InvokeObjectMethod(string id, JniArgumentValue* a) => new JniObjectReference(JavaSide.ToHandle(Call(id, a)));
         }
     }

@@ -8,7 +8,7 @@ using Java.Interop;
 
 namespace Android.Runtime
 {
-    public enum JniHandleOwnership { DoNotTransfer = 0, TransferLocalRef = 1, TransferGlobalRef = 2 }
+    public enum JniHandleOwnership { DoNotTransfer = 0, TransferLocalRef = 1 }
 
     public interface IJavaObject : IDisposable { IntPtr Handle { get; } }
 
@@ -21,13 +21,10 @@ namespace Android.Runtime
         public string Signature { get; set; }
         public string Connector { get; set; }
         public bool DoNotGenerateAcw { get; set; }
-        public int ApiSince { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue)]
     public sealed class GeneratedEnumAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.All)]
-    public sealed class PreserveAttribute : Attribute { public bool AllMembers { get; set; } }
 
     [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
     public sealed class NamespaceMappingAttribute : Attribute { public string Java { get; set; } public string Managed { get; set; } }
@@ -36,15 +33,9 @@ namespace Android.Runtime
     public struct JValue
     {
         [FieldOffset(0)] JniArgumentValue v;
-        public JValue(bool value) : this() { v = new JniArgumentValue(value); }
-        public JValue(short value) : this() { v = new JniArgumentValue(value); }
         public JValue(int value) : this() { v = new JniArgumentValue(value); }
-        public JValue(long value) : this() { v = new JniArgumentValue(value); }
-        public JValue(float value) : this() { v = new JniArgumentValue(value); }
-        public JValue(double value) : this() { v = new JniArgumentValue(value); }
         public JValue(IntPtr value) : this() { v = new JniArgumentValue(value); }
         public JValue(IJavaObject value) : this() { v = new JniArgumentValue(value == null ? IntPtr.Zero : value.Handle); }
-        public object As(char code) => v.As(code);
     }
 
     public class XAPeerMembers : JniPeerMembers
@@ -57,7 +48,6 @@ namespace Android.Runtime
     /// <summary>JNI functions over the JavaSide table: handles are table keys, method ids name a method.</summary>
     public static unsafe class JNIEnv
     {
-        sealed class ClassRef { public string Name; }
         sealed class MethodRef { public string Name, Signature; }
         static readonly Dictionary<string, IntPtr> classRefs = new Dictionary<string, IntPtr>();
 
@@ -73,24 +63,18 @@ namespace Android.Runtime
         public static string GetClassNameFromInstance(IntPtr handle) => (JavaSide.ClassOf(handle) ?? "java/lang/Object").Replace('/', '.');
         public static bool IsInstanceOf(IntPtr handle, IntPtr klass) => handle != IntPtr.Zero;
         public static IntPtr GetMethodID(IntPtr klass, string name, string signature) => JavaSide.NewHandle(new MethodRef { Name = name, Signature = signature });
-        public static IntPtr GetStaticMethodID(IntPtr klass, string name, string signature) => GetMethodID(klass, name, signature);
         static object Call(IntPtr self, IntPtr method, JValue* args)
         {
             var m = (MethodRef)JavaSide.TargetOf(method);
             return JavaSide.Call(self, m.Name, m.Signature, JavaSide.Unpack(m.Signature, args));
         }
         public static void CallVoidMethod(IntPtr self, IntPtr method, JValue* args) => Call(self, method, args);
-        public static void CallVoidMethod(IntPtr self, IntPtr method) => Call(self, method, null);
         public static IntPtr CallObjectMethod(IntPtr self, IntPtr method, JValue* args) => JavaSide.ToHandle(Call(self, method, args));
-        public static IntPtr CallObjectMethod(IntPtr self, IntPtr method) => JavaSide.ToHandle(Call(self, method, null));
-        public static bool CallBooleanMethod(IntPtr self, IntPtr method, JValue* args) => Call(self, method, args) is bool b && b;
-        public static int CallIntMethod(IntPtr self, IntPtr method, JValue* args) => Convert.ToInt32(Call(self, method, args) ?? 0);
         public static double CallDoubleMethod(IntPtr self, IntPtr method, JValue* args) => Convert.ToDouble(Call(self, method, args) ?? 0d);
 
         public static IntPtr NewGlobalRef(IntPtr handle) => handle;
         public static void DeleteGlobalRef(IntPtr handle) { }
         public static void DeleteLocalRef(IntPtr handle) { }
-        public static void DeleteWeakGlobalRef(IntPtr handle) { }
 
         public static IntPtr NewString(string text) => text == null ? IntPtr.Zero : JavaSide.NewHandle(text, "java/lang/String");
         public static string GetString(IntPtr handle, JniHandleOwnership transfer)
@@ -107,8 +91,6 @@ namespace Android.Runtime
         }
         public static IntPtr StartCreateInstance(string jniClassName, string constructorSignature, params JValue[] constructorParameters)
             => JavaSide.Create(jniClassName.Replace('.', '/'), constructorSignature, Unpack(constructorSignature, constructorParameters));
-        public static IntPtr StartCreateInstance(Type type, string constructorSignature, params JValue[] constructorParameters)
-            => JavaSide.Create(type.FullName, constructorSignature, Unpack(constructorSignature, constructorParameters));
         public static void FinishCreateInstance(IntPtr instance, string constructorSignature, params JValue[] constructorParameters) { }
 
         /// <summary>A class object: static calls go to the registered Java side of "class:NAME" if any.</summary>
@@ -134,7 +116,6 @@ namespace Android.Runtime
     {
         protected readonly List<object> items = new List<object>();
         public JavaList() { }
-        public JavaList(IEnumerable items) { foreach (var x in items) this.items.Add(x); }
         public JavaList(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer)
         { if (JavaSide.TargetOf(handle) is IEnumerable e) foreach (var x in e) items.Add(x); }
         public int Count => items.Count;
@@ -154,7 +135,6 @@ namespace Android.Runtime
     public class JavaList<T> : JavaList, IList<T>
     {
         public JavaList() { }
-        public JavaList(IEnumerable<T> items) : base(items) { }
         public static IList<T> FromJniHandle(IntPtr handle, JniHandleOwnership transfer)
         {
             if (handle == IntPtr.Zero) return null;

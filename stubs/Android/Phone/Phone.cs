@@ -43,7 +43,6 @@ namespace Android.StandIn
         public void Post(Action a) { Interlocked.Increment(ref busy); queue.Add(a); }
         public override void Post(SendOrPostCallback d, object state) => Post(() => d(state));
         public override void Send(SendOrPostCallback d, object state) => Run(() => d(state));
-        public override SynchronizationContext CreateCopy() => this;
         /// <summary>Runs an action on the UI thread and waits for it (inline when already there).</summary>
         public void Run(Action a)
         {
@@ -118,17 +117,6 @@ namespace Android.StandIn
             WaitIdle();
             // The launcher activity itself, even when it has already routed on (and, NoHistory, is gone).
             lock (gate) return launched ?? TopActivity;
-        }
-
-        /// <summary>Starts an activity of the app with string extras (as another screen or the launcher would).</summary>
-        public static Activity Start(Type activity, params (string Key, string Value)[] extras)
-        {
-            AppAssembly ??= activity.Assembly;
-            var intent = new Intent(Application, activity);
-            foreach (var (k, v) in extras) intent.PutExtra(k, v);
-            Ui.Run(() => (TopActivity ?? (Context)Application).StartActivity(intent));
-            WaitIdle();
-            return TopActivity;
         }
 
         /// <summary>Forgets every activity and window (a fresh phone for the next test).</summary>

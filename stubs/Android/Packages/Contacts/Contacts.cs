@@ -7,13 +7,12 @@ using Android.Content;
 namespace Xamarin.Contacts
 {
     public enum PhoneType { Home, HomeFax, Work, WorkFax, Pager, Mobile, Other }
-    public enum EmailType { Home, Work, Other }
     public class Phone { public string Number { get; set; } public PhoneType Type { get; set; } public string Label { get; set; } }
-    public class Email { public string Address { get; set; } public EmailType Type { get; set; } public string Label { get; set; } }
+    public class Email { public string Address { get; set; } }
     public class Contact
     {
         public string Id { get; set; } public string DisplayName { get; set; }
-        public string Prefix { get; set; } public string FirstName { get; set; } public string MiddleName { get; set; } public string LastName { get; set; } public string Suffix { get; set; }
+        public string Prefix { get; set; } public string FirstName { get; set; } public string LastName { get; set; } public string Suffix { get; set; }
         public IEnumerable<Phone> Phones { get; set; } = new List<Phone>();
         public IEnumerable<Email> Emails { get; set; } = new List<Email>();
     }
@@ -21,10 +20,6 @@ namespace Xamarin.Contacts
     public class AddressBook : IEnumerable<Contact>
     {
         public AddressBook(Context context) { }
-        public bool IsReadOnly => true;
-        public bool LoadSupported => true;
-        public System.Threading.Tasks.Task<bool> RequestPermission() => System.Threading.Tasks.Task.FromResult(true);
-        public Contact Load(string id) => this.FirstOrDefault(c => c.Id == id);
         public IEnumerator<Contact> GetEnumerator()
         {
             var list = ContactsStore.Load().Contacts().Select(c => new Contact

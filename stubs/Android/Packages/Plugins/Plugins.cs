@@ -28,14 +28,12 @@ namespace Plugin.Connectivity
 
 namespace Plugin.Permissions.Abstractions
 {
-    public enum Permission { Unknown, Calendar, Camera, Contacts, Location, Microphone, Phone, Photos, Reminders, Sensors, Sms, Storage, Speech }
+    public enum Permission { Unknown, Calendar, Camera, Contacts, Location }
     public enum PermissionStatus { Denied, Disabled, Granted, Restricted, Unknown }
     public interface IPermissions
     {
         Task<PermissionStatus> CheckPermissionStatusAsync(Permission permission);
         Task<Dictionary<Permission, PermissionStatus>> RequestPermissionsAsync(params Permission[] permissions);
-        Task<bool> ShouldShowRequestPermissionRationaleAsync(Permission permission);
-        bool OpenAppSettings();
     }
 }
 namespace Plugin.Permissions
@@ -66,19 +64,17 @@ namespace Plugin.Permissions
             Phone.Write("permissions asked: " + string.Join(", ", r.Select(kv => kv.Key + "=" + kv.Value)));
             return Task.FromResult(r);
         }
-        public Task<bool> ShouldShowRequestPermissionRationaleAsync(Permission permission) => Task.FromResult(false);
-        public bool OpenAppSettings() { Phone.Application.StartActivity(new Intent(Android.Provider.Settings.ActionApplicationDetailsSettings)); return true; }
         public void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults) { }
     }
-    public static class CrossPermissions { public static IPermissions Current => PermissionsImplementation.Current; public static bool IsSupported => true; }
+    public static class CrossPermissions { public static IPermissions Current => PermissionsImplementation.Current; }
 }
 
 namespace Plugin.Messaging.Abstractions
 {
     public interface IPhoneCallTask { bool CanMakePhoneCall { get; } void MakePhoneCall(string number, string name = null); }
     public interface IEmailTask { bool CanSendEmail { get; } void SendEmail(string to, string subject = null, string message = null); }
-    public interface ISmsTask { bool CanSendSms { get; } void SendSms(string recipient = null, string message = null); }
-    public interface IMessaging { IPhoneCallTask PhoneDialer { get; } IEmailTask EmailMessenger { get; } ISmsTask SmsMessenger { get; } }
+    public interface ISmsTask { }
+    public interface IMessaging { IPhoneCallTask PhoneDialer { get; } IEmailTask EmailMessenger { get; } }
 }
 namespace Plugin.Messaging
 {
@@ -88,8 +84,8 @@ namespace Plugin.Messaging
     {
         sealed class Impl : IMessaging, IPhoneCallTask, IEmailTask, ISmsTask
         {
-            public IPhoneCallTask PhoneDialer => this; public IEmailTask EmailMessenger => this; public ISmsTask SmsMessenger => this;
-            public bool CanMakePhoneCall => true; public bool CanSendEmail => true; public bool CanSendSms => true;
+            public IPhoneCallTask PhoneDialer => this; public IEmailTask EmailMessenger => this;
+            public bool CanMakePhoneCall => true; public bool CanSendEmail => true;
             static void Send(Intent i) => Phone.Application.StartActivity(i);
             public void MakePhoneCall(string number, string name = null)
             {
@@ -103,7 +99,6 @@ namespace Plugin.Messaging
                 if (message != null) i.PutExtra(Intent.ExtraText, message);
                 Send(i);
             }
-            public void SendSms(string recipient = null, string message = null) => Send(new Intent(Intent.ActionSendto, Android.Net.Uri.Parse("smsto:" + recipient)).PutExtra("sms_body", message));
         }
         public static IMessaging Current { get; } = new Impl();
     }
@@ -111,20 +106,17 @@ namespace Plugin.Messaging
 
 namespace Xamarin.Essentials
 {
-    public enum NetworkAccess { Unknown = 0, None = 1, Local = 2, ConstrainedInternet = 3, Internet = 4 }
+    public enum NetworkAccess { Unknown = 0, None = 1, Internet = 4 }
     public static class Connectivity { public static NetworkAccess NetworkAccess => Network.Connected ? NetworkAccess.Internet : NetworkAccess.None; }
-    public enum BrowserLaunchMode { SystemPreferred = 0, External = 1 }
-    public enum BrowserTitleMode { Default = 0, Show = 1, Hide = 2 }
+    public enum BrowserLaunchMode { SystemPreferred = 0 }
+    public enum BrowserTitleMode { Show = 1 }
     public class BrowserLaunchOptions
     {
         public BrowserLaunchMode LaunchMode { get; set; } public BrowserTitleMode TitleMode { get; set; }
-        public System.Drawing.Color? PreferredToolbarColor { get; set; } public System.Drawing.Color? PreferredControlColor { get; set; }
     }
     /// <summary>Opening a page hands a VIEW intent to the phone (recorded, not performed).</summary>
     public static class Browser
     {
-        public static Task OpenAsync(string uri) => OpenAsync(uri, new BrowserLaunchOptions());
-        public static Task OpenAsync(string uri, BrowserLaunchMode mode) => OpenAsync(uri, new BrowserLaunchOptions { LaunchMode = mode });
         public static Task OpenAsync(string uri, BrowserLaunchOptions options) => OpenAsync(new Uri(uri), options);
         public static Task<bool> OpenAsync(Uri uri, BrowserLaunchOptions options)
         {

@@ -12,7 +12,7 @@ using Android.Widget;
 namespace Acr.UserDialogs
 {
     public enum InputType { Default, Email, Name, Number, DecimalNumber, Password, NumericPassword, Phone, Url }
-    public enum MaskType { None, Clear, Black, Gradient }
+    public enum MaskType { None, Clear }
 
     public class AlertConfig { public string Title { get; set; } public string Message { get; set; } public string OkText { get; set; } = "OK"; public Action OnAction { get; set; } }
     public class ConfirmConfig
@@ -30,7 +30,6 @@ namespace Acr.UserDialogs
         public ActionSheetConfig Add(string text, Action action = null, string icon = null) { Options.Add(new ActionSheetOption(text, action)); return this; }
         public ActionSheetConfig SetCancel(string text = null, Action action = null, string icon = null) { Cancel = new ActionSheetOption(text ?? "Abbrechen", action); return this; }
         public ActionSheetConfig SetDestructive(string text = null, Action action = null, string icon = null) { Destructive = new ActionSheetOption(text ?? "Löschen", action); return this; }
-        public ActionSheetConfig SetTitle(string title) { Title = title; return this; }
     }
     public class PromptResult
     {
@@ -41,21 +40,19 @@ namespace Acr.UserDialogs
     {
         public string Title { get; set; } public string Message { get; set; } public string Text { get; set; } public string Placeholder { get; set; }
         public string OkText { get; set; } = "OK"; public string CancelText { get; set; } = "Abbrechen";
-        public InputType InputType { get; set; } public int? MaxLength { get; set; } public bool IsCancellable { get; set; } = true;
+        public InputType InputType { get; set; }
         public Action<PromptResult> OnAction { get; set; }
     }
-    public class DatePromptResult { public DatePromptResult(bool ok, DateTime date) { Ok = ok; SelectedDate = date; } public bool Ok { get; } public DateTime SelectedDate { get; } public DateTime Value => SelectedDate; }
+    public class DatePromptResult { public DatePromptResult(bool ok, DateTime date) { Ok = ok; SelectedDate = date; } public bool Ok { get; } public DateTime SelectedDate { get; } }
     public class DatePromptConfig
     {
         public string Title { get; set; } public string OkText { get; set; } = "OK"; public string CancelText { get; set; } = "Abbrechen";
         public DateTime? SelectedDate { get; set; } public bool IsCancellable { get; set; } = true;
-        public DateTime? MinimumDate { get; set; } public DateTime? MaximumDate { get; set; }
         public Action<DatePromptResult> OnAction { get; set; }
     }
     public class ProgressDialogConfig
     {
         public string Title { get; set; } = "Wird geladen"; public bool AutoShow { get; set; } = true; public bool IsDeterministic { get; set; }
-        public MaskType MaskType { get; set; } = MaskType.Black; public string CancelText { get; set; } public Action OnCancel { get; set; }
     }
     public interface IProgressDialog : IDisposable
     {
@@ -66,17 +63,14 @@ namespace Acr.UserDialogs
     public interface IUserDialogs
     {
         IDisposable Alert(string message, string title = null, string okText = null);
-        IDisposable Alert(AlertConfig config);
         Task AlertAsync(string message, string title = null, string okText = null, CancellationToken? cancelToken = null);
         IDisposable Confirm(ConfirmConfig config);
         Task<bool> ConfirmAsync(ConfirmConfig config, CancellationToken? cancelToken = null);
         Task<bool> ConfirmAsync(string message, string title = null, string okText = null, string cancelText = null, CancellationToken? cancelToken = null);
         IDisposable ActionSheet(ActionSheetConfig config);
-        Task<string> ActionSheetAsync(string title, string cancel, string destructive, CancellationToken? cancelToken = null, params string[] buttons);
         IDisposable Prompt(PromptConfig config);
         Task<PromptResult> PromptAsync(PromptConfig config, CancellationToken? cancelToken = null);
         IDisposable DatePrompt(DatePromptConfig config);
-        Task<DatePromptResult> DatePromptAsync(DatePromptConfig config, CancellationToken? cancelToken = null);
         IProgressDialog Progress(ProgressDialogConfig config);
         IProgressDialog Loading(string title = null, Action onCancel = null, string cancelText = null, bool show = true, MaskType? maskType = null);
         void ShowLoading(string title = null, MaskType? maskType = null);
@@ -184,16 +178,6 @@ namespace Acr.UserDialogs
             if (c.Cancel != null) w.AddButton("cancel", c.Cancel.Text, c.Cancel.Action, true);
             return w.Show();
         }
-        public Task<string> ActionSheetAsync(string title, string cancel, string destructive, CancellationToken? cancelToken = null, params string[] buttons)
-        {
-            var t = new TaskCompletionSource<string>();
-            var c = new ActionSheetConfig { Title = title };
-            foreach (var b in buttons) c.Add(b, () => t.TrySetResult(b));
-            if (destructive != null) c.SetDestructive(destructive, () => t.TrySetResult(destructive));
-            if (cancel != null) c.SetCancel(cancel, () => t.TrySetResult(cancel));
-            ActionSheet(c);
-            return t.Task;
-        }
         public IDisposable Prompt(PromptConfig c)
         {
             var w = new DialogWindow("prompt", c.Title, c.Message);
@@ -219,14 +203,6 @@ namespace Acr.UserDialogs
             w.AddButton("cancel", c.CancelText ?? "Abbrechen", () => c.OnAction?.Invoke(new DatePromptResult(false, picker.Date)), true);
             w.AddButton("ok", c.OkText ?? "OK", () => c.OnAction?.Invoke(new DatePromptResult(true, picker.Date)));
             return w.Show();
-        }
-        public Task<DatePromptResult> DatePromptAsync(DatePromptConfig c, CancellationToken? cancelToken = null)
-        {
-            var t = new TaskCompletionSource<DatePromptResult>();
-            var user = c.OnAction;
-            c.OnAction = r => { user?.Invoke(r); t.TrySetResult(r); };
-            DatePrompt(c);
-            return t.Task;
         }
         public IProgressDialog Progress(ProgressDialogConfig c)
         {
@@ -255,6 +231,5 @@ namespace Acr.UserDialogs
     {
         public static IUserDialogs Instance { get; set; } = new Implementation();
         public static void Init(Activity activity) { }
-        public static void Init(Func<Activity> topActivity) { }
     }
 }
