@@ -120,6 +120,14 @@ namespace Tests.App
             Phone.Menu("tab_kunden");
             See("Paul, Weber");
             Assert.Null(Phone.Find("Mia, Fischer"));
+
+            // The office gives her a price list: the next sync brings her and no hint.
+            EditServer(d => d["tables"]["students"][2]["StudentPriceListId"] = 2);
+            Phone.Menu("tab_menu");
+            Phone.Tap("SyncBtn");
+            See("Synchronisation erfolgreich.", 60000);
+            Phone.Tap("OK");
+            Assert.False(Phone.WaitFor("keine Preisliste", 5000), Phone.Screen());
         }
     }
 }

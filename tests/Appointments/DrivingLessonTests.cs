@@ -101,7 +101,7 @@ namespace Tests.Appointments
             See("tab_menu");
             Phone.Tap("tab_menu");
             Phone.Tap("SyncBtn");
-            See("Synchronisation erfolgreich.", 60000);
+            See("Der Fahrlehrer hat zu dieser Zeit bereits einen Termin.", 60000);
             var failed = DbToUpload.GetAllErrors().Single();
             Assert.Equal("createevent", failed.Function);
             Assert.Contains("Der Fahrlehrer hat zu dieser Zeit bereits einen Termin.", failed.ErrorMessage);
@@ -137,6 +137,10 @@ namespace Tests.Appointments
             var yesterday = DateTime.Today.AddDays(-1);
             PickDate("dateSelectButton", yesterday);
             PickTime("timeButton", "14:00");
+            Phone.Type("durationText", "");
+            Phone.Tap("saveButton");
+            Dismiss("Bitte tragen Sie die Dauer der Leistung ein!");
+            Phone.Type("durationText", "90");
             Phone.Tap("signButton");
             Phone.Type("signaturePad", "sign");
             Phone.Back();
@@ -207,7 +211,7 @@ namespace Tests.Appointments
             Open("Lena, Schmidt");
             Phone.Tap("iv_event_delete");
             Dismiss("wird es automatisch auch in Leistungen gelöscht", "Ja");
-            Dismiss("Diese Leistung ist bereits abgerechnet und kann nicht gelöscht oder geändert werden.");
+            Dismiss("Diese Leistung ist bereits abgerechnet und kann nicht gelöscht oder geändert werden. Bitte löschen/ändern Sie am PC!");
             Sync();
             Assert.Contains(ServerTable("logs"), l => (int?)l["CalendarId"] == 700);
         }

@@ -17,6 +17,17 @@ namespace Tests.Appointments
             PickTime("TimeEditText", time);
         }
 
+        /// <summary>The rows of Menü → Theorie (its default range), back on Home after.</summary>
+        static int TheoryListRows()
+        {
+            Phone.Menu("tab_menu");
+            Phone.Tap("TheroyBtn");
+            See("erfassungListView");
+            var rows = Phone.Ui.Run(() => ((Android.Widget.ListView)Phone.Find("erfassungListView")).Adapter?.Count ?? 0);
+            Phone.Menu("tab_home");
+            return rows;
+        }
+
         static JObject Lesson(JArray lessons, DateTime start) => lessons.OfType<JObject>().SingleOrDefault(l => (string)l["LessonDateTime"] == Iso(start));
 
         [Fact]
@@ -32,6 +43,8 @@ namespace Tests.Appointments
             Assert.Equal("3+5", Text("KapitelButton"));
             Phone.Type("NotetEditText", "Vorfahrt");
             Phone.Tap("SaveButton");
+            // The sample school's two lessons and the new one.
+            Assert.Equal(3, TheoryListRows());
             Sync();
             var created = Lesson(ServerTable("lessons"), FreeDay.AddHours(11));
             Assert.Equal("3+5", (string)created["LessonChapter"]);
@@ -46,6 +59,7 @@ namespace Tests.Appointments
             Phone.Tap("Lektion 5");            // chapter 5 is dropped
             Phone.Tap("SaveBtn");
             Phone.Tap("SaveButton");
+            Assert.Equal(3, TheoryListRows());
 
             Open("11:00 - 12:30");
             Phone.Tap("imgCopy");

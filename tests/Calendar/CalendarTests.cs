@@ -62,6 +62,14 @@ namespace Tests.CalendarTab
             Assert.Equal("Lena, Schmidt", Phone.Ui.Run(() => ((Android.Widget.TextView)Phone.Find("tv_event_student")).Text));
             Phone.Back();
 
+            // A recorded lesson (a log) and a booked theory lesson open their sheets too.
+            Phone.Slot("weekView", DateTime.Today.AddDays(-2).AddHours(14.5));
+            See("tv_event_student");
+            Phone.Back();
+            Phone.Slot("weekView", DateTime.Today.AddDays(-1).AddHours(18.5));
+            See("Klasse (B)");
+            Phone.Back();
+
             Phone.Slot("weekView", Tomorrow.AddHours(16).AddMinutes(40));
             See("txtFahrstunde");
             See(Tomorrow.ToString("dd.MM.yy") + "  16:30");

@@ -40,6 +40,9 @@ namespace Tests.Planner
             Phone.Tap("prevDateButton");
             Assert.Equal("Praktisch: 0 min.", Text("minpra_textview"));
             Assert.Equal("Gesamt: 90 min.", Text("minall_textview"));
+            Phone.Pick("controlSpinner", 2); // Theoriestunden: yesterday's lesson
+            Assert.Equal(1, Rows());
+            Phone.Pick("controlSpinner", 0);
 
             PickDay(-3);
             Assert.Equal("216 €", Text("announceCost"));
@@ -110,7 +113,7 @@ namespace Tests.Planner
             PickDay(-6);
             Delete(0);
             Phone.Tap("Ja");
-            See("Diese Leistung ist bereits abgerechnet und kann nicht gelöscht oder geändert werden.");
+            See("Diese Leistung ist bereits abgerechnet und kann nicht gelöscht oder geändert werden. Bitte löschen/ändern Sie am PC!");
             Assert.NotNull(DbLog.GetLogById(500));
         }
 

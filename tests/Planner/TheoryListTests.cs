@@ -27,7 +27,7 @@ namespace Tests.Planner
             Phone.Tap("Weiter");
             Phone.Type("datePicker", DateTime.Today.AddDays(-3).ToString("dd.MM.yyyy"));
             Phone.Tap("OK");
-            Phone.Type("datePicker", DateTime.Today.AddDays(3).ToString("dd.MM.yyyy"));
+            Phone.Type("datePicker", DateTime.Today.AddDays(-1).ToString("dd.MM.yyyy"));   // the end day counts whole
             Phone.Tap("OK");
             Assert.True(Phone.WaitUntil(() => Rows() == 1), Phone.Screen());
             Assert.Equal("B,", Text("tv_le_grp"));

@@ -8,6 +8,12 @@ namespace Tests.Students
     /// <summary>J26 browse and search the customer list, J27 filter it.</summary>
     public class StudentListTests : StudentTestBase
     {
+        static string[] Items(string spinner) => Phone.Ui.Run(() =>
+        {
+            var s = (Spinner)Phone.Find(spinner);
+            return Enumerable.Range(0, s.Count).Select(i => s.GetItemAtPosition(i)?.ToString()).ToArray();
+        });
+
         static int Rows() => Phone.Ui.Run(() => ((ListView)Phone.Find("studentlist")).Adapter.Count);
 
         [Fact]
@@ -48,6 +54,9 @@ namespace Tests.Students
 
             Phone.Menu("action_filterstudent");
             See("filterApply");
+            // Payment types by name; only the instructors of the module's students.
+            Assert.Equal(new[] { "Alle", "Bar", "Überweisung" }, Items("filterPayment"));
+            Assert.Equal(new[] { "Alle", "Ohne Fahrlehrer", "Anna, Berger" }, Items("filterTeacher"));
             Phone.Pick("filterCourse", 1);   // "Ferienkurs Klasse B": Lena and Mia
             Phone.Tap("filterApply");
             Assert.True(Phone.WaitUntil(() => Phone.TopActivity is DraneLia.MainTabPage && Rows() == 2, 20000), Phone.Screen());

@@ -96,6 +96,13 @@ namespace Tests.Sync
             See("removeContactsBtn");
             Phone.Tap("removeContactsBtn");
             Assert.True(Phone.WaitUntil(() => Phone.Contacts().Count == 0, 30000), string.Join("\n", Phone.Contacts()));
+
+            // Switched off, a full sync leaves the phone's contacts alone.
+            Phone.Tap("contactSwitch");
+            OpenMenu("SyncBtn");
+            See("Synchronisation erfolgreich.", 60000);
+            Phone.Tap("OK");
+            Assert.False(Phone.WaitUntil(() => Phone.Contacts().Count > 0, 5000), string.Join("\n", Phone.Contacts()));
         }
     }
 }

@@ -61,17 +61,16 @@ namespace Tests.Sync
         public void FailedUploadShowsWhySendsAgainAndIsDeleted()
         {
             StartLoggedIn();
-            // The server already has "Privat" at 12:00-13:00 in two days.
+            // The server already has "Privat" at 12:00-13:00 in two days: the sync reports its refusal.
             QueueAppointment("Arzttermin", At(2, 12, 30));
             OpenMenu("SyncBtn");
-            See("Synchronisation erfolgreich.");
+            See("Fehler!");
+            See("Der Fahrlehrer hat zu dieser Zeit bereits einen Termin.");
             Phone.Tap("OK");
-            Assert.True(Phone.WaitUntil(() => Phone.TopActivity is DraneLia.MainTabPage), Phone.Screen());
 
-            OpenMenu("SettingsBtn");
-            See("syncronizationFailbtn");
-            Phone.Tap("syncronizationFailbtn");
+            // A failed sync leaves the queue screen open.
             See("Fehlges. (1)");
+            Phone.Tap("practice_header_layout");
             Phone.Pick("failed_uploads_list", 0); // the "Sync-Zeit" header: no actions
             Assert.IsType<DraneLia.Activities.SyncUploadsActivity>(Phone.TopWindow);
             Phone.Pick("failed_uploads_list", 1);
@@ -99,17 +98,14 @@ namespace Tests.Sync
             StartLoggedIn();
             QueueAppointment("Arzttermin", At(2, 12, 30));
             OpenMenu("SyncBtn");
-            See("Synchronisation erfolgreich.");
+            See("Der Fahrlehrer hat zu dieser Zeit bereits einen Termin.");
             Phone.Tap("OK");
-            Assert.True(Phone.WaitUntil(() => Phone.TopActivity is DraneLia.MainTabPage), Phone.Screen());
+            See("Fehlges. (1)");
+            Phone.Tap("practice_header_layout");
             Assert.True(DbToUpload.GetAllErrors().Single().IsFailed);
 
             // The office moves the clashing appointment away; the teacher sends everything again.
             EditServer(d => ((JArray)d["tables"]["calendars"]).First(c => (string)c["CalendarTitle"] == "Privat").Remove());
-            OpenMenu("SettingsBtn");
-            See("syncronizationFailbtn");
-            Phone.Tap("syncronizationFailbtn");
-            See("Fehlges. (1)");
             Phone.Menu("remove_failed_uploads");
             See("Synchronisation erfolgreich.");
             Phone.Tap("OK");

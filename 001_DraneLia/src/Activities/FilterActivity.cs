@@ -37,43 +37,34 @@ namespace DraneLia.Activities
         private List<string> _classes = new List<string>();
         private List<string> _courses = new List<string>();
         private List<short> _payments = new List<short>();
-        private List<Teacher> _teachers = new List<Teacher>();
+        private List<string> _teachers = new List<string>();
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            SetContentView(Resource.Layout.activity_filter);
 
             var module = _modul < 1 ? 1 : _modul;
-            var layout = new LinearLayout(this) { Orientation = Orientation.Vertical, IdName = "filterLayout" };
 
             _classes = DbStudent.GetClassesDist(module);
             _courses = DbStudent.GetKursDist(module);
             _payments = DbStudent.GetZahlungDist(module);
-            _teachers = DbTeacher.GetAllTeachers();
+            _teachers = DbStudent.GetTeachersDist(module);
 
-            _classSpinner = AddSpinner(layout, "filterClass", "Klasse", _classes);
-            _courseSpinner = AddSpinner(layout, "filterCourse", "Kurs", _courses);
-            _paymentSpinner = AddSpinner(layout, "filterPayment", "Zahlungsart", _payments.Select(p => p == 0 ? "Überweisung" : p == 1 ? "Bar" : p.ToString()).ToList());
-            _teacherSpinner = AddSpinner(layout, "filterTeacher", "Fahrlehrer", new[] { "Ohne Fahrlehrer" }.Concat(_teachers.Select(t => (t.TeacherName + " " + t.TeacherSurname).Trim())).ToList());
-
-            _theoryPassed = new CheckBox(this) { Text = "Theorieprüfung bestanden", IdName = "filterTheory" };
-            layout.AddView(_theoryPassed);
-
-            var apply = new Button(this) { Text = "Filtern", IdName = "filterApply" };
-            apply.Click += (sender, e) => ApplyFilter(module);
-            layout.AddView(apply);
-
-            SetContentView(layout);
+            _classSpinner = FillSpinner(Resource.Id.filterClass, _classes);
+            _courseSpinner = FillSpinner(Resource.Id.filterCourse, _courses);
+            _paymentSpinner = FillSpinner(Resource.Id.filterPayment, _payments.Select(p => DbPaymentTypes.GetPaymentTypeById(p)?.payment_method_name).ToList());
+            _teacherSpinner = FillSpinner(Resource.Id.filterTeacher, new[] { "Ohne Fahrlehrer" }.Concat(_teachers).ToList());
+            _theoryPassed = FindViewById<CheckBox>(Resource.Id.filterTheory);
+            FindViewById<Button>(Resource.Id.filterApply).Click += (sender, e) => ApplyFilter(module);
         }
 
-        private Spinner AddSpinner(LinearLayout layout, string id, string label, List<string> values)
+        private Spinner FillSpinner(int id, List<string> values)
         {
-            layout.AddView(new TextView(this) { Text = label });
-            var spinner = new Spinner(this) { IdName = id };
+            var spinner = FindViewById<Spinner>(id);
             var items = new List<string> { "Alle" };
             items.AddRange(values);
             spinner.Adapter = new ArrayAdapter<string>(this, Android.Resource.Layout.SimpleSpinnerItem, items);
-            layout.AddView(spinner);
             return spinner;
         }
 
@@ -84,8 +75,7 @@ namespace DraneLia.Activities
                 int? classId = null;
                 if (_classSpinner.SelectedItemPosition > 0)
                 {
-                    var name = _classes[_classSpinner.SelectedItemPosition - 1];
-                    classId = DbRepository.GetInstance().ExecuteScalar<int>("SELECT ClassId FROM Schclass WHERE ClassName = ? AND ClassFWModule = ?", name, module);
+                    classId = DbSchclass.GetClassId(_classes[_classSpinner.SelectedItemPosition - 1]);
                 }
 
                 // The course labels are "Name (dd.MM.yy)" (DbStudent.GetKursDist); the course with that label is filtered on.
@@ -106,7 +96,9 @@ namespace DraneLia.Activities
                 }
                 else if (_teacherSpinner.SelectedItemPosition > 1)
                 {
-                    teacherId = _teachers[_teacherSpinner.SelectedItemPosition - 2].TeacherId;
+                    // The labels are Teacher.ToString: "Name, Surname".
+                    var name = _teachers[_teacherSpinner.SelectedItemPosition - 2].Split(", ");
+                    teacherId = DbTeacher.GetTeacherByName(name[0], name[1])?.TeacherId;
                 }
 
                 int? theoryPassed = _theoryPassed.Checked ? 1 : (int?)null;

@@ -10,7 +10,8 @@ using Portable.Helpers;
 namespace DraneLia.Services
 {
     /// <summary>
-    /// Syncs the students into the phone's contacts in the background, then stops itself.
+    /// Syncs the students into the phone's contacts in the background when contact syncing is
+    /// switched on, then stops itself.
     /// </summary>
     [Service(Exported = false)]
     public class ContactService : Service
@@ -30,7 +31,8 @@ namespace DraneLia.Services
         {
             try
             {
-                await new SyncContacts().SyncAsync(progress => { });
+                if (AppSettings.ToSyncContacts)
+                    await new SyncContacts().SyncAsync(progress => { });
             }
             catch (Exception ex)
             {

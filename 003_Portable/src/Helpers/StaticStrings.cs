@@ -20,12 +20,12 @@ namespace Portable.Helpers
         Vehicle = 101,
 
         /// <summary>
-        /// Booked lessons and logs keep the Fahrstunde type; the calculator and extra entries are
-        /// summaries that only the week view builds, and are never stored or sent. The minute
-        /// totals are the practical totals (100) and the extra entries the vehicle events (101),
-        /// whose raw titles the calendar shows.
+        /// Booked lessons are the theory lessons (stored under their lesson id) and logs keep the
+        /// Fahrstunde type; the calculator and extra entries are summaries that only the week view
+        /// builds, and are never stored or sent. The minute totals are the practical totals (100)
+        /// and the extra entries the vehicle events (101), whose raw titles the calendar shows.
         /// </summary>
-        Fahrstunden = Fahrstunde,
+        Fahrstunden = Theoriestunde,
         LogEvent = Fahrstunde,
         FZusatzEvent = Vehicle,
         MCalculatorEvent = PraktischGesamt,

@@ -992,9 +992,9 @@ namespace DraneLia.Fragments.BottomSheetFragmants
         }
 
         /// <summary>
-        /// Used for recorded lessons, booking and signature capture. The day-limit and night-drive
-        /// confirmations are asked before the plain field checks. Every failed check shows a
-        /// message and returns without saving.
+        /// Used for recorded lessons, booking and signature capture. An empty duration is refused
+        /// first; the day-limit and night-drive confirmations are asked before the other field
+        /// checks. Every failed check shows a message and returns without saving.
         /// </summary>
         async Task SaveLessonAsync()
         {
@@ -1012,6 +1012,12 @@ namespace DraneLia.Fragments.BottomSheetFragmants
 
                 var LessonType = _lesontypeSpinner.SelectedItem.ToString().LessonTypeToInt();
                 var classId = classNames[(int)_classSpinner.SelectedItemId] ?? "";
+                if (string.IsNullOrEmpty(_minuEditText.Text))
+                {
+                    MyDialog dialog = new MyDialog(context, "Bitte tragen Sie die Dauer der Leistung ein!");
+                    dialog.ShowDialog();
+                    return;
+                }
                 var practiseLimit = true;
                 // The daily limit does not apply to Bereich2, Trial, Pruefung or class ASF. For
                 // booked lessons the limit is ignored without asking.
@@ -1067,12 +1073,6 @@ namespace DraneLia.Fragments.BottomSheetFragmants
                 if (_selecteStudent == null)
                 {
                     MyDialog dialog = new MyDialog(context, "Es wurde kein Kunden ausgewählt!");
-                    dialog.ShowDialog();
-                    return;
-                }
-                if (string.IsNullOrEmpty(_minuEditText.Text))
-                {
-                    MyDialog dialog = new MyDialog(context, "Bitte tragen Sie die Dauer der Leistung ein!");
                     dialog.ShowDialog();
                     return;
                 }

@@ -636,6 +636,8 @@ namespace DraneLia.Fragments.BottomSheetFragmants
                     LessonFilialeIni = DbFilaile.GetFilialeById(Convert.ToInt32(item.FilialeId)).FilialeName,
                     LessonTeacherIni = DbTeacher.GetTeacherById(item.TeacherId.Value).TeacherInit,
                     LessonNote = _noteEditText.Text,
+                    LessonFWModule = _lesson?.LessonFWModule ?? Modul.Fahrschuler,
+                    LessonModule = _lesson?.LessonModule,
                     Synced = (_isEdit ? _lesson.Synced : false)
                 };
                 // The end time is the start plus the minutes field. For example, 18:00 with "90"

@@ -413,7 +413,8 @@ namespace DraneLia.Fragments.TabFragments
             {
                 DatePickerFragment.NewInstance(time =>
                     {
-                        DateTo = new DateTime(time.Year, time.Month, time.Day, time.Hour, time.Minute, 0);
+                        // The picked end day counts whole.
+                        DateTo = new DateTime(time.Year, time.Month, time.Day, 23, 59, 59);
                     }
                     , DateTo)
                     .Show(((Activity) context).FragmentManager,

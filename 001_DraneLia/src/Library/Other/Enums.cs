@@ -4,13 +4,12 @@ namespace DraneLia.Library.Other
 {
     /// <summary>
     /// Modules of a driving school as the server numbers them (Modul in Portable holds the same
-    /// ids; Teorie is the theory module the tabs test with DbModule.HasThisModule(2)).
+    /// ids; Teorie is the school's own theory lessons, LessonFWModule Modul.Fahrschuler).
     /// </summary>
     public enum ModuleEnumaration
     {
-        Fahrschule = 1,
-        Weiterbildung = 2,
-        Teorie = 2
+        Teorie = 1,
+        Weiterbildung = 2
     }
 
     /// <summary>
@@ -49,7 +48,6 @@ namespace DraneLia.Library.Other
     /// </summary>
     public enum CalendarEventTypes
     {
-        Terminanfrage = EventTypes.Terminanfrage,
         TerminanfrageTheorie = EventTypes.Terminanfrage
     }
 
@@ -59,7 +57,6 @@ namespace DraneLia.Library.Other
     /// </summary>
     public enum ResumePoints
     {
-        Home = 0,
         Kontrolle = 7
     }
 }

@@ -1,6 +1,7 @@
 using Android.App;
 using Android.Content;
 using Plugin.CurrentActivity;
+using Portable.Helpers;
 
 namespace DraneLia.Library.Other
 {
@@ -57,8 +58,8 @@ namespace DraneLia.Library.Other
         /// </summary>
         public static void ItemBilledError()
         {
-            new MyDialog(CrossCurrentActivity.Current.Activity, "Achtung!",
-                "Diese Leistung ist bereits abgerechnet und kann nicht gelöscht oder geändert werden.").ShowDialog();
+            new MyDialog(CrossCurrentActivity.Current.Activity, StaticStrings.CantDelete.Title,
+                StaticStrings.CantDelete.Message).ShowDialog();
         }
     }
 }

@@ -259,7 +259,7 @@ namespace DraneLia.Library.Other
                             {
                                 dialog.Title = m;
                             }
-                        });
+                        }, returnmessage: true);
 
                         await DownloadUserProfileImage.Download();
                         dialog.Hide();

@@ -53,12 +53,7 @@ namespace Portable.Library.Sync
 
                 int countAfter = students.Count;
 
-                if(countBefore > countAfter)
-                {
-                    // The count is set only when students were dropped, so a run with none dropped
-                    // leaves the earlier value unchanged.
-                    AppSettings.StudentsWithoutPriceList = countBefore - countAfter;
-                }
+                AppSettings.StudentsWithoutPriceList = countBefore - countAfter;
 
                 studentCourses = new List<StudentCourses>();
 
