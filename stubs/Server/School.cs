@@ -9,7 +9,7 @@ namespace DraneLia.Server
     /// <summary>
     /// The school's data (one JSON file: settings, accounts, and "tables" of rows in the client's wire shape,
     /// the first field of each row being its id) and the answers computed from it. Every call is answered
-    /// under one lock; every upload is written back to the file at once.
+    /// under one lock; a call that changed the data is written back to the file at once.
     /// </summary>
     public sealed class School
     {
@@ -40,7 +40,6 @@ namespace DraneLia.Server
             ["vehicle/all"] = "{status:1,data:'$vehicles'}",
             ["driveratings/basedata"] = "{status:1,data:{categories:'$ratingcategories',types:'$ratingtypes',values:'$ratingvalues'}}",
             ["schclass/studentratings"] = "'$ratings'",
-            ["calendar/getcalendarappointments"] = "'$appointments'",
             ["lesson/all_knowledge_areas"] = "'$knowledgeareas'",
         };
 
@@ -96,6 +95,16 @@ namespace DraneLia.Server
             await ctx.Response.WriteAsync(body);
         }
 
+        /// <summary>A GET answers a stored PNG image (base64 under "images", e.g. the profile picture the login reply names), else 404.</summary>
+        public async Task ImageAsync(HttpContext ctx)
+        {
+            string image;
+            lock (gate) { Load(); image = S(data["images"]?[(string)ctx.GetRouteValue("path") ?? ""]); }
+            if (image == null) { ctx.Response.StatusCode = 404; return; }
+            ctx.Response.ContentType = "image/png";
+            await ctx.Response.Body.WriteAsync(Convert.FromBase64String(image));
+        }
+
         (int, string) Answer(string path)
         {
             if ((bool?)data["maintenance"] == true)
@@ -113,9 +122,10 @@ namespace DraneLia.Server
             int teacher = (int)account["teacher_id"];
             if (Downloads.TryGetValue(name, out var shape)) return (200, Fill(JToken.Parse(shape), teacher).ToString(Formatting.None));
 
+            var before = data.DeepClone();
             var answer = Call(name, args, teacher);
             if (answer == null) return (404, "");
-            Save();
+            if (!JToken.DeepEquals(before, data)) Save();
             return (200, answer);
         }
 
@@ -199,6 +209,7 @@ namespace DraneLia.Server
                         else row = F("type") is "11" or "12" ? Get("testdetails", I("id")) : Get("logs", I("id"));
                         if (row == null) return Status(-5);
                         if (S(row["LogBill"] ?? row["test_bill"]) == "1") return Status(-3);
+                        CountMinutes(row, -1);
                         row.Remove();
                         return Status(1);
                     }
@@ -229,7 +240,7 @@ namespace DraneLia.Server
                         var c = Get("calendars", I("eventid"));
                         if (c == null) return Status(-5);
                         c.Remove();
-                        if (F("deleteonlogs") == "1") Rows("logs").Where(l => I(l["CalendarId"]) == I("eventid")).ToList().ForEach(l => l.Remove());
+                        if (F("deleteonlogs") == "1") Rows("logs").Where(l => I(l["CalendarId"]) == I("eventid")).ToList().ForEach(l => { CountMinutes(l, -1); l.Remove(); });
                         return Status(1);
                     }
                 case "calendar/createevent":
@@ -451,7 +462,22 @@ namespace DraneLia.Server
                 ["Synced"] = true, ["CalendarId"] = calendar, ["IsBPLog"] = "0", ["BPLogCost"] = "0"
             });
             SetVehicles(log);
+            CountMinutes(log, 1);
             return log;
+        }
+
+        /// <summary>
+        /// Adds (sign 1) or takes back (-1) a log's minutes on the counter of the student's class that its log type's
+        /// minute category names, as the app does locally (DbSchclass.UpdateMinutes); taken back only for driving types.
+        /// </summary>
+        void CountMinutes(JObject log, int sign)
+        {
+            var type = Get("logtypes", I(log["LogType"]));
+            var category = S(type?["log_minute_cateogry_idiom"])?.Replace("_", ""); // "min_night" names MinNight
+            var counter = Rows("studentclasses").FirstOrDefault(c => I(c["StudentId"]) == I(log["StudentId"]) && I(c["ClassId"]) == I(log["ClassId"]))?
+                .Properties().FirstOrDefault(p => p.Name.StartsWith("Min") && string.Equals(p.Name, category, StringComparison.OrdinalIgnoreCase));
+            if (counter != null && (sign > 0 || I(type["log_type_is_driving"]) == 1))
+                counter.Value = I(counter.Value) + sign * I(log["LogMin"]);
         }
 
         void SetVehicles(JObject row)

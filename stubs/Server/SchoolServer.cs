@@ -30,6 +30,7 @@ namespace DraneLia.Server
             builder.WebHost.UseKestrel(o => o.Listen(IPAddress.Loopback, port));
             var app = builder.Build();
             app.MapPost("/{**path}", ctx => school.HandleAsync(ctx));
+            app.MapGet("/{**path}", ctx => school.ImageAsync(ctx));
             await app.StartAsync();
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
             return new SchoolServer { app = app, School = school, Port = new Uri(address).Port };

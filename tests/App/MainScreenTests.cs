@@ -22,9 +22,10 @@ namespace Tests.App
             Phone.Menu("tab_calendar");
             Assert.True(Phone.WaitUntil(() => Phone.TopActivity.FindViewById(Resource.Id.weekView) != null), Phone.Screen());
             Phone.Menu("tab_planner");
-            See("Keine Prüfungen vorhanden");
+            See("Theorieprüfung");
             Phone.Menu("tab_menu");
             See("Anna, Berger");
+            Assert.NotNull(((Android.Widget.ImageView)Phone.Find("userImg")).Bitmap); // Anna's profile picture
 
             // Sub-screens of the menu return to it.
             foreach (var (button, title) in new[] { ("ServiceBtn", "Service"), ("TheroyBtn", "Theorie"), ("SettingsBtn", "Einstellungen") })

@@ -150,6 +150,7 @@ namespace Tests.Appointments
             Assert.Equal("1", (string)log["ClassId"]);
             Assert.Equal("116.00", (string)log["LogCost"]);     // 90 minutes at 58 € per 45
             Assert.Contains(ServerTable("signatures"), s => (int)s["LogId"] == (int)log["LogId"]);
+            Assert.Equal(540 + 90, DbStudentClass.GetStudentClassById(101).MinBase);  // still counted after the sync
         }
 
         [Fact]

@@ -56,6 +56,7 @@ namespace Tests.Appointments
             StartLoggedIn();
             NewAppointment();
             Assert.Equal("90", Text("selectedDurationTxt"));   // Anna's default minutes
+            Assert.Null(Phone.Find("txtTerminanfrage"));        // requests are not offered here
 
             Phone.Tap("selectDateTimeText");
             Phone.Type("datePicker", FreeDay.ToString("dd.MM.yyyy"));

@@ -35,6 +35,7 @@ namespace Tests.Planner
             StartLoggedIn();
             Phone.Menu("tab_planner");
             See("Theorieprüfung");
+            Assert.Null(Phone.Find("Keine Prüfungen vorhanden"));
             Assert.Equal("OF", Text("txTestTuvInit"));
             Assert.Equal("0/10", Text("txTestOccupied"));
 

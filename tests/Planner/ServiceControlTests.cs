@@ -57,6 +57,9 @@ namespace Tests.Planner
             Phone.Tap("Jonas, Krämer");
             Assert.Equal(0, Rows());
             Phone.Tap("selectTeacherButton");
+            Phone.Tap("Alle");
+            Assert.Null(Phone.Find("minall_textview")); // no totals for all instructors
+            Phone.Tap("selectTeacherButton");
             Phone.Tap("Anna, Berger");
             Assert.Equal(1, Rows());
 
@@ -71,6 +74,7 @@ namespace Tests.Planner
 
             SyncFromMenu();
             Assert.Null(ServerRow("logs", 501));
+            Assert.Equal(0, DbStudentClass.GetStudentClassById(100).MinNight); // the night drive's 45 minutes are taken back
         }
 
         [Fact]
