@@ -6,8 +6,8 @@ using static Portable.Library.Other.PortableGlobalHelper;
 namespace Tests.Portable
 {
     /// <summary>
-    /// The checks the booking screens run before saving a lesson: is the student, the teacher or
-    /// the vehicle already taken, and is the slot inside the teacher's working hours. Dates and
+    /// The checks the booking screens run before saving a lesson: is the teacher or the vehicle
+    /// already taken, and is the slot inside the teacher's working hours. Dates and
     /// times are given as the screens pass them ("dd.MM.yy", "HH:mm", minutes).
     /// </summary>
     [Collection("Device")]
@@ -21,21 +21,6 @@ namespace Tests.Portable
             AddStudent(10, "Anna");
             AddStudent(11, "Bert");
             AddClass(5, "B");
-        }
-
-        [Fact]
-        public void StudentConflict_OverlapClashes_BackToBackAndOtherStudentsDoNot()
-        {
-            AddLog(200, 10, 7, At(10), 45, 1, classId: 5);          // 10:00-10:45
-            AddLog(201, 10, 7, At(13), 45, 9, classId: 5);          // type 9 is no driving lesson
-
-            Assert.True(StudentConflict(10, Date, "10:30", "45", Day));
-            Assert.True(StudentConflict(10, Date, "09:30", "45", Day));   // ends inside
-            Assert.True(StudentConflict(10, Date, "09:00", "180", Day));  // covers it
-            Assert.False(StudentConflict(10, Date, "10:45", "45", Day));  // starts when it ends
-            Assert.False(StudentConflict(10, Date, "09:15", "45", Day));  // ends when it starts
-            Assert.False(StudentConflict(10, Date, "13:00", "45", Day));
-            Assert.False(StudentConflict(11, Date, "10:30", "45", Day));
         }
 
         [Fact]

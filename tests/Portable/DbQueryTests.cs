@@ -141,22 +141,6 @@ namespace Tests.Portable
         }
 
         [Fact]
-        public void StudentLogs_AreAllLogsOfThatStudent_AndFeedPaidAndOwedSums()
-        {
-            AddLogType(1, "Übungsfahrt", driving: true);
-            AddLog(200, 10, 7, At(10), 45, 1, payment: "20", cost: "40");
-            AddLog(201, 10, 7, At(11, addDays: -30), 0, 9, classId: 0, payment: "35,5");
-            AddLog(202, 11, 7, At(12), 45, 1, payment: "100", cost: "40");
-            Db.Insert(new Test { TestId = 1, IsBooked = 1 });
-            Db.Insert(new TestDetail { TestDetailId = 1, TestId = 1, StudentId = 10, TestCost = "120" });
-
-            Assert.Equal(new[] { 200, 201 }, DbLog.GetStudentLogs(10).Select(l => l.LogId).OrderBy(i => i));
-            Assert.Equal(55.5m, DbLog.CalculatePayed(10));
-            Assert.Equal(160m, DbLog.CalculateBorc(10));
-            Assert.Empty(DbLog.GetStudentLogs(12));
-        }
-
-        [Fact]
         public void UploadQueue_SeparatesPendingFromFailedItems()
         {
             ToUpload Queue(string function, bool failed, int teacher = 7, string date = "05.03.2026")

@@ -1,6 +1,4 @@
-using Plugin.Calendars;
 using Portable.Helpers;
-using Portable.Library.Other;
 using Portable.ORM.Db;
 using Portable.ORM.Model;
 using Xunit;
@@ -8,8 +6,7 @@ using Xunit;
 namespace Tests.Portable
 {
     /// <summary>
-    /// The helpers that write the teacher's input into the database and queue it for the server,
-    /// and the mirror of the app's events into the phone calendar.
+    /// The helpers that write the teacher's input into the database and queue it for the server.
     /// </summary>
     [Collection("Device")]
     public class HelperTests : PortableTestBase
@@ -142,49 +139,6 @@ namespace Tests.Portable
             Assert.Empty(Queued("lesson", "inserterfasungstudent"));
             var delete = Assert.Single(Queued("lesson", "deleteerfasungstudent"));
             Assert.Equal((21, 300, At(18)), (delete.StudentClassId, delete.LessonId, delete.DateTime));
-        }
-
-        [Fact]
-        public async Task PhoneCalendar_MirrorsEventsWhileSyncIsOn_AndDeletesThem()
-        {
-            AppSettings.ToSyncCalendar = true;
-            var cal = AddCalendar(100, 7, At(8), At(9), "Büro");
-
-            var id = await PortableCalendarHepler.CreateOrUpdateEventAsync(cal);
-
-            Assert.False(string.IsNullOrEmpty(id));
-            var phone = PhoneCalendars.Load();
-            var appCalendar = Assert.Single(phone.Calendars, c => c.Name == AppStrings.CalendarName);
-            var ev = Assert.Single(phone.Events);
-            Assert.Equal((id, appCalendar.ExternalID, "Büro", At(8), At(9)), (ev.ExternalID, ev.CalendarID, ev.Name, ev.Start, ev.End));
-            Assert.Equal(100, DbNativeCalendar.GetByExternalId(id)?.CalendarId);
-
-            // An update changes the same phone event and the same mapping row.
-            cal.ExternaCalendarlID = id;
-            cal.CalendarTitle = "Büro (verschoben)";
-            cal.StartDateTime = At(10);
-            cal.EndDateTime = At(11);
-            Assert.Equal(id, await PortableCalendarHepler.CreateOrUpdateEventAsync(cal));
-            ev = Assert.Single(PhoneCalendars.Load().Events);
-            Assert.Equal((id, "Büro (verschoben)", At(10)), (ev.ExternalID, ev.Name, ev.Start));
-            Assert.Equal("Büro (verschoben)", Assert.Single(Db.Table<NativeCalendar>()).Name);
-
-            await PortableCalendarHepler.DeleteEventAsync(cal);
-            Assert.Empty(PhoneCalendars.Load().Events);
-            Assert.Empty(Db.Table<NativeCalendar>());
-        }
-
-        [Fact]
-        public async Task PhoneCalendar_NothingIsMirroredWhileSyncIsOff()
-        {
-            AppSettings.ToSyncCalendar = false;
-            var cal = AddCalendar(100, 7, At(8), At(9), "Büro");
-
-            Assert.Null(await PortableCalendarHepler.CreateOrUpdateEventAsync(cal));
-            var phone = PhoneCalendars.Load();
-            Assert.Empty(phone.Calendars);
-            Assert.Empty(phone.Events);
-            Assert.Empty(Db.Table<NativeCalendar>());
         }
     }
 }

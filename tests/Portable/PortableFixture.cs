@@ -62,9 +62,9 @@ namespace Tests.Portable
             Db.Insert(new StudentClass { StudentClassId = id, StudentId = studentId, ClassId = classId });
 
         protected static Log AddLog(int id, int studentId, int teacherId, DateTime start, int minutes, short logType,
-            int classId = 1, int? vehicleId = null, string payment = null, string cost = null)
+            int classId = 1, int? vehicleId = null)
         {
-            var log = new Log { LogId = id, StudentId = studentId, TeacherId = teacherId.ToString(), ClassId = classId.ToString(), DateTime = start, LogMin = minutes.ToString(), LogType = logType, LogText = "Übungsfahrt", VehicleId = vehicleId, LogPayment = payment, LogCost = cost, Synced = true };
+            var log = new Log { LogId = id, StudentId = studentId, TeacherId = teacherId.ToString(), ClassId = classId.ToString(), DateTime = start, LogMin = minutes.ToString(), LogType = logType, LogText = "Übungsfahrt", VehicleId = vehicleId, Synced = true };
             Db.Insert(log);
             return log;
         }
