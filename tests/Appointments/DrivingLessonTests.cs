@@ -41,6 +41,8 @@ namespace Tests.Appointments
             NewAppointment();
             Phone.Tap("FahrstundeRow");
             Phone.Tap("studentSelectButton");
+            Phone.Pick("studentListView1", 2);     // Paul first, then Lena: class and vehicle follow the student
+            Phone.Tap("studentSelectButton");
             Phone.Pick("studentListView1", 0);
             Assert.Equal("Lena, Schmidt", Text("studentSelectButton"));
             PickDate("dateSelectButton", FreeDay);

@@ -388,6 +388,7 @@ namespace Android.Widget
             {
                 RawAdapter?.UnregisterDataSetObserver(obs);
                 RawAdapter = value;
+                if (this is AbsSpinner) SetSelectionQuiet(-1);  // a new adapter starts at its first row, reported as on a phone
                 obs ??= new Android.Database.DataSetObserver.Callback(() => Phone.Ui.Post(Rebuild));
                 value?.RegisterDataSetObserver(obs);
                 Rebuild();
