@@ -36,6 +36,12 @@ namespace Tests.Planner
             Phone.Pick("erfassungListView", 0);
             See("Theoriestunde B : 1");
             See("Anna, Berger");
+
+            // Back from its participant list (J22), the Theorie menu is still there.
+            Phone.Tap("imgStudents");
+            See("erfassungen_detail_list");
+            Phone.Back();
+            Assert.Contains("Neue Theoriestunde", Phone.Screen());
         }
 
         [Fact]

@@ -31,6 +31,7 @@ namespace Tests.Students
             Phone.Pick("studentlist", 0);
             Assert.True(Phone.WaitUntil(() => Phone.TopActivity is DraneLia.Activities.StudentDetailedActivity a && a.Title.EndsWith("Paul, Weber"), 20000), Phone.Screen());
             Phone.Back();
+            Phone.Type("action_id_search_student", "");     // the search stays after going back; cleared
 
             Phone.Tap("theoryTab2");
             See("Tim, Theorie");

@@ -117,6 +117,7 @@ namespace Android.App
             OnPostCreate(null);
             OnStart();
             Resume();
+            BuildOptionsMenu();     // once per activity; again only after InvalidateOptionsMenu
         }
         internal void Resume()
         {
@@ -127,7 +128,6 @@ namespace Android.App
             OnResume();
             OnPostResume();
             ResumeFragments();
-            BuildOptionsMenu();
         }
         internal virtual void ResumeFragments() { }
         internal virtual void PauseFragments() { }
