@@ -1,5 +1,6 @@
 // Stands in for Android.Content.PM.ShortcutManager / ShortcutInfo: the launcher's dynamic shortcuts,
-// kept by the phone; opening one starts its intent as the launcher would.
+// kept by the phone in shortcuts.json of the data folder; opening one starts its intent as the launcher would.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Android.Content;
@@ -27,10 +28,21 @@ namespace Android.Content.PM
     public class ShortcutManager : Java.Lang.Object
     {
         public static ShortcutManager Instance { get; } = new ShortcutManager();
-        readonly List<ShortcutInfo> shortcuts = new List<ShortcutInfo>();
-        public IList<ShortcutInfo> DynamicShortcuts { get { lock (shortcuts) return shortcuts.ToList(); } }
-        public bool SetDynamicShortcuts(IList<ShortcutInfo> list) { lock (shortcuts) { shortcuts.Clear(); shortcuts.AddRange(list); } return true; }
-        public void RemoveAllDynamicShortcuts() { lock (shortcuts) shortcuts.Clear(); }
+        /// <summary>A shortcut as the launcher keeps it: labels, rank and its intent (action, activity, string extras).</summary>
+        record Stored(string Id, string ShortLabel, string LongLabel, int Rank, string Action, string Component, Dictionary<string, string> Extras);
+        public IList<ShortcutInfo> DynamicShortcuts => Phone.LoadState<List<Stored>>("shortcuts.json").Select(s =>
+        {
+            var intent = new Intent { Action = s.Action, ComponentType = Type.GetType(s.Component) };
+            foreach (var e in s.Extras) intent.PutExtra(e.Key, e.Value);
+            return new ShortcutInfo.Builder(null, s.Id).SetShortLabel(s.ShortLabel).SetLongLabel(s.LongLabel).SetRank(s.Rank).SetIntent(intent).Build();
+        }).ToList();
+        public bool SetDynamicShortcuts(IList<ShortcutInfo> list)
+        {
+            Phone.SaveState("shortcuts.json", list.Select(s => new Stored(s.Id, s.ShortLabel, s.LongLabel, s.Rank, s.Intent.Action,
+                s.Intent.ComponentType?.AssemblyQualifiedName, s.Intent.Extras.Values.ToDictionary(e => e.Key, e => e.Value?.ToString()))).ToList());
+            return true;
+        }
+        public void RemoveAllDynamicShortcuts() => SetDynamicShortcuts(new List<ShortcutInfo>());
         /// <summary>The user opens a shortcut from the launcher.</summary>
         public bool Open(string id)
         {

@@ -88,7 +88,8 @@ namespace Android.StandIn
         public static readonly List<string> Notifications = new List<string>();
         /// <summary>Answer to runtime permission requests (the user's choice).</summary>
         public static bool GrantPermissions { get; set; } = true;
-        public static readonly HashSet<string> GrantedPermissions = new HashSet<string>();
+        /// <summary>The permissions the user granted, kept in permissions.json of the data folder.</summary>
+        public static HashSet<string> GrantedPermissions => LoadState<HashSet<string>>("permissions.json");
         /// <summary>The installed app's package name and version, from its manifest.</summary>
         static readonly System.Xml.Linq.XElement Manifest = System.Xml.Linq.XElement.Load(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml"));
         public static string PackageName { get; set; } = (string)Manifest.Attribute("package");
@@ -98,6 +99,11 @@ namespace Android.StandIn
         /// returns an empty path for a Personal folder that does not exist).</summary>
         public static string DataFolder => Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create);
         static Phone() { _ = DataFolder; }
+        /// <summary>The phone's own state (permissions, shortcuts) in a file of the data folder, kept between starts.</summary>
+        internal static T LoadState<T>(string file) where T : new()
+        { lock (stateGate) return File.Exists(Path.Combine(DataFolder, file)) ? System.Text.Json.JsonSerializer.Deserialize<T>(File.ReadAllText(Path.Combine(DataFolder, file))) : new T(); }
+        internal static void SaveState<T>(string file, T value) { lock (stateGate) File.WriteAllText(Path.Combine(DataFolder, file), System.Text.Json.JsonSerializer.Serialize(value)); }
+        static readonly object stateGate = new object();
         public static string ResourceFolder { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
         public static Application Application { get; } = new Application();
         public static event Action<string> Log;
@@ -125,8 +131,8 @@ namespace Android.StandIn
             Ui.Run(() =>
             {
                 lock (gate) { foreach (var a in Activities.ToList()) a.Destroy(); Activities.Clear(); Windows.Clear(); }
-                OutgoingIntents.Clear(); Toasts.Clear(); shownToasts = 0; shownIntents = 0; GrantedPermissions.Clear(); Notifications.Clear();
-                Android.Content.PM.ShortcutManager.Instance.RemoveAllDynamicShortcuts(); lock (Ui.Errors) Ui.Errors.Clear();
+                OutgoingIntents.Clear(); Toasts.Clear(); shownToasts = 0; shownIntents = 0; Notifications.Clear();
+                lock (Ui.Errors) Ui.Errors.Clear();
             });
         }
 

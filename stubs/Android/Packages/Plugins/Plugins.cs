@@ -58,7 +58,7 @@ namespace Plugin.Permissions
             var r = new Dictionary<Permission, PermissionStatus>();
             foreach (var p in permissions)
             {
-                if (Phone.GrantPermissions) foreach (var n in Names(p)) Phone.GrantedPermissions.Add(n);
+                if (Phone.GrantPermissions) Phone.SaveState("permissions.json", Phone.GrantedPermissions.Union(Names(p)).ToHashSet());
                 r[p] = Granted(p) ? PermissionStatus.Granted : PermissionStatus.Denied;
             }
             Phone.Write("permissions asked: " + string.Join(", ", r.Select(kv => kv.Key + "=" + kv.Value)));
