@@ -63,7 +63,7 @@ namespace Plugin.Calendars
         public static Store Load()
         {
             var path = Stubs.DataFolder.File("calendars.json");
-            return File.Exists(path) ? JsonConvert.DeserializeObject<Store>(File.ReadAllText(path)) : new Store();
+            lock (gate) return File.Exists(path) ? JsonConvert.DeserializeObject<Store>(File.ReadAllText(path)) : new Store();
         }
 
         static T Change<T>(Func<Store, T> change)
