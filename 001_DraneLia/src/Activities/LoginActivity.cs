@@ -97,6 +97,8 @@ namespace DraneLia.Activities
 
                     new System.Threading.Thread(async () =>
                     {
+                        try
+                        {
                         //App activation and login workflow begins here :
                         //1. Login to see if provided credentials are correct:
                         PostserviceHttpClient client = new PostserviceHttpClient("teacher", "login");
@@ -199,6 +201,21 @@ namespace DraneLia.Activities
                                 pbar.Hide();
                                 UserDialogs.Instance.Alert(syncResult, "Oops...");
                             });
+                        }
+                        }
+                        catch (Exception ex)
+                        {
+                            RunOnUiThread(() =>
+                            {
+                                pbar?.Hide();
+                                UserDialogs.Instance.Alert("Bitte prüfen Sie Ihre Internetverbindung und versuchen Sie es erneut.", "Kein Internetzugriff!");
+                            });
+                            var properties = new Dictionary<string, string>
+                                {
+                                    { "UserName", AppSettings.LastUserName?.ToString() },
+                                    { "Location", "LoginbtnOnClick" }
+                                };
+                            Crashes.TrackError(ex, properties);
                         }
                     }).Start();
                 }
