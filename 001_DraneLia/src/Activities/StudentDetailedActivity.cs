@@ -126,6 +126,7 @@ namespace DraneLia.Activities
       try
       {
         AndroidX.Fragment.App.Fragment fragment = null;
+        secondFragment = null;
 
         SupportActionBar.Show();
         infoLine.SetBackgroundColor(Android.Graphics.Color.White);
@@ -142,7 +143,7 @@ namespace DraneLia.Activities
             leistungenLine.SetBackgroundColor(Android.Graphics.Color.White);
             break;
           case 2:
-            fragment = new StudentStatsFragment(_oneStudent, this, _modul);
+            fragment = secondFragment = new StudentStatsFragment(_oneStudent, this, _modul);
             infoLine.SetBackgroundColor(Android.Graphics.Color.White);
             ausbildungLine.SetBackgroundColor(_primaryColor);
             leistungenLine.SetBackgroundColor(Android.Graphics.Color.White);
