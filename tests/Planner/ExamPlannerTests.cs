@@ -1,5 +1,6 @@
 using Android.StandIn;
 using DraneLia.Activities;
+using Newtonsoft.Json.Linq;
 using Portable.ORM.Db;
 using Portable.ORM.Model;
 using Xunit;
@@ -92,6 +93,18 @@ namespace Tests.Planner
             Assert.Equal(11, (int)onServer[0]["student_id"]);
             Assert.Equal(101, (int)onServer[0]["student_class_id"]);
             Assert.Equal(2, (int)onServer[0]["test_status"]);
+        }
+
+        [Fact]
+        public void AStudentWithoutAClassIsNotTaken()
+        {
+            EditServer(d => d["tables"]["studentclasses"] = new JArray(d["tables"]["studentclasses"].Where(c => (int)c["StudentId"] != 10)));
+            StartLoggedIn();
+            OpenExam(practice: false);
+            AddStudent(0);   // Lena
+            See("Es wurde kein Kunden ausgewählt!");
+            Assert.Empty(Phone.Crashes);
+            Assert.Equal(0, LocalDetails(21));
         }
 
         [Fact]

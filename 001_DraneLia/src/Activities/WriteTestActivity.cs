@@ -536,7 +536,7 @@ namespace DraneLia.Activities
                     _selectStudentButton.Text = name;
 
                     // The class list is rebuilt for the newly picked student. With no classes the
-                    // spinner is disabled and keeps its old adapter.
+                    // spinner is emptied and disabled, and the pick is not kept.
                     ClassSpinnerFill(_selecteStudent.StudentId, _test.TestType);
                 }
             }
@@ -559,10 +559,15 @@ namespace DraneLia.Activities
                 _classtypeSpinner.Adapter =
                     new ArrayAdapter<string>(this, Android.Resource.Layout.SimpleSpinnerDropDownItem,
                         clzstr);
+                _classtypeSpinner.Enabled = true;
             }
             else
             {
+                _classtypeSpinner.Adapter =
+                    new ArrayAdapter<string>(this, Android.Resource.Layout.SimpleSpinnerDropDownItem,
+                        new List<string>());
                 _classtypeSpinner.Enabled = false;
+                _selecteStudent = null;
             }
         }
 
