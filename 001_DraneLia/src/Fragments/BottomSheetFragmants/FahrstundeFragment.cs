@@ -119,9 +119,9 @@ namespace DraneLia.Fragments.BottomSheetFragmants
         {
             Task.Run(() =>
             {
-                ((Activity)context).RunOnUiThread(() =>
+                MainThread.BeginInvokeOnMainThread(() =>
                 {
-                    Intent intent = ((Activity)context).BaseContext.PackageManager.GetLaunchIntentForPackage(((Activity)context).BaseContext.PackageName);
+                    Intent intent = Application.Context.PackageManager.GetLaunchIntentForPackage(Application.Context.PackageName);
                     intent.AddFlags(ActivityFlags.ClearTask);
                     intent.AddFlags(ActivityFlags.ClearTop);
                     intent.AddFlags(ActivityFlags.NewTask);
@@ -860,7 +860,7 @@ namespace DraneLia.Fragments.BottomSheetFragmants
                 intent.PutExtra("date", _selectDateButton.Text);
                 intent.PutExtra("time", _selectTimeButton.Text);
                 intent.PutExtra("min", _minuEditText.Text);
-                intent.PutExtra("type", _lessonList[(int)_lesontypeSpinner.SelectedItemId]);
+                intent.PutExtra("type", _lesontypeSpinner.SelectedItem.ToString());
                 intent.PutExtra("klasse", DbSchclass.ClassToString(DbSchclass.GetClassId(classNames[(int)_classSpinner.SelectedItemId])));
                 var currPrice = CalculateCurrPrice();
                 // Students with a StudentBPId get no price on the signature screen.
@@ -1808,7 +1808,7 @@ namespace DraneLia.Fragments.BottomSheetFragmants
                 {
 
 
-                    _selectTimeButton.Text = time.ToShortTimeString();
+                    _selectTimeButton.Text = PortableGlobalHelper.ToGermanTime(time);
                     // Changing the time keeps the chosen date.
                     _date = new DateTime(_date.Year, _date.Month, _date.Day, time.Hour, time.Minute, 0);
                 }, _date);

@@ -1,5 +1,5 @@
 // Stands in for Plugin.Connectivity, Plugin.Permissions and Plugin.Messaging (phone calls and e-mails
-// become outgoing intents recorded on the phone), and for Xamarin.Essentials' Connectivity and Browser.
+// become outgoing intents recorded on the phone), and for Xamarin.Essentials' Connectivity, Browser and MainThread.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -108,6 +108,7 @@ namespace Xamarin.Essentials
 {
     public enum NetworkAccess { Unknown = 0, None = 1, Internet = 4 }
     public static class Connectivity { public static NetworkAccess NetworkAccess => Network.Connected ? NetworkAccess.Internet : NetworkAccess.None; }
+    public static class MainThread { public static void BeginInvokeOnMainThread(Action action) => Android.StandIn.Phone.Ui.Post(action); }
     public enum BrowserLaunchMode { SystemPreferred = 0 }
     public enum BrowserTitleMode { Show = 1 }
     public class BrowserLaunchOptions
