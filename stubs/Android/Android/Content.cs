@@ -1,6 +1,6 @@
 // Stands in for Android.Content (Context, Intent, ContentResolver over the phone's contacts provider,
 // provider operations, dialogs' interfaces), Android.Content.PM, Android.Content.Res, Android.Database,
-// Android.Net.Uri, Android.OS (Bundle) and Android.Provider.ContactsContract.
+// Android.Net.Uri, Android.OS (Bundle, Handler, Looper) and Android.Provider.ContactsContract.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -316,6 +316,14 @@ namespace Android.OS
         public int GetInt(string key, int d) => Values.TryGetValue(key, out var v) && v is IConvertible ? Convert.ToInt32(v) : d;
     }
     public sealed class PersistableBundle : Java.Lang.Object { }
+    /// <summary>The main looper is the phone's UI thread.</summary>
+    public sealed class Looper : Java.Lang.Object { public static Looper MainLooper { get; } = new Looper(); }
+    /// <summary>Posts messages to the UI thread's queue.</summary>
+    public class Handler : Java.Lang.Object
+    {
+        public Handler(Looper looper) { }
+        public bool Post(Action action) { Android.StandIn.Phone.Ui.Post(action); return true; }
+    }
     public interface IBinder : IJavaObject { }
 }
 namespace Java.Lang { }

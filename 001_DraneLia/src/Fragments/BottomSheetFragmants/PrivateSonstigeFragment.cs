@@ -72,8 +72,8 @@ namespace DraneLia.Fragments.BottomSheetFragmants
         {
             System.Threading.Tasks.Task.Run(() =>
             {
-                (context as Activity).RunOnUiThread(() => {
-                    var intent = (context as Activity).BaseContext.PackageManager.GetLaunchIntentForPackage((context as Activity).BaseContext.PackageName);
+                new Handler(Looper.MainLooper).Post(() => {
+                    var intent = Android.App.Application.Context.PackageManager.GetLaunchIntentForPackage(Android.App.Application.Context.PackageName);
                     intent.AddFlags(ActivityFlags.ClearTop);
                     intent.AddFlags(ActivityFlags.ClearTask);
                     intent.AddFlags(ActivityFlags.NewTask);
@@ -159,7 +159,7 @@ namespace DraneLia.Fragments.BottomSheetFragmants
                 {
                     if (_isPrivateType && _isEdit)
                     {
-                        if (currTeacher.TeacherId != _editCalendar.TeacherId)
+                        if (currTeacher != null && currTeacher.TeacherId != _editCalendar.TeacherId)
                         {
                             _notizEditText.Enabled = false;
                             _textEditText.Enabled = false;
@@ -387,7 +387,7 @@ namespace DraneLia.Fragments.BottomSheetFragmants
             {
                 var frag = TimePickerFragment.NewInstance(delegate (DateTime time)
                 {
-                    _selectTimeButton.Text = time.ToShortTimeString();
+                    _selectTimeButton.Text = PortableGlobalHelper.ToGermanTime(time);
                     // Only hour and minute change; the date part of _date is kept.
                     _date = new DateTime(this._date.Year, this._date.Month, this._date.Day, time.Hour, time.Minute, 0);
                 }, _date);
