@@ -130,14 +130,14 @@ namespace DraneLia.Fragments.BottomSheetFragmants
 
 
         /// <summary>
-        /// The cast of context runs on a worker thread. If context is null, the exception stays
-        /// inside the task and no restart happens.
+        /// Runs on a worker thread and posts the restart to the main looper using the application
+        /// context, so it also works when context is null.
         /// </summary>
         private void RestartApp()
         {
             Task.Run(() => {
-                ((Activity)context).RunOnUiThread(() => {
-                    Intent mStartActivity = ((Activity)context).BaseContext.PackageManager.GetLaunchIntentForPackage(((Activity)context).BaseContext.PackageName);
+                new Handler(Looper.MainLooper).Post(() => {
+                    Intent mStartActivity = Application.Context.PackageManager.GetLaunchIntentForPackage(Application.Context.PackageName);
                     mStartActivity.AddFlags(ActivityFlags.ClearTop);
                     mStartActivity.AddFlags(ActivityFlags.NewTask);
                     mStartActivity.AddFlags(ActivityFlags.ClearTask);
@@ -725,9 +725,9 @@ namespace DraneLia.Fragments.BottomSheetFragmants
                 TimePickerFragment
                 .NewInstance(delegate (DateTime time)
                 {
-                    // The label uses the device's short time format. The save path parses it with
-                    // the German helpers, so another locale may produce a different string.
-                    _selectTimeButton.Text = time.ToShortTimeString();
+                    // The label uses the German time format, which the save path parses with the
+                    // German helpers.
+                    _selectTimeButton.Text = PortableGlobalHelper.ToGermanTime(time);
                     _date = new DateTime(_date.Year, _date.Month, _date.Day, time.Hour, time.Minute, 0);
                 }, _date)
                 .Show(((Activity)context).FragmentManager, TimePickerFragment.TAG);
