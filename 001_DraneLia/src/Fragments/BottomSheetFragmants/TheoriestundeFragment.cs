@@ -94,9 +94,9 @@ namespace DraneLia.Fragments.BottomSheetFragmants
         {
             Task.Run(() =>
             {
-                ((Activity)context).RunOnUiThread(() =>
+                new Handler(Looper.MainLooper).Post(() =>
                 {
-                    var intent = ((Activity)context).BaseContext.PackageManager.GetLaunchIntentForPackage(((Activity)context).BaseContext.PackageName);
+                    var intent = Android.App.Application.Context.PackageManager.GetLaunchIntentForPackage(Android.App.Application.Context.PackageName);
                     // ClearTask with NewTask starts the launcher activity in a fresh task,
                     // dropping the current stack.
                     intent.AddFlags(ActivityFlags.ClearTask);
@@ -783,7 +783,7 @@ namespace DraneLia.Fragments.BottomSheetFragmants
             {
                 var timePickerFragment = TimePickerFragment.NewInstance(delegate (DateTime time)
                 {
-                    _selectTimeButton.Text = time.ToShortTimeString();
+                    _selectTimeButton.Text = PortableGlobalHelper.ToGermanTime(time);
                     // A new time keeps the date already chosen, with seconds dropped.
                     _date = new DateTime(_date.Year, _date.Month, _date.Day, time.Hour, time.Minute, 0);
                 }, _date);
