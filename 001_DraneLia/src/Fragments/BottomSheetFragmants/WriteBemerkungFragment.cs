@@ -79,12 +79,12 @@ namespace DraneLia.Fragments.BottomSheetFragmants
             }
             private void RestartApp()
             {
-                // The lambda reads context, which this constructor path never assigns.
+                // The lambda uses the application context, since this constructor path never assigns context.
                 Task.Run(() =>
                 {
-                    ((Activity)context).RunOnUiThread(() =>
+                    new Handler(Looper.MainLooper).Post(() =>
                     {
-                        var launchIntent = ((Activity)context).BaseContext.PackageManager.GetLaunchIntentForPackage(((Activity)context).BaseContext.PackageName);
+                        var launchIntent = Application.Context.PackageManager.GetLaunchIntentForPackage(Application.Context.PackageName);
                         // ClearTask together with NewTask starts the launch activity in a fresh
                         // task and drops the old back stack.
                         launchIntent.AddFlags(ActivityFlags.ClearTask);
@@ -292,7 +292,7 @@ namespace DraneLia.Fragments.BottomSheetFragmants
                      {
                          LogId = DbLog.GetMaxLogId() + 1,
                          StudentId = _selecteStudent.StudentId,
-                         TeacherId = DbTeacher.GetCurrenTeacher().TeacherId.ToString(),
+                         TeacherId = _teacher.TeacherId.ToString(),
                          DateTime = _date,
                          LogText = _noteText.Text,
                          LogType = (short)LogTypesEnum.Bemerkung,
