@@ -79,9 +79,9 @@ namespace DraneLia.Fragments.BottomSheetFragmants
             {
                 Task.Run(() =>
                 {
-                    ((Activity)context).RunOnUiThread(() =>
+                    new Handler(Looper.MainLooper).Post(() =>
                     {
-                        var launchIntent = ((Activity)context).BaseContext.PackageManager.GetLaunchIntentForPackage(((Activity)context).BaseContext.PackageName);
+                        var launchIntent = Application.Context.PackageManager.GetLaunchIntentForPackage(Application.Context.PackageName);
                         launchIntent.AddFlags(ActivityFlags.ClearTask);
                         launchIntent.AddFlags(ActivityFlags.ClearTop);
                         launchIntent.AddFlags(ActivityFlags.NewTask);
@@ -319,7 +319,7 @@ namespace DraneLia.Fragments.BottomSheetFragmants
                          LogId = DbLog.GetMaxLogId() + 1,
                          LogPayment = _moneyEditText.Text.Replace(",", "."),
                          StudentId = _selecteStudent.StudentId,
-                         TeacherId = DbTeacher.GetCurrenTeacher().TeacherId.ToString(),
+                         TeacherId = _teacher.TeacherId.ToString(),
                          DateTime = _date,
                          LogMin = _paymentType.ToString(),
                          LogText = "Zahlung " + text,
