@@ -74,10 +74,10 @@ namespace DraneLia.Fragments.BottomSheetFragmants
             // Create new task
             var task = new System.Threading.Tasks.Task(() =>
             {
-                ((Activity)context).RunOnUiThread(() =>
+                new Handler(Looper.MainLooper).Post(() =>
                 {
                     // The launch intent of this package restarts the app from its entry activity.
-                    Intent intent = ((Activity)context).BaseContext.PackageManager.GetLaunchIntentForPackage(((Activity)context).BaseContext.PackageName);
+                    Intent intent = Android.App.Application.Context.PackageManager.GetLaunchIntentForPackage(Android.App.Application.Context.PackageName);
                     intent.AddFlags(ActivityFlags.ClearTop);
 
                     // NewTask is needed because the start goes through the application context,
@@ -355,7 +355,9 @@ namespace DraneLia.Fragments.BottomSheetFragmants
                     int clsid = DbSchclass.GetClassId(selectedclasstype);
 
                     List<StudentClass> studentClasses = DbStudentClass.GetAllStudentClasses(_selecteStudent.StudentId);
-                    listStudentClass.Add(studentClasses?.Find(x => x.ClassId == clsid));
+                    StudentClass selectedStudentClass = studentClasses?.Find(x => x.ClassId == clsid);
+                    if (selectedStudentClass == null) return;
+                    listStudentClass.Add(selectedStudentClass);
                 }
 
                 // One Test row is shared by all classes, and each class gets its own TestDetail
@@ -367,7 +369,7 @@ namespace DraneLia.Fragments.BottomSheetFragmants
                     TestText = _testtypeSpinner.SelectedItemPosition.GetPracticeType(),
                     TestType = (short) _testtypeSpinner.SelectedItemPosition,
                     TestPoint = "0",
-                    TeacherId = DbTeacher.GetCurrenTeacher().TeacherId.ToString(),
+                    TeacherId = _teacher.TeacherId.ToString(),
                     IsArchived = 2,
                     IsBooked = 1,
                     Synced = false
@@ -392,7 +394,7 @@ namespace DraneLia.Fragments.BottomSheetFragmants
                         TestType = (short) _testtypeSpinner.SelectedItemPosition,
                         DateTime = _date,
                         Synced = false,
-                        TeacherId = DbTeacher.GetCurrenTeacher().TeacherId.ToString(),
+                        TeacherId = _teacher.TeacherId.ToString(),
                         TestStatus = 0,
                         TestId = test.TestId,
                         TestCost = (_selecteStudent.StudentBPId == null) ? testPrice : "0",
@@ -414,7 +416,7 @@ namespace DraneLia.Fragments.BottomSheetFragmants
                 {
                     var tt = new ToUpload()
                     {
-                        TeacherId = DbTeacher.GetCurrenTeacher().TeacherId,
+                        TeacherId = _teacher.TeacherId,
                         Date = PortableGlobalHelper.ToGermanDate(_date),
                         Time = PortableGlobalHelper.ToGermanTime(_date),
                         StudentId = _selecteStudent.StudentId,
@@ -437,7 +439,7 @@ namespace DraneLia.Fragments.BottomSheetFragmants
 
                         var tt = new ToUpload()
                         {
-                            TeacherId = DbTeacher.GetCurrenTeacher().TeacherId,
+                            TeacherId = _teacher.TeacherId,
                             Date = PortableGlobalHelper.ToGermanDate(_date),
                             Time = PortableGlobalHelper.ToGermanTime(_date),
                             StudentId = _selecteStudent.StudentId,
@@ -520,6 +522,7 @@ namespace DraneLia.Fragments.BottomSheetFragmants
                     (Activity) context,
                     global::Android.Resource.Layout.SimpleSpinnerDropDownItem,
                     list);
+                _classtypeSpinner.Enabled = true;
             }
             else
             {
