@@ -60,13 +60,13 @@ namespace DraneLia.Fragments.EventFragments
 
         private void RestartApp()
         {
-            // context is unset on this path, so the cast inside the UI-thread callback receives
-            // null rather than an activity.
+            // context is unset on this path, so the application context is used inside the
+            // UI-thread callback.
             Task.Run(delegate
             {
-                ((Activity)context).RunOnUiThread(delegate
+                new Handler(Looper.MainLooper).Post(delegate
                 {
-                    Intent launchIntentForPackage = ((Activity)context).BaseContext.PackageManager.GetLaunchIntentForPackage(((Activity)context).BaseContext.PackageName);
+                    Intent launchIntentForPackage = global::Android.App.Application.Context.PackageManager.GetLaunchIntentForPackage(global::Android.App.Application.Context.PackageName);
                     // ClearTask with NewTask starts the launcher activity in a fresh task,
                     // dropping the existing back stack.
                     launchIntentForPackage.AddFlags(ActivityFlags.ClearTask);
