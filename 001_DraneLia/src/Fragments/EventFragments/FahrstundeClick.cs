@@ -62,14 +62,14 @@ namespace DraneLia.Fragments.EventFragments
         void RestartApp()
         {
 
-            // The launch intent is resolved and started on the UI thread of the context activity.
+            // The launch intent is resolved and started on the main thread through the application context.
             // ClearTask together with NewTask wipes the existing back stack, so the app starts
             // fresh from its launch activity.
             Task.Run(() =>
             {
-                ((Activity)context).RunOnUiThread(new Action(() =>
+                new Handler(Looper.MainLooper).Post(new Action(() =>
                 {
-                    Intent mStartActivity = ((ContextWrapper)context).BaseContext.PackageManager.GetLaunchIntentForPackage(((ContextWrapper)context).BaseContext.PackageName);
+                    Intent mStartActivity = global::Android.App.Application.Context.PackageManager.GetLaunchIntentForPackage(global::Android.App.Application.Context.PackageName);
                     mStartActivity.AddFlags(ActivityFlags.ClearTop);
                     mStartActivity.AddFlags(ActivityFlags.NewTask);
                     mStartActivity.AddFlags(ActivityFlags.ClearTask);
