@@ -51,16 +51,16 @@ namespace DraneLia.Fragments.EventFragments
 
         }
         /// <summary>
-        /// context is never assigned on this path, so the cast and RunOnUiThread depend on a value
-        /// the parameterless constructor leaves null.
+        /// context is never assigned on this path, so the relaunch uses the application context
+        /// and posts to the main looper instead of relying on context.
         /// </summary>
         private void RestartApp()
         {
             Task.Run(() =>
             {
-                ((Android.App.Activity)context).RunOnUiThread(() =>
+                new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(() =>
                 {
-                    var intent = ((Android.App.Activity)context).BaseContext?.PackageManager?.GetLaunchIntentForPackage(((Android.App.Activity)context).BaseContext.PackageName);
+                    var intent = Android.App.Application.Context.PackageManager?.GetLaunchIntentForPackage(Android.App.Application.Context.PackageName);
                     intent.AddFlags(Android.Content.ActivityFlags.ClearTop);
                     intent.AddFlags(Android.Content.ActivityFlags.NewTask);
                     intent.AddFlags(Android.Content.ActivityFlags.SingleTop);
