@@ -66,21 +66,22 @@ namespace DraneLia.Fragments.EventFragments
                 new Dictionary<string, string> { { "UserName", AppSettings.UserName.ToString() },
                     { "Location", "NewEventClick()" } });
 
-            // Here context has not been assigned, so the cast inside RestartApp runs on a null
-            // field.
+            // Here context has not been assigned, so RestartApp works through the application
+            // context.
             RestartApp();
         }
 
         private void RestartApp()
         {
-            // The UI work is posted back through RunOnUiThread because Task.Run executes off the
+            // The UI work is posted back to the main looper because Task.Run executes off the
             // main thread. The analytics event is sent from the background task.
             System.Threading.Tasks.Task.Run(() =>
             {
-                ((Activity)context).RunOnUiThread(() =>
+                new Handler(Looper.MainLooper).Post(() =>
                 {
-                    var intent = ((Activity)context).BaseContext.PackageManager
-                        .GetLaunchIntentForPackage(((Activity)context).BaseContext.PackageName);
+                    var appContext = global::Android.App.Application.Context;
+                    var intent = appContext.PackageManager
+                        .GetLaunchIntentForPackage(appContext.PackageName);
 
                     // ClearTask together with NewTask starts the launch activity in a fresh task
                     // and drops the existing back stack. NewTask is also required because the
