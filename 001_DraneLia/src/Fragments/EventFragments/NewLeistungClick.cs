@@ -62,10 +62,11 @@ namespace DraneLia.Fragments.EventFragments
             // ClearTask with NewTask replaces the whole task.
             System.Threading.Tasks.Task.Run(() =>
             {
-                ((Activity)context).RunOnUiThread(() =>
+                new Handler(Looper.MainLooper).Post(() =>
                 {
-                    var intent = ((Activity)context).BaseContext.PackageManager
-                        .GetLaunchIntentForPackage(((Activity)context).BaseContext.PackageName);
+                    var appContext = global::Android.App.Application.Context;
+                    var intent = appContext.PackageManager
+                        .GetLaunchIntentForPackage(appContext.PackageName);
 
                     intent.AddFlags(ActivityFlags.ClearTask);
                     intent.AddFlags(ActivityFlags.ClearTop);
