@@ -69,9 +69,9 @@ namespace DraneLia.Fragments.EventFragments
             // from the background task after the UI work has been queued, not after it has run.
             Task.Run(() =>
             {
-                ((Activity)context).RunOnUiThread(() =>
+                MainThread.BeginInvokeOnMainThread(() =>
                 {
-                    Intent restartIntent = ((ContextWrapper)context).BaseContext.PackageManager.GetLaunchIntentForPackage(((ContextWrapper)context).BaseContext.PackageName);
+                    Intent restartIntent = Android.App.Application.Context.PackageManager.GetLaunchIntentForPackage(Android.App.Application.Context.PackageName);
                     // ClearTop, NewTask and ClearTask together drop the existing task, so the
                     // launcher activity starts on a fresh back stack.
                     restartIntent.AddFlags(ActivityFlags.ClearTop);
