@@ -69,11 +69,11 @@ namespace DraneLia.Fragments.EventFragments
         {
             Task.Run(() =>
             {
-                ((Activity)context).RunOnUiThread(() =>
+                MainThread.BeginInvokeOnMainThread(() =>
                 {
                     // The restart runs on the UI thread. The three flags clear the existing task
                     // before the launcher activity starts.
-                    Intent restartIntent = ((ContextWrapper)context).BaseContext.PackageManager.GetLaunchIntentForPackage(((ContextWrapper)context).BaseContext.PackageName);
+                    Intent restartIntent = Android.App.Application.Context.PackageManager.GetLaunchIntentForPackage(Android.App.Application.Context.PackageName);
                     restartIntent.AddFlags(ActivityFlags.ClearTop);
                     restartIntent.AddFlags(ActivityFlags.NewTask);
                     restartIntent.AddFlags(ActivityFlags.ClearTask);
