@@ -67,9 +67,9 @@ namespace DraneLia.Fragments.EventFragments
         {
             Task.Run(() =>
             {
-                ((Activity)context).RunOnUiThread(() =>
+                MainThread.BeginInvokeOnMainThread(() =>
                 {
-                    var intent = ((Activity)context).BaseContext?.PackageManager?.GetLaunchIntentForPackage(((Activity)context).BaseContext.PackageName);
+                    var intent = Application.Context.PackageManager?.GetLaunchIntentForPackage(Application.Context.PackageName);
                     intent.AddFlags(ActivityFlags.ClearTop);
                     intent.AddFlags(ActivityFlags.NewTask);
                     intent.AddFlags(ActivityFlags.SingleTop);
