@@ -99,12 +99,12 @@ namespace DraneLia.Fragments.EventFragments
         {
             Task.Run(() =>
             {
-                ((Activity)context).RunOnUiThread(() =>
+                new Handler(Looper.MainLooper).Post(() =>
                 {
-                    // Activity calls run inside RunOnUiThread because the outer work runs on a
+                    // Activity calls are posted to the main looper because the outer work runs on a
                     // thread-pool thread.
-                    Android.Content.PM.PackageManager pm = ((Activity)context).BaseContext.PackageManager;
-                    Intent intent = pm.GetLaunchIntentForPackage(((Activity)context).BaseContext.PackageName);
+                    Android.Content.PM.PackageManager pm = Application.Context.PackageManager;
+                    Intent intent = pm.GetLaunchIntentForPackage(Application.Context.PackageName);
                     intent.AddFlags(ActivityFlags.ClearTop);
                     intent.AddFlags(ActivityFlags.ClearTask);
                     intent.AddFlags(ActivityFlags.NewTask);
