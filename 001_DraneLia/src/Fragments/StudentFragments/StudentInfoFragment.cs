@@ -67,10 +67,10 @@ namespace DraneLia.Fragments.StudentFragments
         {
             Task.Run(() =>
             {
-                ((Activity)context).RunOnUiThread(() =>
+                MainThread.BeginInvokeOnMainThread(() =>
                 {
-                    var intent = ((Activity)context).BaseContext.PackageManager
-                                  .GetLaunchIntentForPackage(((Activity)context).BaseContext.PackageName);
+                    var intent = Android.App.Application.Context.PackageManager
+                                  .GetLaunchIntentForPackage(Android.App.Application.Context.PackageName);
                     // NewTask is required when starting from the application context. ClearTask
                     // and ClearTop discard the existing activity stack, so the app starts fresh.
                     intent.AddFlags(ActivityFlags.ClearTop);
@@ -258,7 +258,7 @@ namespace DraneLia.Fragments.StudentFragments
                     {
                         var telephoneMgr = CrossMessaging.Current.PhoneDialer;
                         if (telephoneMgr.CanMakePhoneCall)
-                            telephoneMgr.MakePhoneCall(_oneStudent.StudentMobilePrivate.GetNumbers().Trim());
+                            telephoneMgr.MakePhoneCall(_oneStudent.StudentMobilePrivate.GetNumbers()?.Trim());
                         else
                             NoPhoneAppDialog();
                     };
