@@ -72,9 +72,8 @@ namespace DraneLia.Fragments.StudentFragments
         }
 
         /// <summary>
-        /// The parameterless constructor leaves _callContext null, and RestartApp casts it to
-        /// Activity, so the restart cannot reach its target from this path. The event is still
-        /// tracked first.
+        /// The parameterless constructor leaves _callContext null, so RestartApp works from the
+        /// application context instead. The event is still tracked first.
         /// </summary>
         public StudentLogFragment()
         {
@@ -91,9 +90,9 @@ namespace DraneLia.Fragments.StudentFragments
         /// </summary>
         private void RestartApp() {
             Task.Run(() => {
-                ((Activity)_callContext).RunOnUiThread(() => {
+                new Handler(Looper.MainLooper).Post(() => {
 
-                        var intent = ((Activity)_callContext).BaseContext.PackageManager.GetLaunchIntentForPackage(((Activity)_callContext).BaseContext.PackageName);
+                        var intent = Android.App.Application.Context.PackageManager.GetLaunchIntentForPackage(Android.App.Application.Context.PackageName);
                         intent.AddFlags(ActivityFlags.ClearTop);
                         intent.AddFlags(ActivityFlags.NewTask);
                         intent.AddFlags(ActivityFlags.ClearTask);
