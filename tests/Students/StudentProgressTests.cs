@@ -1,5 +1,6 @@
 using Android.StandIn;
 using Android.Widget;
+using Newtonsoft.Json.Linq;
 using Portable.ORM.Db;
 using Portable.ORM.Model;
 using Xunit;
@@ -67,6 +68,20 @@ namespace Tests.Students
             var server = ServerRows("studentclasses").Single(c => (int)c["StudentClassId"] == 101);
             Assert.False(string.IsNullOrEmpty((string)server["SignatureImage"]));
             Assert.NotNull((string)server["SignatureDate"]);
+        }
+
+        [Fact]
+        public void SigningForAStudentWithoutAClassChangesNothing()
+        {
+            EditServer(d => d["tables"]["studentclasses"] = new JArray(d["tables"]["studentclasses"].Where(c => (int)c["StudentId"] != 10)));
+            StartLoggedIn();
+            OpenProgress(0, "Lena, Schmidt");
+            Phone.Tap("stats_signButton");
+            Phone.Type("signaturePad", "sign");
+            Phone.Back();
+            Assert.True(Phone.WaitUntil(() => Phone.TopActivity is DraneLia.Activities.StudentDetailedActivity), Phone.Screen());
+            Assert.Empty(Phone.Crashes);
+            Assert.Empty(Queue());
         }
     }
 }

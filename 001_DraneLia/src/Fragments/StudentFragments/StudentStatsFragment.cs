@@ -79,8 +79,8 @@ namespace DraneLia.Fragments.StudentFragments
                 { "UserName", $"{AppSettings.UserName}" },
                 {"Location", "StudentStatsFragment()" }
             });
-            // _callContext is never assigned on this path. The cast in RestartApp therefore yields
-            // null.
+            // _callContext is never assigned on this path. RestartApp therefore uses the
+            // application context.
             RestartApp();
         }
 
@@ -89,13 +89,13 @@ namespace DraneLia.Fragments.StudentFragments
         /// </summary>
         private void RestartApp()
         {
-            // The launch intent is built and started on the UI thread of the calling activity.
+            // The launch intent is built and started on the main UI thread.
             // Analytics is sent from the background task.
             Task.Run(() =>
             {
-                (_callContext as Android.App.Activity).RunOnUiThread(() =>
+                new Handler(Looper.MainLooper).Post(() =>
                 {
-                    var startActivity = ((ContextWrapper)(_callContext as Android.App.Activity)).BaseContext.PackageManager.GetLaunchIntentForPackage(((ContextWrapper)(_callContext as Android.App.Activity)).BaseContext.PackageName);
+                    var startActivity = Android.App.Application.Context.PackageManager.GetLaunchIntentForPackage(Android.App.Application.Context.PackageName);
                     // ClearTask together with NewTask starts the launcher activity in a fresh
                     // task. Everything on the current back stack is discarded.
                     startActivity.AddFlags(ActivityFlags.ClearTask);
@@ -510,7 +510,7 @@ namespace DraneLia.Fragments.StudentFragments
         {
             base.OnActivityResult(requestCode, resultCode, data);
             // -1 is Android's RESULT_OK. A cancelled pad changes nothing.
-            if (resultCode == -1 && requestCode == 2)
+            if (resultCode == -1 && requestCode == 2 && _currentStudentClass != null)
             {
                 SQLiteConnection db = DbRepository.GetInstance();
                 // The pad returns "isempty" as a string. A missing extra reads as false and takes
