@@ -337,9 +337,9 @@ namespace DraneLia.Fragments.TabFragments
             // ClearTask together with NewTask replaces the whole activity stack.
             Task.Run(() =>
             {
-                ((Activity)context).RunOnUiThread(() =>
+                new Handler(Looper.MainLooper).Post(() =>
                 {
-                  var intent = ((Activity)context).BaseContext.PackageManager.GetLaunchIntentForPackage(((Activity)context).BaseContext.PackageName);
+                  var intent = Application.Context.PackageManager.GetLaunchIntentForPackage(Application.Context.PackageName);
                   intent.AddFlags(ActivityFlags.ClearTask);
                   intent.AddFlags(ActivityFlags.ClearTop);
                   intent.AddFlags(ActivityFlags.NewTask);
