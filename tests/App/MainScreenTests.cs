@@ -73,6 +73,23 @@ namespace Tests.App
         }
 
         [Fact]
+        public void PullingAfterTheLastAppointmentIsGoneShowsTheEmptyList()
+        {
+            EditServer(d =>
+            {
+                d["tables"]["logs"] = new JArray();
+                d["tables"]["lessons"] = new JArray();
+                d["tables"]["calendars"] = new JArray(d["tables"]["calendars"].Where(c => (int)c["CalendarId"] == 703));
+            });
+            StartLoggedIn();
+            See("Privat • Zahnarzt");
+            Assert.True(DbRepository.DeleteRecordAsync(DbCalendar.GetById(703)));
+            Phone.Pull("swipeRefreshLayout");
+            See("Sie haben keine Termine.");
+            Assert.False(Shown("Privat • Zahnarzt"));
+        }
+
+        [Fact]
         public void SyncInMaintenanceIsRefusedAndTheNeedSyncButtonSyncsAgain()
         {
             StartLoggedIn();

@@ -264,8 +264,8 @@ namespace DraneLia.Fragments.TabFragments
                         if (!onlyTermins)
                         {
                             FillPrufungs();
-                            ShowPage(_showPage);
                         }
+                        ShowPage(_showPage);
                         GetContextActivity().RunOnUiThread(() =>
                         {
                             proBar?.Hide();
@@ -621,9 +621,9 @@ namespace DraneLia.Fragments.TabFragments
         {
             Task.Run(() =>
             {
-                ((Activity)context).RunOnUiThread(() =>
+                new Handler(Looper.MainLooper).Post(() =>
                 {
-                    Intent i = ((Activity)context).BaseContext.PackageManager.GetLaunchIntentForPackage(((Activity)context).BaseContext.PackageName);
+                    Intent i = Android.App.Application.Context.PackageManager.GetLaunchIntentForPackage(Android.App.Application.Context.PackageName);
                     i.AddFlags(ActivityFlags.ClearTask | ActivityFlags.ClearTop |
                           ActivityFlags.NewTask);
                     Android.App.Application.Context.StartActivity(i);
