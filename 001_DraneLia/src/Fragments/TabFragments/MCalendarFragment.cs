@@ -722,13 +722,13 @@ namespace DraneLia.Fragments.TabFragments
         {
             Task.Run(() =>
             {
-                ((Activity)context).RunOnUiThread(() =>
+                new Handler(Looper.MainLooper).Post(() =>
                 {
                     // The launch intent is started with ClearTask, ClearTop and NewTask. This
                     // drops the current task and begins again at the app's entry activity. NewTask
                     // is required because the start uses Application.Context instead of an
                     // activity.
-                    var startActivity = new Intent(((Activity)context).BaseContext.PackageManager.GetLaunchIntentForPackage(((Activity)context).BaseContext.PackageName));
+                    var startActivity = new Intent(Application.Context.PackageManager.GetLaunchIntentForPackage(Application.Context.PackageName));
                     startActivity.AddFlags(ActivityFlags.ClearTask);
                     startActivity.AddFlags(ActivityFlags.ClearTop);
                     startActivity.AddFlags(ActivityFlags.NewTask);
@@ -887,8 +887,8 @@ namespace DraneLia.Fragments.TabFragments
 
             if (isVehicle)
             {
-                p = DbTeacher.CalulateVehicleCalendarMinutes(_date, _currenVehicle.vehicle_id, false, false);
-                w = DbTeacher.CalulateVehicleCalendarMinutes(_date, _currenVehicle.vehicle_id, true, false);
+                p = _currenVehicle == null ? 0m : DbTeacher.CalulateVehicleCalendarMinutes(_date, _currenVehicle.vehicle_id, false, false);
+                w = _currenVehicle == null ? 0m : DbTeacher.CalulateVehicleCalendarMinutes(_date, _currenVehicle.vehicle_id, true, false);
             }
             else
             {
