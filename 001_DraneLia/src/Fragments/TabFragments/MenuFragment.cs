@@ -58,8 +58,7 @@ namespace DraneLia.Fragments.TabFragments
                         { "UserName", AppSettings.UserName.ToString() }, { "Location", "MenuFragment()" }
                     });
             AppSettings.ResumePoint = 4;
-            // context is null at this point, so the cast inside RestartApp fails on the background
-            // task and no restart takes place.
+            // context is null at this point, so RestartApp works from the application context.
             RestartApp();
         }
 
@@ -192,9 +191,9 @@ namespace DraneLia.Fragments.TabFragments
             // Main app restart
             Task.Run(() =>
             {
-                ((Activity)context).RunOnUiThread(() =>
+                new Handler(Looper.MainLooper).Post(() =>
                 {
-                    Intent mStartActivity = ((Activity)context).BaseContext.PackageManager.GetLaunchIntentForPackage(((Activity)context).BaseContext.PackageName);
+                    Intent mStartActivity = Application.Context.PackageManager.GetLaunchIntentForPackage(Application.Context.PackageName);
                     mStartActivity.AddFlags(ActivityFlags.ClearTask);
                     mStartActivity.AddFlags(ActivityFlags.ClearTop);
                     mStartActivity.AddFlags(ActivityFlags.NewTask);
