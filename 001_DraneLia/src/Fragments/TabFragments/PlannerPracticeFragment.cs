@@ -44,8 +44,8 @@ namespace DraneLia.Fragments.TabFragments
                         { "UserName", AppSettings.UserName.ToString() }, { "Location", "PlannerPracticeFragment()" }
                     });
             AppSettings.ResumePoint = 6;
-            // context is null at this point, so the cast inside RestartApp fails on the background
-            // task.
+            // context is null at this point, so RestartApp works from the application context
+            // instead.
             RestartApp();
         }
 
@@ -158,9 +158,9 @@ namespace DraneLia.Fragments.TabFragments
             // Main app restart
             Task.Run(() =>
             {
-                ((Android.App.Activity)context).RunOnUiThread(() =>
+                new Handler(Looper.MainLooper).Post(() =>
                 {
-                    Intent mStartActivity = ((Android.App.Activity)context).BaseContext.PackageManager.GetLaunchIntentForPackage(((Android.App.Activity)context).BaseContext.PackageName);
+                    Intent mStartActivity = Android.App.Application.Context.PackageManager.GetLaunchIntentForPackage(Android.App.Application.Context.PackageName);
                     mStartActivity.AddFlags(ActivityFlags.ClearTask);
                     mStartActivity.AddFlags(ActivityFlags.ClearTop);
                     mStartActivity.AddFlags(ActivityFlags.NewTask);
