@@ -48,8 +48,7 @@ namespace DraneLia.Fragments.TabFragments
                         { "UserName", AppSettings.UserName.ToString() }, { "Location", "PlannerTheoryFragment()" }
                     });
             AppSettings.ResumePoint = 3;
-            // context is null at this point, so the cast inside RestartApp fails on the background
-            // task.
+            // context is null at this point, so RestartApp works from the application context.
             RestartApp();
         }
 
@@ -141,9 +140,10 @@ namespace DraneLia.Fragments.TabFragments
             // Main app restart
             Task.Run(() =>
             {
-                ((Android.App.Activity)context).RunOnUiThread(() =>
+                new Handler(Looper.MainLooper).Post(() =>
                 {
-                    Intent mStartActivity = ((Android.App.Activity)context).BaseContext.PackageManager.GetLaunchIntentForPackage(((Android.App.Activity)context).BaseContext.PackageName);
+                    Context appContext = Android.App.Application.Context;
+                    Intent mStartActivity = appContext.PackageManager.GetLaunchIntentForPackage(appContext.PackageName);
                     mStartActivity.AddFlags(ActivityFlags.ClearTask);
                     mStartActivity.AddFlags(ActivityFlags.ClearTop);
                     mStartActivity.AddFlags(ActivityFlags.NewTask);
