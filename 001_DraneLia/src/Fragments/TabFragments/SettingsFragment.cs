@@ -158,15 +158,24 @@ namespace DraneLia.Fragments.TabFragments
                     pbar2.PercentComplete = 0;
                     pbar2.Show();
                     new Thread(new ThreadStart(async ()=> {
-
-                        PermissionStatus status = await new RequestContactAndCalendarPermissions().RequestContactPermissionAsync();
-                        Analytics.TrackEvent("RemoveContacts", new Dictionary<string, string> { { "UserName", AppSettings.UserName + "" } });
-                        // The callback receives progress values that are written straight into the
-                        // deterministic dialog's percentage.
-                        await new SyncContacts().RemoveContacts((m) => { pbar2.PercentComplete = m; });
-                        // Forced to 100 so the bar shows completion even if the last callback
-                        // reported less.
-                        pbar2.PercentComplete = 100;
+                        try
+                        {
+                            PermissionStatus status = await new RequestContactAndCalendarPermissions().RequestContactPermissionAsync();
+                            if (status == PermissionStatus.Granted)
+                            {
+                                Analytics.TrackEvent("RemoveContacts", new Dictionary<string, string> { { "UserName", AppSettings.UserName + "" } });
+                                // The callback receives progress values that are written straight into the
+                                // deterministic dialog's percentage.
+                                await new SyncContacts().RemoveContacts((m) => { pbar2.PercentComplete = m; });
+                                // Forced to 100 so the bar shows completion even if the last callback
+                                // reported less.
+                                pbar2.PercentComplete = 100;
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            Crashes.TrackError(ex, new Dictionary<string, string> { { "UserName", AppSettings.UserName + "" }, { "Location", "SettingsFragment.removeContactsBtn.Click" } });
+                        }
                         // Hiding the dialog has to go through the UI thread because this code runs
                         // on a background thread.
                         GetContextActivity().RunOnUiThread(() => { pbar2.Hide(); });
@@ -181,10 +190,20 @@ namespace DraneLia.Fragments.TabFragments
                     pbar.Title = "Bitte warten ...";
                     pbar.Show();
                     new Thread(new ThreadStart(async () => {
-                        PermissionStatus status1 = await new RequestContactAndCalendarPermissions().RequestCalendarPermissionAsync();
-                        Analytics.TrackEvent("RemoveCalendar", new Dictionary<string, string> { { "UserName", AppSettings.UserName + "" } });
+                        try
+                        {
+                            PermissionStatus status1 = await new RequestContactAndCalendarPermissions().RequestCalendarPermissionAsync();
+                            if (status1 == PermissionStatus.Granted)
+                            {
+                                Analytics.TrackEvent("RemoveCalendar", new Dictionary<string, string> { { "UserName", AppSettings.UserName + "" } });
 
-                        await PortableCalendarHepler.RemoveAllCalendarAsync();
+                                await PortableCalendarHepler.RemoveAllCalendarAsync();
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            Crashes.TrackError(ex, new Dictionary<string, string> { { "UserName", AppSettings.UserName + "" }, { "Location", "SettingsFragment.removeCalendarBtn.Click" } });
+                        }
                         // The indeterminate dialog is hidden on the UI thread once every calendar
                         // has been removed.
                         GetContextActivity().RunOnUiThread(() => { pbar.Hide(); });
@@ -256,11 +275,11 @@ namespace DraneLia.Fragments.TabFragments
             //NEw thread restart app
             Task.Run(() =>
             {
-                ((Activity)context).RunOnUiThread(() =>
+                new Handler(Looper.MainLooper).Post(() =>
                 {
-                    // Builds the launch intent from the base context's package manager and package
+                    // Builds the launch intent from the application context's package manager and package
                     // name, so it targets this app's own entry activity.
-                    var mystartActivity = ((ContextWrapper)context).BaseContext.PackageManager.GetLaunchIntentForPackage(((ContextWrapper)context).BaseContext.PackageName);
+                    var mystartActivity = Application.Context.PackageManager.GetLaunchIntentForPackage(Application.Context.PackageName);
                     // ClearTask and ClearTop drop the stale back stack, and NewTask is required
                     // because the start goes through the application context rather than an
                     // activity.
