@@ -323,16 +323,17 @@ namespace DraneLia.Fragments.TabFragments
 
         /// <summary>
         /// Restarts from the package launch intent with ClearTop, ClearTask and NewTask, so the
-        /// existing back stack is discarded. It casts context to Activity, so it needs the Context
-        /// from the constructor.
+        /// existing back stack is discarded. It uses the application context, so it works without
+        /// the Context from the constructor.
         /// </summary>
         void RestartApp()
         {
             Task.Run(() =>
             {
-                ((Activity)context).RunOnUiThread(() =>
+                new Handler(Looper.MainLooper).Post(() =>
                 {
-                    var intent = ((Activity)context).BaseContext.PackageManager.GetLaunchIntentForPackage(((Activity)context).BaseContext.PackageName);
+                    var appContext = Android.App.Application.Context;
+                    var intent = appContext.PackageManager.GetLaunchIntentForPackage(appContext.PackageName);
                     intent.AddFlags(ActivityFlags.ClearTop);
                     intent.AddFlags(ActivityFlags.ClearTask);
                     intent.AddFlags(ActivityFlags.NewTask);
