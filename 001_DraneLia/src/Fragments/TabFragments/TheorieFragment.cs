@@ -88,8 +88,7 @@ namespace DraneLia.Fragments.TabFragments
         /// <summary>
         /// The parameterless constructor is only used when the fragment is created without a
         /// context. It records the event, stores the resume point and restarts the app. Since
-        /// context is null on this path, RestartApp's cast of context runs on a pool thread and its
-        /// exception stays in the unobserved task.
+        /// context is null on this path, RestartApp uses the application context instead.
         /// </summary>
         public TheorieFragment()
         {
@@ -230,9 +229,10 @@ namespace DraneLia.Fragments.TabFragments
             // with a fresh launch activity.
             Task.Run(() =>
             {
-                ((Activity) context).RunOnUiThread(() =>
+                new Handler(Looper.MainLooper).Post(() =>
                 {
-                    var mStartActivity = ((Activity) context).BaseContext.PackageManager.GetLaunchIntentForPackage(((Activity) context).BaseContext.PackageName);
+                    var appContext = global::Android.App.Application.Context;
+                    var mStartActivity = appContext.PackageManager.GetLaunchIntentForPackage(appContext.PackageName);
                     mStartActivity.AddFlags(ActivityFlags.ClearTop);
                     mStartActivity.AddFlags(ActivityFlags.NewTask);
                     mStartActivity.AddFlags(ActivityFlags.ClearTask);
