@@ -326,13 +326,13 @@ namespace DraneLia.Fragments.TabFragments
         }
         private void RestartApp()
         {
-            // The restart is queued on the UI thread of the stored activity; ClearTask with
+            // The restart is queued on the main thread; ClearTask with
             // NewTask clears the old task before the launch activity starts.
             Task.Run(() =>
             {
-                ((Activity)context).RunOnUiThread(() =>
+                new Handler(Looper.MainLooper).Post(() =>
                 {
-                    Intent intent = ((Activity)context).BaseContext.PackageManager.GetLaunchIntentForPackage(((Activity)context).BaseContext.PackageName);
+                    Intent intent = Android.App.Application.Context.PackageManager.GetLaunchIntentForPackage(Android.App.Application.Context.PackageName);
                     intent.AddFlags(ActivityFlags.ClearTop);
                     intent.AddFlags(ActivityFlags.NewTask);
                     intent.AddFlags(ActivityFlags.ClearTask);
@@ -951,9 +951,9 @@ namespace DraneLia.Fragments.TabFragments
 
                 tmpList.AddRange(minCalList);
 
-                if (isVehicle)
+                if (isVehicle && _currenVehicle != null)
                 {
-                    // This uses _currenVehicle without a null check, unlike the query above.
+                    // Vehicle events are added only when a vehicle is set, as in the query above.
                     var lags = DbCalendar.GetVehicleEventsFromTo(_currenVehicle.vehicle_id, start, end);
                     tmpList.AddRange(lags);
                 }
