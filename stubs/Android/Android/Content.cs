@@ -355,6 +355,12 @@ namespace Android.Content.PM
 
 namespace Android.Content.Res
 {
+    /// <summary>A text colour (the stand-in has no states, so just the one colour).</summary>
+    public class ColorStateList : Java.Lang.Object
+    {
+        internal ColorStateList(Android.Graphics.Color color) { Color = color; }
+        internal Android.Graphics.Color Color { get; }
+    }
     public class Configuration : Java.Lang.Object
     {
         public Java.Util.Locale Locale { get; set; } = Java.Util.Locale.Default;

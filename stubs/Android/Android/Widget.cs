@@ -45,6 +45,8 @@ namespace Android.Widget
         public IMovementMethod MovementMethod { get; set; }
         public Color TextColor { get; private set; } = Color.Black;
         public void SetTextColor(Color color) { TextColor = color; }
+        public Android.Content.Res.ColorStateList TextColors => new Android.Content.Res.ColorStateList(TextColor);
+        public void SetTextColor(Android.Content.Res.ColorStateList colors) { TextColor = colors.Color; }
         public bool TextIsSelectable { get; private set; }
         public void SetTextIsSelectable(bool v) { TextIsSelectable = v; }
         public Typeface Typeface { get; set; } = Typeface.Default;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Android.App;
 using Android.Content;
+using Android.Content.Res;
 using Android.Views;
 using Android.Widget;
 using Microsoft.AppCenter.Crashes;
@@ -69,11 +70,19 @@ namespace DraneLia.Library.Adapters
 
         public override long GetItemId(int position) => position;
 
+        private static void ResetTextColor(TextView tv)
+        {
+            if (tv.Tag is ColorStateList colors)
+                tv.SetTextColor(colors);
+            else
+                tv.Tag = tv.TextColors;
+        }
+
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
-            // Recycled rows keep the text, colours, visibility and layout weights set for their
-            // previous item, and only fields set below are overwritten. A row that was once hidden
-            // or red can therefore stay that way when reused for another type.
+            // Recycled rows keep the text and layout weights set for their previous item, and
+            // only fields set below are overwritten. The second column's visibility and the text
+            // colours are reset before filling.
             var view = convertView ?? LayoutInflater.From(_mContext).Inflate(Resource.Layout.announcerow, null, false);
 
             // Any failure while filling a row is reported and swallowed, so the row is still
@@ -85,6 +94,11 @@ namespace DraneLia.Library.Adapters
                 var textView2 = view.FindViewById<TextView>(Resource.Id.announceStd);
                 var textView3 = view.FindViewById<TextView>(Resource.Id.announceStudent);
                 var textView4 = view.FindViewById<TextView>(Resource.Id.announceCost);
+                textView2.Visibility = ViewStates.Visible;
+                ResetTextColor(textView1);
+                ResetTextColor(textView2);
+                ResetTextColor(textView3);
+                ResetTextColor(textView4);
 
 
                 // At most one of these casts is non-null, because each item has a single runtime
@@ -191,8 +205,7 @@ namespace DraneLia.Library.Adapters
                         }
                         else
                         {
-                            // Hiding textView2 here is never undone, so a recycled row keeps it
-                            // Gone for later items.
+                            // Hiding textView2 here is undone at the start of the next fill.
                             textView2.Visibility = ViewStates.Gone;
                             textView4.LayoutParameters = new LinearLayout.LayoutParams(0, ViewGroup.LayoutParams.MatchParent)
                             {
@@ -264,8 +277,7 @@ namespace DraneLia.Library.Adapters
                 }
                 if (toUpload != null)
                 {
-                    // Red text is never reset in this adapter, so a recycled row that once showed
-                    // a ToUpload keeps red text for other item types.
+                    // Red text is reset to the inflated colours at the start of the next fill.
                     textView1.SetTextColor(Android.Graphics.Color.Red);
                     textView2.SetTextColor(Android.Graphics.Color.Red);
                     textView3.SetTextColor(Android.Graphics.Color.Red);
