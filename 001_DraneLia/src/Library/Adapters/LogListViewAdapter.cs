@@ -166,9 +166,8 @@ namespace DraneLia.Library.Adapters
 
                     if (_isFullLog)
                     {
-                        // lesson is dereferenced without a null check here and below, so a missing
-                        // lesson throws out of GetView.
-                        textView3.Text = (lesson.LessonIsBooked == 1 && tdLog.LessonCost != null) ? tdLog.LessonCost.ToMoney() : "";
+                        // A missing lesson leaves the cost column empty.
+                        textView3.Text = (lesson?.LessonIsBooked == 1 && tdLog.LessonCost != null) ? tdLog.LessonCost.ToMoney() : "";
                     }
                     else
                     {
@@ -181,7 +180,7 @@ namespace DraneLia.Library.Adapters
 
                     textView3.Text = _isFullLog ? "" : stClass;
                 }
-                if (lesson.LessonFilialeId != null)
+                if (lesson?.LessonFilialeId != null)
                     textView2.Text += " | " + DbFilaile.GetFilialeById(lesson.LessonFilialeId.Value)?.FilialeName;
                 // The class is appended only in the full layout, where the cost column is not used
                 // for it.
@@ -226,11 +225,15 @@ namespace DraneLia.Library.Adapters
                     ? char.ToUpper(textView2.Text[0]) + textView2.Text.Substring(1)
                     : "";
 
-                // Convert.ToInt32 throws on a non-numeric ClassId. An empty ClassId leaves
-                // textView3 with the recycled row's text.
+                // Convert.ToInt32 throws on a non-numeric ClassId. An empty ClassId clears
+                // textView3.
                 if (!string.IsNullOrEmpty(calendar.ClassId))
                 {
                     textView3.Text = DbSchclass.ClassToString(Convert.ToInt32(calendar.ClassId));
+                }
+                else
+                {
+                    textView3.Text = "";
                 }
                 textView4.Text = calendar.IsBooked == 1 ? "✓" : "";
             }
