@@ -57,9 +57,9 @@ namespace DraneLia.Library.Adapters
 
         public override View GetView(int position, View convertView, ViewGroup parent)
         {   
-            // _rower carries over between GetView calls, so the blank-number test below depends on
-            // the order rows are drawn in.
-            var previosRow = _rower;
+            // _rower carries over between GetView calls; the blank-number test below uses runStart,
+            // which depends only on list order.
+            var runStart = false;
             // A new run starts at the first position or where StudentId changes from the previous
             // row; only then is the row number looked up.
             if (_testList.ElementAtOrDefault(position) == null || _testList.ElementAtOrDefault(position-1) == null || _testList[position]?.StudentId != _testList[(position-1)]?.StudentId)
@@ -67,6 +67,7 @@ namespace DraneLia.Library.Adapters
                 var hodal = _rowNumber.FirstOrDefault(r => r.Key == _testList[position].StudentId);
                 // A missing key yields a default pair with Value 0, which is shown as 1.
                 _rower = hodal.Value == 0 ? 1 : hodal.Value;
+                runStart = true;
             }
 
             var view = convertView ?? LayoutInflater.From(_mContext).Inflate(Resource.Layout.SinglePlannerDetailRow, null, false);
@@ -86,9 +87,9 @@ namespace DraneLia.Library.Adapters
             var testResultTxt = view.FindViewById<TextView>(Resource.Id.txTestResult);
             if (stud != null)
             {
-                // Prints the number only when it changed since the last drawn row, leaving later
+                // Prints the number only on the first row of a student's run, leaving later
                 // rows of the same student blank.
-                rowTxt.Text = previosRow != _rower ? _rower.ToString() : "";
+                rowTxt.Text = runStart ? _rower.ToString() : "";
                 stdNameTxt.Text = stud.ToString();
                 var classTrm = DbStudentClass.StudentClassName(_testList[position].StudentClassId);
                 classNameTxt.Text = classTrm;
