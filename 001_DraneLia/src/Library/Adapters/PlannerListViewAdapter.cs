@@ -56,6 +56,7 @@ namespace DraneLia.Library.Adapters
             {
                 testPoints.Visibility = ViewStates.Gone;
                 testList.Visibility = ViewStates.Gone;
+                occupiedTxt.Visibility = ViewStates.Visible;
                 var test1 = new LinearLayout.LayoutParams(0, ViewGroup.LayoutParams.MatchParent) { Weight = 40 };
                 testText.LayoutParameters = test1;
                 var test2 = new LinearLayout.LayoutParams(0, ViewGroup.LayoutParams.MatchParent) { Weight = 20 };
@@ -79,6 +80,8 @@ namespace DraneLia.Library.Adapters
             // Layout params and visibility are set on every bind since a recycled view may come
             // from the other type.
             occupiedTxt.Visibility = ViewStates.Gone;
+            testPoints.Visibility = ViewStates.Visible;
+            testList.Visibility = ViewStates.Visible;
             var llParam = new LinearLayout.LayoutParams(0, ViewGroup.LayoutParams.MatchParent) { Weight = 40 };
             testText.LayoutParameters = llParam;
 
