@@ -68,6 +68,7 @@ namespace Java.Lang
 
         public static implicit operator Object(string value) => value == null ? null : new String(value);
         public static implicit operator Object(int value) => new Integer(value);
+        public static implicit operator Object(bool value) => new Boolean(value);
         public static explicit operator int(Object value) => value is Integer i ? i.Value : Convert.ToInt32(value?.ToString());
     }
 

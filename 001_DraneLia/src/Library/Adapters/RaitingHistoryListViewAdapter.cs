@@ -54,6 +54,7 @@ namespace DraneLia.Library.Adapters
                 TextView type = convertedView.FindViewById<TextView>(Resource.Id.tv_rh_type);
                 TextView date = convertedView.FindViewById<TextView>(Resource.Id.tv_rh_date);
                 Button delete = convertedView.FindViewById<Button>(Resource.Id.btn_rh_delete);
+                delete.Tag = position;
 
                 RaitingCellHistory raiting = _current_list[position];
 
@@ -65,8 +66,11 @@ namespace DraneLia.Library.Adapters
                 // below reports it.
                 figure.SetBackgroundColor(Android.Graphics.Color.ParseColor(colorString));
 
-                // A handler is added on every bind, so a recycled row can hold several.
-                // DeleteClicked stops more than one of them from opening a dialog.
+                // The handler is added once per row view and reads the bound position from the button tag.
+                // DeleteClicked stops more than one dialog from opening.
+                if (convertedView.Tag == null)
+                {
+                convertedView.Tag = true;
                 delete.Click += async (a, b) =>
                 {
                     if (!DeleteClicked)
@@ -77,7 +81,7 @@ namespace DraneLia.Library.Adapters
                         {
                             // The entry is removed before the refresh callback, so the list is
                             // rebuilt without it.
-                            RaitingHelper.RemoveItem(raiting);
+                            RaitingHelper.RemoveItem(_current_list[(int)delete.Tag]);
                             RefreshCallback();
                             DeleteClicked = false;
                         }
@@ -85,6 +89,7 @@ namespace DraneLia.Library.Adapters
                             DeleteClicked = false;
                     }
                 };
+                }
 
             }
             catch (Exception ex)
