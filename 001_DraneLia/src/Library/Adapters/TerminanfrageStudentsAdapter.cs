@@ -100,7 +100,7 @@ namespace DraneLia.Library.Adapters
             {
                 foreach (RadioButton item in checkBoxes)
                     if (tag == item.Tag)
-                        SetSelectedStudent((int)item.Tag);
+                        SetSelectedStudent(item.Tag == null ? -1 : (int)item.Tag);
                     else
                     {
                         item.SetOnCheckedChangeListener(null);
