@@ -21,14 +21,14 @@ namespace DraneLia.Library.Adapters
         public RecyclerView.Adapter Adapter { get; set; }
 
         /// <summary>
-        /// The item is always appended at the end, yet the insert is reported at the position
-        /// argument, which defaults to 0.
+        /// The item is always appended at the end, and the insert is reported at that last row;
+        /// the position argument is not used.
         /// </summary>
         public void Add(T item, int position = 0)
         {
             try {
                 mItems.Add(item);
-                Adapter?.NotifyItemInserted(position);
+                Adapter?.NotifyItemInserted(mItems.Count - 1);
             }
             catch (Exception err)
             {
