@@ -31,6 +31,7 @@ namespace DraneLia.Library.Other
         /// </summary>
         List<Contact> _studentsContactInfo = new List<Contact>();
         List<Student> _students = new List<Student>();
+        bool _readFailed;
 
         public async System.Threading.Tasks.Task SyncAsync(Action<int> Callback)
         {
@@ -39,8 +40,11 @@ namespace DraneLia.Library.Other
                 var permission = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Contacts);
                 if (permission == PermissionStatus.Granted)
                 {
+                    _readFailed = false;
                     var phoneInfoList = await GetPhoneContactsAsync();
-                    await CompareListsAsync(phoneInfoList, GetStudentsInfo(), Callback);
+                    var studentsInfo = GetStudentsInfo();
+                    if (!_readFailed)
+                        await CompareListsAsync(phoneInfoList, studentsInfo, Callback);
                 }
                 else
                     AppSettings.ToSyncContacts = false;
@@ -183,6 +187,7 @@ namespace DraneLia.Library.Other
                 var sentException = ex;
                 var attributes = new Dictionary<string, string> { { "UserName", AppSettings.UserName.ToString() }, { "Location", "SyncContacts.GetPhoneContacts" }, { "Line", StaticGlobalHelper.GetLineNumber(ex).ToString() } };
                 Crashes.TrackError(sentException, attributes);
+                _readFailed = true;
                 return new List<Contact>();
             }
         }
@@ -224,6 +229,7 @@ namespace DraneLia.Library.Other
             {
                 var attributes = new Dictionary<string, string> { { "UserName", AppSettings.UserName.ToString() }, { "Location", "SyncContacts.GetStudentsInfo" } };
                 Crashes.TrackError(ex, attributes);
+                _readFailed = true;
                 return new List<Contact>();
             }
         }
