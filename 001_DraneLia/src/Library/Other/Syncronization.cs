@@ -223,6 +223,7 @@ namespace DraneLia.Library.Other
                                 }
                             };
                             Crashes.TrackError(ex, properties);
+                            dialog?.Hide();
                             UserDialogs.Instance.Alert("Diese Synchronisierung war nicht erfolgreich.");
                             return;
                         }
