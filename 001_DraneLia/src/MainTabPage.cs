@@ -307,27 +307,28 @@ namespace DraneLia {
 
         public bool OnNavigationItemSelected(IMenuItem item) {
             // An unknown item id leaves tabIndex unchanged, so the current screen is loaded again.
+            Tab selectedTab = tabIndex;
             switch (item.ItemId) {
                 case Resource.Id.tab_home:
-                    tabIndex = Tab.Home;
+                    selectedTab = Tab.Home;
                     break;
                 case Resource.Id.tab_kunden:
-                    tabIndex = Tab.Kunden;
+                    selectedTab = Tab.Kunden;
                     break;
                 case Resource.Id.tab_calendar:
-                    tabIndex = Tab.WeekView;
+                    selectedTab = Tab.WeekView;
                     break;
                 case Resource.Id.tab_planner:
-                    tabIndex = Tab.PlannerTheory;
+                    selectedTab = Tab.PlannerTheory;
                     break;
                 case Resource.Id.tab_menu:
-                    tabIndex = Tab.Menu;
+                    selectedTab = Tab.Menu;
                     break;
             }
             SetMenuTabNotificationBadge();
             // Returning false keeps the bottom bar from switching its selection, for example when
             // the customers tab has no customers.
-            return loadFragment(tabIndex);
+            return loadFragment(selectedTab);
         }
 
         BottomNavigationView tabbar = null;
@@ -415,8 +416,9 @@ namespace DraneLia {
 
         public bool loadFragment(Tab index) {
             try {
-                // tabIndex is set before the fragment is created, so it changes even when loading
-                // fails and false is returned.
+                // tabIndex is set before the fragment is created and restored when no fragment
+                // is loaded and false is returned.
+                Tab previousTab = tabIndex;
                 tabIndex = index;
                 AndroidX.Fragment.App.Fragment fragment = null;
                 SupportActionBar.Show();
@@ -489,6 +491,10 @@ namespace DraneLia {
                     return true;
                 }
                 else {
+                    tabIndex = previousTab;
+                    if (tabIndex == Tab.Menu) {
+                        SupportActionBar.Hide();
+                    }
                     return false;
                 }
             }

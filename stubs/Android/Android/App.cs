@@ -179,7 +179,8 @@ namespace Android.App
         public void RunOnUiThread(Action action) { if (Phone.Ui.IsCurrent) action(); else Phone.Ui.Post(action); }
 
         // ---- menu ----
-        public void InvalidateOptionsMenu() { if (Phone.Ui.IsCurrent) BuildOptionsMenu(); else Phone.Ui.Post(BuildOptionsMenu); }
+        /// <summary>As on Android, the menu is rebuilt after the current callback returns.</summary>
+        public void InvalidateOptionsMenu() => Phone.Ui.Post(BuildOptionsMenu);
         internal void BuildOptionsMenu()
         {
             if (IsFinishing) return;
