@@ -213,6 +213,7 @@ namespace Com.Taltetix.Weekview {
 				if (h == null) {
 					h = new IMonthChangeListenerImplementor ();
 					ImplMonthChange = h;
+					OnMonthChangeListener = h;
 				}
 				// Assigning null keeps the implementor but clears its handler.
 				h.Handler = value;
