@@ -275,6 +275,7 @@ namespace Com.Taltetix.Weekview
 				if (del is null) {
 					del = __CreateIWeekChangeListenerImplementor ();
 					ImplDayChange = del;
+					SetDayChangeListener (del);
 				}
 				del.Handler = value;
 			}
