@@ -140,5 +140,23 @@ namespace Tests.Portable
             var delete = Assert.Single(Queued("lesson", "deleteerfasungstudent"));
             Assert.Equal((21, 300, At(18)), (delete.StudentClassId, delete.LessonId, delete.DateTime));
         }
+
+        [Fact]
+        public void Erfassung_ASignatureGoesToTheQueuedEnrolmentOfItsOwnLesson()
+        {
+            TheoryPupils();
+            AddLesson(300, 7, At(18), 90, classGroup: "B", synced: true);
+            AddLesson(302, 7, At(18, addDays: 2), 90, classGroup: "B", synced: true);
+            var anna = DbStudent.GetStudentById(10);
+            ErfassungHelper.InsertionProcess(anna, 300);
+            ErfassungHelper.InsertionProcess(anna, 302);
+            var annaIn302 = Assert.Single(DbLesson.GetLessonDetails(302));
+            byte[] png = { 1, 2, 3 };
+
+            Assert.True(ErfassungHelper.SignatureProcess(10, ref annaIn302, png));
+            var inserts = Queued("lesson", "inserterfasungstudent");
+            Assert.Equal(png, inserts.Single(i => i.LessonId == 302).Signature);
+            Assert.Null(inserts.Single(i => i.LessonId == 300).Signature);
+        }
     }
 }

@@ -297,9 +297,10 @@ namespace Portable.Helpers
                 else
                 {
                     // update the signature in the ToUpload data, waiting to be sent
-                    var indiv_toupload =
-                        DbToUpload.GetToUploadByOriginalId("lesson", "inserterfasungstudent",
-                            _stdLessonDetail.StudentClassId);
+                    var indiv_toupload = conn.Query<ToUpload>(
+                        "SELECT * FROM ToUpload WHERE Controller=? AND Function=? AND StudentClassId=? AND LessonId=?",
+                        "lesson", "inserterfasungstudent", _stdLessonDetail.StudentClassId,
+                        _stdLessonDetail.LessonId).FirstOrDefault();
                     if (indiv_toupload != null)
                     {
                         indiv_toupload.Signature = bytesImg;
