@@ -151,5 +151,16 @@ namespace Tests.Sync
             Assert.Empty(Phone.Shortcuts);
             Assert.Equal(string.Empty, AppSettings.UserPassword);
         }
+
+        [Fact]
+        public void ARefusedUploadIsReportedEvenWhenALaterOneGoesThrough()
+        {
+            StartLoggedIn();
+            QueueAppointment("Arzttermin", At(2, 12, 30));   // clashes with "Privat"
+            QueueAppointment("Elternabend", At(4, 16));
+            OpenMenu("SyncBtn");
+            See("Der Fahrlehrer hat zu dieser Zeit bereits einen Termin.");
+            Assert.True(ServerHas(ServerTable("calendars"), "Elternabend"));
+        }
     }
 }

@@ -42,7 +42,7 @@ namespace Portable.Library.Sync
         /// <returns></returns>
         public async static Task<string> To_uploadAsync(bool returnmessage)
         {
-            // Overwritten by each item, so after the loop it holds only the last item's result.
+            // Holds the message of the most recent item that failed, and stays null if none failed.
             string failed_message = null;
             int failed_count = 0;
             string multipleFailedMessage = "Einige Termine wurden nicht synchronisiert. Bitte überprüfen Sie diese in den Einstellungen - Fehlgeschlagene Uploads";
@@ -70,14 +70,17 @@ namespace Portable.Library.Sync
                     {
                         // isFromSync is true, so the item's data response is never returned here.
                         // A cancelled sync aborts that item with the internet message.
-                        failed_message = await SyncToUploadItem(item, returnmessage, true, false);
-                        if (failed_message != null)
+                        var item_message = await SyncToUploadItem(item, returnmessage, true, false);
+                        if (item_message != null)
+                        {
+                            failed_message = item_message;
                             failed_count++;
+                        }
                     }
                 }
 
                 // With two or more failures, staff see one summary text. Otherwise the caller gets
-                // whatever the last item returned, which is null if that item succeeded.
+                // the message of the single failed item, or null if every item succeeded.
                 if(returnmessage)
                     failed_message = (failed_count > 1) ? multipleFailedMessage : failed_message;
                 return failed_message;
