@@ -162,5 +162,17 @@ namespace Tests.Sync
             See("Der Fahrlehrer hat zu dieser Zeit bereits einen Termin.");
             Assert.True(ServerHas(ServerTable("calendars"), "Elternabend"));
         }
+
+        [Fact]
+        public void AVehicleEventTheOfficeRemovedIsGoneAfterTheSync()
+        {
+            StartLoggedIn();
+            Assert.Single(DbVehicle.GetVehicleEventsFromTo(1, DateTime.Today, DateTime.Today.AddDays(7)));
+            EditServer(d => ((JArray)d["tables"]["vehicles"][0]["events"]).Clear());
+
+            OpenMenu("SyncBtn");
+            See("Synchronisation erfolgreich.");
+            Assert.Empty(DbVehicle.GetVehicleEventsFromTo(1, DateTime.Today, DateTime.Today.AddDays(7)));
+        }
     }
 }

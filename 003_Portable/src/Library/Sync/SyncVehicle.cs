@@ -156,19 +156,19 @@ namespace Portable.Library.Sync
                 // Fahrzeug Tabelle mit Daten auffüllen
                 DbRepository.GetInstance().InsertAll(vehicles, true);
 
-                // The same rule applies to each child table on its own, so a vehicle whose classes
-                // were all removed on the server keeps its old class rows locally.
-                if (class_ids != null && (class_ids.Count > 0))
+                // Each child table is also cleared whenever new vehicles arrived, so classes
+                // removed on the server do not stay in the old class rows locally.
+                if ((class_ids != null && (class_ids.Count > 0)) || ((vehicles != null) && (vehicles.Count > 0)))
                     DbVehicle.DeleteVehicleClassTable();
                 DbRepository.CreateTable("vehicleclass");
                 DbRepository.GetInstance().InsertAll(class_ids, true);
 
-                if (teacher_ids != null && (teacher_ids.Count > 0))
+                if ((teacher_ids != null && (teacher_ids.Count > 0)) || ((vehicles != null) && (vehicles.Count > 0)))
                     DbVehicle.DeleteVehicleTeacherTable();
                 DbRepository.CreateTable("vehicleteacher");
                 DbRepository.GetInstance().InsertAll(teacher_ids, true);
 
-                if (events != null && (events.Count > 0))
+                if ((events != null && (events.Count > 0)) || ((vehicles != null) && (vehicles.Count > 0)))
                     DbVehicle.DeleteVehicleEventsTable();
                 DbRepository.CreateTable("vehicleevents");
                 // Each table is cleared and filled in its own step with no transaction spanning
