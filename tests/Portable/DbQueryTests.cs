@@ -68,5 +68,19 @@ namespace Tests.Portable
             Assert.Equal(new[] { 2 }, Filter(klasse: 5, zahlung: 2, teacher: 7));
             Assert.Equal(new[] { 6 }, Filter(module: 2));
         }
+
+        [Fact]
+        public void TeacherCalendar_KeepsEveryEntry_WhenADrivingLogsStudentIsGone()
+        {
+            AddLogType(1, "Übungsfahrt", driving: true, shortcut: "Ü");
+            AddStudent(10, "Lena", "Schmidt");
+            AddLog(600, 10, 7, At(8), 90, 1);
+            AddLog(601, 99, 7, At(10), 45, 1);       // a student the office has removed
+            AddCalendar(502, 7, At(14), At(15), "Teambesprechung");
+
+            var day = DbCalendar.GetTeacherCalendarBetweenDates(7, At(0), At(23, 59));
+            Assert.Equal(3, day.Count);
+            Assert.Contains(day, c => c.CalendarTitle == "Teambesprechung");
+        }
     }
 }

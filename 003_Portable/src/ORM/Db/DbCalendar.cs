@@ -504,9 +504,9 @@ namespace Portable.ORM.Db
 				if (item.StudentId != null && item.StudentId != "")
 				{
 					var s = DbStudent.GetStudentById(Convert.ToInt32(item.StudentId));
-					// Throws when no student is found for the id, and the exception leaves this
-					// method.
-					student = s.StudentName + " " + (s.StudentSurname.Length > 0 ? s.StudentSurname[0].ToString() : "");
+					// When no student is found for the id, the title carries no student name.
+					if (s != null)
+						student = s.StudentName + " " + (s.StudentSurname.Length > 0 ? s.StudentSurname[0].ToString() : "");
 				}
 
 				item.CalendarTitle = "✓ " + PortableTranslatorHelper.LessonTypeToCalendarShortcut(item.CalendarTitle) + cls + student + " 🛒";
