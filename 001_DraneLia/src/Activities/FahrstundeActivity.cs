@@ -1681,7 +1681,7 @@ namespace DraneLia.Activities
             {
                 TimePickerFragment frag = TimePickerFragment.NewInstance(delegate (DateTime time)
                 {
-                    _selectTimeButton.Text = time.ToShortTimeString();
+                    _selectTimeButton.Text = PortableGlobalHelper.ToGermanTime(time);
                     _date = new DateTime(_date.Year, _date.Month, _date.Day, time.Hour, time.Minute, 0);
                 }, _date);
 
