@@ -151,5 +151,28 @@ namespace Tests.Sync
             Assert.Empty(Phone.Shortcuts);
             Assert.Equal(string.Empty, AppSettings.UserPassword);
         }
+
+        [Fact]
+        public void ARefusedUploadIsReportedEvenWhenALaterOneGoesThrough()
+        {
+            StartLoggedIn();
+            QueueAppointment("Arzttermin", At(2, 12, 30));   // clashes with "Privat"
+            QueueAppointment("Elternabend", At(4, 16));
+            OpenMenu("SyncBtn");
+            See("Der Fahrlehrer hat zu dieser Zeit bereits einen Termin.");
+            Assert.True(ServerHas(ServerTable("calendars"), "Elternabend"));
+        }
+
+        [Fact]
+        public void AVehicleEventTheOfficeRemovedIsGoneAfterTheSync()
+        {
+            StartLoggedIn();
+            Assert.Single(DbVehicle.GetVehicleEventsFromTo(1, DateTime.Today, DateTime.Today.AddDays(7)));
+            EditServer(d => ((JArray)d["tables"]["vehicles"][0]["events"]).Clear());
+
+            OpenMenu("SyncBtn");
+            See("Synchronisation erfolgreich.");
+            Assert.Empty(DbVehicle.GetVehicleEventsFromTo(1, DateTime.Today, DateTime.Today.AddDays(7)));
+        }
     }
 }
