@@ -1,6 +1,6 @@
 // The part of the com.taltetix.weekview.WeekView binding that the other pieces stop short of: the
 // properties and navigation methods the app calls, and the listener setters the events in
-// Weekview.2.cs call. Same generated shape as WeekView.cs.
+// WeekView.Events.cs call. Same generated shape as WeekView.cs.
 using Android.Runtime;
 using Java.Interop;
 using System;
@@ -601,7 +601,7 @@ namespace Com.Taltetix.Weekview
 			}
 		}
 
-		// The listener setters of the Java class, as the events in Weekview.2.cs call them. Each one is
+		// The listener setters of the Java class, as the events in WeekView.Events.cs call them. Each one is
 		// the Java setter behind the matching property.
 		public void SetEmptyViewClickListener (IEmptyViewClickListener? listener) => EmptyViewClickListener = listener;
 		public void SetEmptyViewLongPressListener (IEmptyViewLongPressListener? listener) => EmptyViewLongPressListener = listener;
