@@ -15,7 +15,7 @@ namespace Tests.Portable
     /// <summary>
     /// Gives each test a fresh data folder (HOME, where the settings and the phone calendar live)
     /// and a fresh SQLite file opened and set up the way the app does at start, plus helpers that
-    /// insert rows shaped the way 003 reads them.
+    /// insert rows shaped the way Portable reads them.
     /// </summary>
     public abstract class PortableTestBase : IDisposable
     {

@@ -11,7 +11,7 @@ using Xunit;
 namespace Tests.Server
 {
     /// <summary>
-    /// The logout flush (J04) outside a running sync, through 003's own code against the replacement
+    /// The logout flush (J04) outside a running sync, through Portable's own code against the replacement
     /// web service, started on a free loopback port with its own data file in the test's fresh data folder.
     /// </summary>
     [Collection("Device")]

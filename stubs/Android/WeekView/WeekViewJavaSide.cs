@@ -1,5 +1,5 @@
 // Stands in for the Java side of the week-view library (com.taltetix.weekview: WeekView, WeekViewEvent,
-// WeekLoader, MonthLoader, WeekViewUtil, WeekWorkingHours), written from what the binding (002) and the
+// WeekLoader, MonthLoader, WeekViewUtil, WeekWorkingHours), written from what the binding (ComTaltetixWeekview) and the
 // app call. It is reached through the JNI stand-in (JavaSide) and calls the app's listeners back with
 // JavaSide.CallPeer, i.e. through the binding's own n_* callbacks and invokers, as on a phone. A view
 // without pixels: it keeps the visible days and the events its loader gave for them, the screen dump
