@@ -19,7 +19,7 @@ namespace DraneLia.Library.Adapters
         readonly Context _mContext;
         readonly List<TestDetail> _testList;
         private List<TestDetail> _tests;
-        private int _rower;
+        private int _runNumber;
         private List<KeyValuePair<int, int>> _rowNumber = new List<KeyValuePair<int, int>>();
 
         /// <summary>
@@ -28,19 +28,19 @@ namespace DraneLia.Library.Adapters
         /// </summary>
         public PlannerDetailListViewAdapter(Context cont, List<TestDetail> stList)
         {
-            _rower = 0;
+            _runNumber = 0;
             _mContext = cont;
             _testList = stList;
-            var a = 1;
+            var nextNumber = 1;
             // Starts at 0, so a StudentId of 0 never opens a run and never gets a number.
-            var b = 0;
+            var previousStudentId = 0;
             foreach (var d in stList)
             {
-                if (d.StudentId != b)
+                if (d.StudentId != previousStudentId)
                 {
-                    _rowNumber.Add(new KeyValuePair<int, int>(d.StudentId, a));
-                    b = d.StudentId;
-                    a++;
+                    _rowNumber.Add(new KeyValuePair<int, int>(d.StudentId, nextNumber));
+                    previousStudentId = d.StudentId;
+                    nextNumber++;
                 }
             }
         }
@@ -57,16 +57,16 @@ namespace DraneLia.Library.Adapters
 
         public override View GetView(int position, View convertView, ViewGroup parent)
         {   
-            // _rower carries over between GetView calls; the blank-number test below uses runStart,
+            // _runNumber carries over between GetView calls; the blank-number test below uses runStart,
             // which depends only on list order.
             var runStart = false;
             // A new run starts at the first position or where StudentId changes from the previous
             // row; only then is the row number looked up.
             if (_testList.ElementAtOrDefault(position) == null || _testList.ElementAtOrDefault(position-1) == null || _testList[position]?.StudentId != _testList[(position-1)]?.StudentId)
             {
-                var hodal = _rowNumber.FirstOrDefault(r => r.Key == _testList[position].StudentId);
+                var numberOfStudent = _rowNumber.FirstOrDefault(r => r.Key == _testList[position].StudentId);
                 // A missing key yields a default pair with Value 0, which is shown as 1.
-                _rower = hodal.Value == 0 ? 1 : hodal.Value;
+                _runNumber = numberOfStudent.Value == 0 ? 1 : numberOfStudent.Value;
                 runStart = true;
             }
 
@@ -89,7 +89,7 @@ namespace DraneLia.Library.Adapters
             {
                 // Prints the number only on the first row of a student's run, leaving later
                 // rows of the same student blank.
-                rowTxt.Text = runStart ? _rower.ToString() : "";
+                rowTxt.Text = runStart ? _runNumber.ToString() : "";
                 stdNameTxt.Text = stud.ToString();
                 var classTrm = DbStudentClass.StudentClassName(_testList[position].StudentClassId);
                 classNameTxt.Text = classTrm;

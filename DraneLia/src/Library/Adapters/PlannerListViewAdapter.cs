@@ -61,20 +61,20 @@ namespace DraneLia.Library.Adapters
                 testText.LayoutParameters = test1;
                 var test2 = new LinearLayout.LayoutParams(0, ViewGroup.LayoutParams.MatchParent) { Weight = 20 };
                 occupiedTxt.LayoutParameters = test2;
-                var textt = "";
+                var occupancyText = "";
                 // Without a capacity only the occupancy count is shown, e.g. "5"; otherwise
                 // "5/12".
                 if(string.IsNullOrEmpty(_testList[position].Capacity))
                 {
-                    var as_ = DbTest.GetTestOccupancy(_testList[position].TestId);
-                    textt = as_.ToString();
+                    var occupancy = DbTest.GetTestOccupancy(_testList[position].TestId);
+                    occupancyText = occupancy.ToString();
                 }
                 else
                 {
-                    var as_ = DbTest.GetTestOccupancy(_testList[position].TestId);
-                    textt = as_.ToString() + "/" + _testList[position].Capacity;
+                    var occupancy = DbTest.GetTestOccupancy(_testList[position].TestId);
+                    occupancyText = occupancy.ToString() + "/" + _testList[position].Capacity;
                 }
-                occupiedTxt.Text = textt;
+                occupiedTxt.Text = occupancyText;
                 return view;
             }
             // Layout params and visibility are set on every bind since a recycled view may come
