@@ -98,7 +98,7 @@ namespace DraneLia.Fragments.TabFragments
                 // before the activity's content is set.
                 if (!_rowclickable)
                 {
-                    ((Activity)GetContextActivity()).RequestWindowFeature(WindowFeatures.NoTitle);
+                    GetContextActivity().RequestWindowFeature(WindowFeatures.NoTitle);
                 }
 
                 CrossCurrentActivity.Current.Init(GetContextActivity(), savedInstanceState);

@@ -111,12 +111,9 @@ namespace DraneLia.Fragments.TabFragments
             var view = inflater.Inflate(Resource.Layout.TheorieLayout, container, false);
 
 
-            var outstate = savedInstanceState;
-
-
             try
             {
-                CrossCurrentActivity.Current.Init((Activity) context, outstate);
+                CrossCurrentActivity.Current.Init((Activity) context, savedInstanceState);
                 UserDialogs.Init((Activity) context);
 
                 _currenTeacher = DbTeacher.GetCurrenTeacher();

@@ -553,7 +553,7 @@ namespace DraneLia.Fragments.TabFragments
 
         public void UpdateTableEvents()
         {
-            ((Activity)GetContextActivity()).RunOnUiThread(() =>
+            GetContextActivity().RunOnUiThread(() =>
             {
                 if (pbar != null)
                 {
@@ -565,7 +565,7 @@ namespace DraneLia.Fragments.TabFragments
             });
             Task.Run(() =>
             {
-                ((Activity)GetContextActivity()).RunOnUiThread(async () =>
+                GetContextActivity().RunOnUiThread(async () =>
                 {
                     // The short delay lets the progress dialog from the call above appear before
                     // the reload work holds the UI thread.
@@ -1020,7 +1020,7 @@ namespace DraneLia.Fragments.TabFragments
                     // OnWeekChange and OnDestroy.
                     Task.Run(() =>
                     {
-                        ((Activity)GetContextActivity()).RunOnUiThread(() =>
+                        GetContextActivity().RunOnUiThread(() =>
                         {
                             pbar.Hide();
                         });

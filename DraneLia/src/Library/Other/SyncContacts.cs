@@ -171,11 +171,9 @@ namespace DraneLia.Library.Other
                 {
                     AddressBook sContacts = new AddressBook(CrossCurrentActivity.Current.Activity);
 
-                    var listOfContacts = sContacts;
-
                     // Only contacts whose prefix is "FSC" are returned, so contacts the user
                     // created are never deleted or compared.
-                    foreach (Contact item in listOfContacts)
+                    foreach (Contact item in sContacts)
                         if (item.Prefix == "FSC")
                             phoneContacts.Add(item);
                 }
