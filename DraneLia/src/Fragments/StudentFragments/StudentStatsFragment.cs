@@ -509,8 +509,8 @@ namespace DraneLia.Fragments.StudentFragments
         public override void OnActivityResult(int requestCode, int resultCode, Intent data)
         {
             base.OnActivityResult(requestCode, resultCode, data);
-            // -1 is Android's RESULT_OK. A cancelled pad changes nothing.
-            if (resultCode == -1 && requestCode == 2 && _currentStudentClass != null)
+            // A cancelled pad changes nothing.
+            if (resultCode == (int)Android.App.Result.Ok && requestCode == 2 && _currentStudentClass != null)
             {
                 SQLiteConnection db = DbRepository.GetInstance();
                 // The pad returns "isempty" as a string. A missing extra reads as false and takes

@@ -31,8 +31,9 @@ namespace DraneLia.Fragments.TabFragments
 
         public PlannerTheoryFragment(Context context)
         {
-            // Type 1 selects theory exams, sorted newest first. The list is read only here, so
-            // changes made in the detail screen do not show until the fragment is created again.
+            // Type 1 selects theory exams, sorted newest first. The list is read only here; each
+            // row reads its occupancy when it is drawn, so participants changed in the detail
+            // screen show on return.
             List<Portable.ORM.Model.Test> list = DbTest.GetTests(1);
             this._datalList = list.OrderByDescending(o => o.DateTime).ToList();
             this.context = context;
