@@ -28,7 +28,7 @@ namespace Tests.Students
             Assert.Equal("12", Text("defaultLayoutElem7"));
             Assert.Equal("5/5", Text("defaultLayoutElem9"));
             Assert.Equal("4/4", Text("defaultLayoutElem4"));
-            Assert.Equal("22.12.26 (1)", Text("stat_practiceText"));
+            Assert.Equal(DateTime.Today.AddDays(9).ToString("dd.MM.yy") + " (1)", Text("stat_practiceText")); // his exam, @+9
 
             Phone.Pick("stat_classDropDown", 1);   // class A: 90 min base, nothing else yet
             Assert.True(Phone.WaitUntil(() => Text("defaultLayoutElem7") == "2", 20000), Phone.Screen());
