@@ -1,6 +1,7 @@
 using Plugin.Settings.Abstractions;
 using Plugin.Settings;
 using System;
+using Xamarin.Essentials;
 
 namespace Portable.Helpers
 {
@@ -12,8 +13,8 @@ namespace Portable.Helpers
     public static class AppSettings
     {
         /// <summary>
-        /// Every property reads and writes straight through the platform settings store, and
-        /// nothing is cached in this class.
+        /// Every property reads and writes straight through the platform settings store (the
+        /// password through the secure storage), and nothing is cached in this class.
         /// </summary>
         private static ISettings CurrentSettings => CrossSettings.Current;
         /// <summary>
@@ -116,13 +117,18 @@ namespace Portable.Helpers
         }
 
         /// <summary>
-        /// Kept in the same plain settings store as every other value.
+        /// Kept in the platform's secure storage. A password that an older version left in the
+        /// plain settings store moves over on the first read.
         /// </summary>
         public static string UserPassword
         {
-            get => CurrentSettings.GetValueOrDefault(UserPasswordKey, string.Empty);
+            get => SecureStorage.GetAsync(UserPasswordKey).Result ?? (UserPassword = CurrentSettings.GetValueOrDefault(UserPasswordKey, string.Empty));
 
-            set => CurrentSettings.AddOrUpdateValue(UserPasswordKey, value);
+            set
+            {
+                SecureStorage.SetAsync(UserPasswordKey, value).Wait();
+                CurrentSettings.Remove(UserPasswordKey);
+            }
         }
 
         public static double Latitude
