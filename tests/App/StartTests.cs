@@ -42,6 +42,20 @@ namespace Tests.App
             See("Termine (5)");
             Assert.False(string.IsNullOrEmpty(AppSettings.ApiKeyFl));
             Assert.Equal(3, DbStudent.GetStudentsFromAllModules().Count);
+            Assert.Equal(Password, AppSettings.UserPassword);
+            Assert.DoesNotContain(Password, File.ReadAllText(Stubs.DataFolder.File("settings.json")));
+        }
+
+        [Fact]
+        public void ATableThatFailsToSyncStopsTheLogin()
+        {
+            EditServer(d => d["tables"]["courses"][0]["CourseID"] = "abc");
+            Launch();
+            Phone.Type("login_username", Teacher);
+            Phone.Type("login_password", Password);
+            Phone.Tap("btn_login");
+            See("Bei der Synchronisierung der Kurse ist ein Fehler aufgetreten.", 60000);
+            Assert.IsType<DraneLia.Activities.LoginActivity>(Phone.TopActivity);
         }
 
         [Fact]

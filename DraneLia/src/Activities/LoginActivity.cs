@@ -147,7 +147,7 @@ namespace DraneLia.Activities
                                 //Update progess dialog title with messahe being sent from sync
                                 pbar.Title = m;
                             }
-                        }, _username.Text.Trim());
+                        }, _username.Text.Trim(), isFromLogin: true);
 
                         //Download profile image and mathc it with local student and teachers
                         await DownloadUserProfileImage.Download();

@@ -254,7 +254,7 @@ namespace Portable.Library.Sync
                 DbRepository.GetInstance().Commit();
                 Analytics.TrackEvent("Synchronisation Successful", new Dictionary<string, string> { { "UserName", AppSettings.UserName.ToString() } });
                 await OneSignalWrapper.DoOneSignalJobAsync();
-                return returnmessage ? upload_err : null;
+                return isFromLogin ? messageForUser : (returnmessage ? upload_err : null);
             }
             catch (Exception e)
             {
@@ -265,7 +265,7 @@ namespace Portable.Library.Sync
                     DbRepository.GetInstance().Rollback();
                 }
                 string message = $"{messageForAppCenter ?? ""} {upload_err ?? ""}" + "\n" + e.Message;
-                upload_err = string.IsNullOrEmpty(upload_err) ? "Oops...Etwas ist schief gelaufen. Bitte versuchen Sie es später wieder." : upload_err;
+                messageForUser = upload_err = string.IsNullOrEmpty(upload_err) ? "Oops...Etwas ist schief gelaufen. Bitte versuchen Sie es später wieder." : upload_err;
                 SyncFailedTrackError(message, $"SyncAdapter.CatchError");
             }
             finally
